@@ -1,0 +1,13 @@
+/// <summary>
+/// Four unsigned 32-bit words held together as one value.
+/// </summary>
+internal struct ABCDStruct
+{
+	public uint A;
+
+	public uint B;
+
+	public uint C;
+
+	public uint D;
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+
+public class AdjustPos : MonoBehaviour {
+
+	[HideInInspector]
+	public bool m_isChanged=false;
+
+}

@@ -1,0 +1,11 @@
+/// <summary>
+/// Movement and match state of a block.
+/// </summary>
+public enum BlockState
+{
+	Normal,
+	Locked,
+	Moving,
+	MovingEnd,
+	Eating
+}

@@ -1,0 +1,11 @@
+/// <summary>
+/// Parser context states.
+/// </summary>
+internal enum Condition
+{
+	InArray,
+	InObject,
+	NotAProperty,
+	Property,
+	Value
+}

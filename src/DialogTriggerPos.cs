@@ -1,0 +1,8 @@
+/// <summary>
+/// Whether the dialog plays at stage start or stage end.
+/// </summary>
+public enum DialogTriggerPos
+{
+	StageStart,
+	StageEnd
+}

@@ -1,0 +1,10 @@
+/// <summary>
+/// Phases of a UI show and hide effect.
+/// </summary>
+public enum EffectState
+{
+	Showing,
+	Delay,
+	Idle,
+	Hiding
+}

@@ -1,0 +1,10 @@
+/// <summary>
+/// Win condition of a level.
+/// </summary>
+public enum GameTarget
+{
+	ClearJelly,
+	BringFruitDown,
+	GetScore,
+	Collect
+}

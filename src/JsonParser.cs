@@ -1,0 +1,6 @@
+/// <summary>
+/// Empty placeholder class.
+/// </summary>
+internal class JsonParser
+{
+}

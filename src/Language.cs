@@ -1,0 +1,9 @@
+/// <summary>
+/// Languages offered by the game.
+/// </summary>
+public enum Language
+{
+	Chinese,
+	English,
+	Chinese_th
+}

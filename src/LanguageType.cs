@@ -1,0 +1,8 @@
+/// <summary>
+/// Language choice in a smaller set.
+/// </summary>
+internal enum LanguageType
+{
+	English,
+	Chinese
+}

@@ -1,0 +1,59 @@
+using UnityEngine;
+
+public class LoginInit : MonoBehaviour
+{
+    private void Start()
+    {
+        // Windows are created up front so later lookups in Update find them.
+        UIWindowManager.Singleton.CreateWindow<UIHowToPlay>(UIWindowManager.Anchor.Center, false, true);
+        UIWindowManager.Singleton.CreateWindow<UIQuitConfirm>(false, true);
+        UIWindowManager.Singleton.CreateWindow<UIMessageBox>(false, true);
+        UIWindowManager.Singleton.CreateWindow<UIWindow>("UIServerNotice", UIWindowManager.Anchor.Center, false, true);
+        UILogin uilogin = UIWindowManager.Singleton.CreateWindow<UILogin>(false, false);
+        uilogin.ShowWindow();
+        // The loading panel is removed two seconds later, leaving time for the login window to
+        // appear.
+        Timer.AddDelayFunc(2f, delegate()
+        {
+            GameObject gameObject = GameObject.Find("LoadingPanel");
+            GameObject.Destroy(gameObject);
+        });
+        AudioController.PlayMusic("MapMusic");
+    }
+
+    private void Update()
+    {
+        // The back key closes the top-most overlay first and asks to quit only when nothing else
+        // is open.
+        if (Input.GetKeyUp(KeyCode.Escape))
+        {
+            UIWait uiwindow = UIWindowManager.Singleton.GetUIWindow<UIWait>();
+            // Ignored while the wait window is showing.
+            if (uiwindow.m_isShow)
+            {
+                return;
+            }
+            if (UIWindowManager.Singleton.GetUIWindow("UIMainMenuExtend").Visible)
+            {
+                UIWindowManager.Singleton.GetUIWindow<UIMainMenu>().HideExtendMainMenu();
+            }
+            else
+            {
+                UIWindow uiwindow2 = UIWindowManager.Singleton.GetUIWindow<UIQuitConfirm>();
+                if (uiwindow2.Visible)
+                {
+                    uiwindow2.HideWindow();
+                }
+                else if (FacebookPanel.Instance.m_isShow)
+                {
+                    FacebookPanel.Instance.hide();
+                }
+                else
+                {
+                    uiwindow2 = UIWindowManager.Singleton.GetUIWindow<UIQuitConfirm>();
+                    uiwindow2.ShowWindow();
+                }
+            }
+        }
+    }
+}

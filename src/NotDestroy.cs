@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class NotDestroy : MonoBehaviour {
+	void Awake () {
+        GameObject.DontDestroyOnLoad(this.gameObject);
+    }
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Horizontal alignment of number text.
+/// </summary>
+public enum NumberAlign
+{
+	Left,
+	Right,
+	Center
+}

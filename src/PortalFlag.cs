@@ -1,0 +1,8 @@
+/// <summary>
+/// Whether a portal is drawn.
+/// </summary>
+public enum PortalFlag
+{
+	Normal,
+	Invisible
+}
