@@ -2137,7 +2137,7 @@ public class LoginManager : SynState
                 {
                     m_anonymous = true;
                     m_userName = m_oldName;
-                    PlayerPrefs.SetInt("anonymous", 0);
+                    PlayerPrefs.SetInt("anonymous", 1);
                     SaveDataInJson.Instance.SetString("user_name", m_userName);
                     SaveDataInJson.Instance.SaveFile("ArkEncodingData");
                     PlayerPrefs.Save();

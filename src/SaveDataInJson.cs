@@ -230,7 +230,7 @@ public class SaveDataInJson
     private void UpdateTo2()
     {
         // A missing or empty DeviceID is stamped with this device; a different one wipes all prefs
-        // and both tables.
+        // and both tables, then stamps this device.
         if(!HasKeyInt("DeviceID") || m_ht["DeviceID"].ToString() == string.Empty)
         {
             SetString("DeviceID", GlobalVars.GetDeviceID());
@@ -240,6 +240,7 @@ public class SaveDataInJson
             PlayerPrefs.DeleteAll();
             m_ht = new Hashtable();
             m_htArray = new Hashtable();
+            SetString("DeviceID", GlobalVars.GetDeviceID());
 
             isCheckedFlag = true;
             Debug.Log("===Unpdate2===");

@@ -48,8 +48,9 @@ public class UIBuyConnect : MonoBehaviour {
     /// The callback receives true only after the purchase call reports success; on any failure the
     /// popup stays open showing the error and waits for onClick.
     /// </summary>
-    public void show(string sprite, string buyId, int num, Action<bool> finish, int extra = 0, bool needDiscount = false)
+    public void show(string sprite = null, string buyId = null, int num = 0, Action<bool> finish = null, int extra = 0, bool needDiscount = false)
     {
+        m_isSuccess = false;
         m_buyId = buyId;
         m_num = num;
         m_anchor.SetActive(true);
@@ -60,8 +61,7 @@ public class UIBuyConnect : MonoBehaviour {
         m_needDiscount = needDiscount;
 
         Debug.Log("internet " + Application.internetReachability);
-        // With no network the login and purchase are never attempted, so m_isSuccess keeps
-        // whatever the previous purchase left until onClick.
+        // With no network the login and purchase are never attempted.
         if (Application.internetReachability == NetworkReachability.NotReachable)
         {
             showNoNet();
