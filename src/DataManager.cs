@@ -253,7 +253,7 @@ public class DataManager : MonoBehaviour
 
     public IEnumerator doCheckPurchase(string receipt, string product, string price)
     {
-        string url = "http://203.0.113.17:8084/app/invite";
+        string url = Environment.GetEnvironmentVariable("PAY_SERVER") ?? "http://203.0.113.17:8084/app/invite";
         string app = "ff";
         byte[] tokenBytes = new byte[4];
         using (RNGCryptoServiceProvider rng = new RNGCryptoServiceProvider())
@@ -328,7 +328,7 @@ public class DataManager : MonoBehaviour
 
     IEnumerator doRestore()
     {
-        string url = "http://203.0.113.208:8084/app/invite";
+        string url = Environment.GetEnvironmentVariable("PAY_RESTORE_SERVER") ?? "http://203.0.113.208:8084/app/invite";
         string app = "ff";
         WWWForm form = new WWWForm();
         Hashtable t = new Hashtable();

@@ -1,3 +1,4 @@
+using LitJson;
 /// <summary>
 /// Writes an object to a JsonWriter; the generic form is typed.
 /// </summary>

@@ -6,5 +6,6 @@ public enum GameTarget
 	ClearJelly,
 	BringFruitDown,
 	GetScore,
-	Collect
+	Collect,
+	EatJelly
 }

@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Specialized;
+using LitJson;
 
 /// <summary>
 /// A JSON value usable as a list or a dictionary; the Is* properties tell which Get* matches its

@@ -11,13 +11,13 @@ public class LJData
 
 public class LJSDK : MonoBehaviour
 {	
-	private const string URL_LJ_ROOT = "http://203.0.113.10:8084/LJ/";
+	private static readonly string URL_LJ_ROOT = Environment.GetEnvironmentVariable("LJSDK_SERVER") ?? "http://203.0.113.10:8084/LJ/";
 	
-	private const string URL_LOGIN = URL_LJ_ROOT + "login";
-	private const string URL_PAYCALLBACK = URL_LJ_ROOT + "paycallback";
-	private const string URL_CHECKORDER = URL_LJ_ROOT + "checkorder";
-	private const string URL_CONFIRMORDER = URL_LJ_ROOT + "confirmorder";
-	private const string URL_GETORDER = URL_LJ_ROOT + "getorder";		
+	private static readonly string URL_LOGIN = URL_LJ_ROOT + "login";
+	private static readonly string URL_PAYCALLBACK = URL_LJ_ROOT + "paycallback";
+	private static readonly string URL_CHECKORDER = URL_LJ_ROOT + "checkorder";
+	private static readonly string URL_CONFIRMORDER = URL_LJ_ROOT + "confirmorder";
+	private static readonly string URL_GETORDER = URL_LJ_ROOT + "getorder";		
 	
 	static private bool isExit = false;	
 	static bool isLogin = false;

@@ -23,7 +23,8 @@ public enum SkillType
     SK_BonusThenExtraMovementsThenExtraExp,
     SK_CorrectCrush,
     SK_StarMore,
-    SK_Count
+    SK_Count,
+    AddLinear
 }
 
 /// <summary>

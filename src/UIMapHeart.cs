@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using App;
 
 public class UIMapHeart : UIWindow
 {
@@ -101,7 +100,7 @@ public class UIMapHeart : UIWindow
             GlobalVars.OnCancelFunc = null;
             GlobalVars.OnPurchaseFunc = null;
 
-            if (App.CapsConfig.EnableGA)
+            if (CapsConfig.EnableGA)
             {
                 GA.API.Design.NewEvent("OpenShop:CoinBtn");
             }
@@ -265,7 +264,7 @@ public class UIMapHeart : UIWindow
         // A local time alert leaves for the login scene and skips the rest of this frame's work.
         if(LoginManager.Instance.NeedShowLocalTimeAlert)
         {
-            App.CapsAppLaugher.Instance.changeSceneToLogin();
+            CapsAppLaugher.Instance.changeSceneToLogin();
             return;
         }
 
@@ -327,7 +326,7 @@ public class UIMapHeart : UIWindow
             {
                 // Remaining time to the next heart. With an interval of 1800 and 125 seconds
                 // elapsed this gives 1675, shown as "27:55".
-                int sum = (int)App.CapsConfig.Instance.GetHeartInterval - (int)subTime.TotalSeconds;
+                int sum = (int)CapsConfig.Instance.GetHeartInterval - (int)subTime.TotalSeconds;
                 int minutes = sum / 60;
                 int sec = sum % 60;
                 m_timerText.text = string.Format("{0:D2}:{1:D2}", minutes, sec);

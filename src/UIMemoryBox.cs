@@ -1,4 +1,3 @@
-using App;
 using System;
 using System.Collections.Generic;
 using System.IO;

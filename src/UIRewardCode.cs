@@ -45,7 +45,7 @@ public class UIRewardCode : UIWindow
                     UIWindowManager.Singleton.GetUIWindow<UIMessageBox>().SetString(Localization.Get("RewardCodeNotExist"));
                     UIWindowManager.Singleton.GetUIWindow<UIMessageBox>().ShowWindow();
                 }
-                else if (state == RewardState.AlreadyGot)
+                else if (state == RewardState.CodeHasBeenUsed)
                 {
                     UIWindowManager.Singleton.GetUIWindow<UIMessageBox>().SetString(Localization.Get("RewardHasBeenUsed"));
                     UIWindowManager.Singleton.GetUIWindow<UIMessageBox>().ShowWindow();

@@ -1,0 +1,9 @@
+/// <summary>
+/// Answer to a reward code.
+/// </summary>
+public enum RewardState
+{
+	CodeNotExist,
+	CodeHasBeenUsed,
+	GetRewardSuccess
+}

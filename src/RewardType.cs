@@ -1,0 +1,8 @@
+/// <summary>
+/// What a reward code gives; the server sends it as an int.
+/// </summary>
+public enum RewardType
+{
+	Gold,
+	Heart
+}

@@ -1,0 +1,51 @@
+using UnityEngine;
+
+/// <summary>
+/// The login screen: play goes into the map; the Facebook button, shown while not logged in,
+/// opens the Facebook panel.
+/// </summary>
+public class UILogin : UIWindow
+{
+	private GameObject m_facebookBtn;
+
+	public override void OnCreate()
+	{
+		base.OnCreate();
+		m_facebookBtn = UIToolkits.FindChild(mUIObject.transform, "FacebookBtn").gameObject;
+		AddChildComponentMouseClick("PlayBtn", OnPlayBtnClick);
+		AddChildComponentMouseClick("FacebookBtn", delegate()
+		{
+			FacebookPanel.Instance.show();
+		});
+		AddChildComponentMouseClick("HowToPlayBtn", delegate()
+		{
+			UIWindowManager.Singleton.GetUIWindow<UIHowToPlay>().ShowWindow();
+		});
+	}
+
+	public override void OnShow()
+	{
+		base.OnShow();
+		RefreshLoginUI();
+	}
+
+	public void OnPlayBtnClick()
+	{
+		CapsAppLaugher.Instance.changeSceneToMain(true);
+	}
+
+	public void onLogin(bool success)
+	{
+		RefreshLoginUI();
+	}
+
+	public void showFacebookBtn()
+	{
+		m_facebookBtn.SetActive(true);
+	}
+
+	public void RefreshLoginUI()
+	{
+		m_facebookBtn.SetActive(!LoginManager.Instance.IsFullLogin);
+	}
+}

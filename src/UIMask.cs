@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class UIMask : MonoBehaviour
+{
+	public static bool Block;
+}

@@ -1,0 +1,122 @@
+// Stand-in for the Unity engine (UnityEngine): Resources read from the Resources/ folder beside the program (views, text, JSON assets).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text.Json;
+using System.Text.Json.Serialization;
+
+namespace UnityEngine
+{
+	public class TextAsset : Object
+	{
+		public string text { get; }
+		internal TextAsset(string text) { this.text = text; }
+	}
+
+	public class ScriptableObject : Object
+	{
+		public static ScriptableObject CreateInstance(Type type) => (ScriptableObject)Activator.CreateInstance(type, true);
+	}
+
+	public static class Resources
+	{
+		internal static readonly Dictionary<string, Object> s_cache = new Dictionary<string, Object>();
+		static readonly Dictionary<string, Type> s_types = new Dictionary<string, Type>();
+		static readonly JsonSerializerOptions s_json = new JsonSerializerOptions { IncludeFields = true, Converters = { new JsonStringEnumConverter() } };
+
+		public static Object Load(string path) => Load(path, typeof(Object));
+		public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
+
+		public static Object Load(string path, Type systemTypeInstance)
+		{
+			var type = systemTypeInstance;
+			string file = Path.Combine(AppContext.BaseDirectory, "Resources", path);
+			string name = Path.GetFileName(path);
+			if (type.IsAssignableFrom(typeof(TextAsset)) && File.Exists(file + ".txt"))
+				return Cached("txt:" + path, () => new TextAsset(File.ReadAllText(file + ".txt")) { name = name });
+			if (type.IsAssignableFrom(typeof(GameObject)) && File.Exists(file + ".prefab"))
+				return Cached("prefab:" + path, () => LoadView(File.ReadAllLines(file + ".prefab")));
+			if (typeof(ScriptableObject).IsAssignableFrom(type) && File.Exists(file + ".asset"))
+				return Cached(type.FullName + ":" + path, () => LoadAsset(File.ReadAllText(file + ".asset"), type, name));
+			if (type.IsAssignableFrom(typeof(Texture2D)))
+				return new Texture2D(2, 2) { name = name };
+			return null;
+		}
+
+		public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation { isDone = true };
+
+		static Object Cached(string key, Func<Object> make)
+		{
+			if (!s_cache.TryGetValue(key, out var o)) s_cache[key] = o = make();
+			return o;
+		}
+
+		static Object LoadAsset(string json, Type type, string name)
+		{
+			var asset = ScriptableObject.CreateInstance(type);
+			asset.name = name;
+			using var doc = JsonDocument.Parse(json);
+			foreach (var p in doc.RootElement.EnumerateObject())
+			{
+				var f = type.GetField(p.Name, BindingFlags.Public | BindingFlags.Instance);
+				if (f != null) f.SetValue(asset, p.Value.Deserialize(f.FieldType, s_json));
+			}
+			return asset;
+		}
+
+		static GameObject LoadView(string[] lines)
+		{
+			var nodes = new Dictionary<string, GameObject>();
+			GameObject root = null;
+			foreach (var raw in lines)
+			{
+				string line = raw.Trim();
+				if (line.Length == 0 || line[0] == '#') continue;
+				int colon = line.IndexOf(':');
+				var go = Node(colon < 0 ? line : line.Substring(0, colon).Trim(), nodes);
+				root ??= go;
+				if (colon < 0) continue;
+				foreach (var comp in line.Substring(colon + 1).Split(',').Select(s => s.Trim()).Where(s => s.Length > 0))
+				{
+					var t = FindType(comp);
+					if (t == null) Debug.LogError("Unknown component type " + comp + " in view " + root.name);
+					else if (t != typeof(Transform)) go.AddComponent(t);
+				}
+			}
+			return root;
+		}
+
+		static GameObject Node(string path, Dictionary<string, GameObject> nodes)
+		{
+			if (nodes.TryGetValue(path, out var go)) return go;
+			int slash = path.LastIndexOf('/');
+			go = new GameObject(path.Substring(slash + 1), true);
+			if (slash >= 0)
+			{
+				var parent = Node(path.Substring(0, slash), nodes).transform;
+				go.transform.m_parent = parent;
+				parent.m_children.Add(go.transform);
+			}
+			return nodes[path] = go;
+		}
+
+		static Type FindType(string name)
+		{
+			if (!s_types.TryGetValue(name, out var type))
+			{
+				foreach (var asm in AppDomain.CurrentDomain.GetAssemblies())
+				{
+					Type[] types;
+					try { types = asm.GetTypes(); }
+					catch (ReflectionTypeLoadException e) { types = e.Types.Where(t => t != null).ToArray(); }
+					type = types.FirstOrDefault(t => t.Name == name && typeof(Component).IsAssignableFrom(t));
+					if (type != null) break;
+				}
+				s_types[name] = type;
+			}
+			return type;
+		}
+	}
+}
