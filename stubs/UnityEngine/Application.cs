@@ -10,7 +10,7 @@ namespace UnityEngine
 	{
 		public static string loadedLevelName { get; internal set; } = "";
 		public static bool isPlaying => true;
-		public static NetworkReachability internetReachability => NetworkReachability.ReachableViaLocalAreaNetwork;
+		public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
 
 		public static string persistentDataPath
 		{

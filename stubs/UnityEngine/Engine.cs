@@ -23,6 +23,7 @@ namespace UnityEngine
 
 		public static void NextFrame(Action a) => s_next.Add(a);
 		public static void PressKey(KeyCode k) => Input.s_pressed.Add(k);
+		public static void ClickGUI(string buttonText) => GUI.s_clicked = buttonText;
 
 		public static void SetMouse(Vector3 position, bool button0Down)
 		{
@@ -63,6 +64,8 @@ namespace UnityEngine
 			}
 			s_coroutines.RemoveAll(c => c.m_done);
 			Each(list, "LateUpdate");
+			Each(list, "OnGUI");
+			GUI.s_clicked = null;
 			Each(list, "FixedUpdate");
 			FlushDestroy();
 			Input.EndFrame();
@@ -154,6 +157,11 @@ namespace UnityEngine
 
 		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string name)
 		{
+			if (!owner.gameObject.activeInHierarchy)
+			{
+				Debug.LogError("Coroutine couldn't be started because the game object '" + owner.name + "' is inactive!");
+				return null;
+			}
 			var c = new Coroutine(owner, routine, name);
 			s_coroutines.Add(c);
 			c.Step();
@@ -254,13 +262,13 @@ namespace UnityEngine
 				{
 					var v = f.GetValue(c);
 					if (v is Object o && map.TryGetValue(o, out var n)) f.SetValue(c, n);
-					else if (v is Array arr && !f.IsInitOnly)
+					else if (v is Array arr)
 					{
 						var a = (Array)arr.Clone();
 						for (int i = 0; i < a.Length; i++) if (a.GetValue(i) is Object e && map.TryGetValue(e, out var ne)) a.SetValue(ne, i);
 						f.SetValue(c, a);
 					}
-					else if (v is IList list && v.GetType().IsGenericType && v.GetType().GetGenericTypeDefinition() == typeof(List<>) && !f.IsInitOnly)
+					else if (v is IList list && v.GetType().IsGenericType && v.GetType().GetGenericTypeDefinition() == typeof(List<>))
 					{
 						var l = (IList)Activator.CreateInstance(v.GetType(), v);
 						for (int i = 0; i < l.Count; i++) if (l[i] is Object e && map.TryGetValue(e, out var ne)) l[i] = ne;
@@ -350,7 +358,6 @@ namespace UnityEngine
 	{
 		public static bool isDebugBuild;
 		public static void Log(object message) => Console.WriteLine(message);
-		public static void LogWarning(object message) => Console.WriteLine("Warning: " + message);
 		public static void LogError(object message) => Console.WriteLine("Error: " + message);
 		public static void LogException(Exception exception) => Console.WriteLine("Exception: " + exception);
 	}

@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine): the object model (Object, GameObject, Component, Transform).
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -19,7 +18,6 @@ namespace UnityEngine
 		public static bool operator !=(Object a, Object b) => !(a == b);
 		public override bool Equals(object o) => o is Object x ? this == x : o == null && !Alive(this);
 		public override int GetHashCode() => base.GetHashCode();
-		public override string ToString() => name;
 
 		internal Object CloneShallow() => (Object)MemberwiseClone();
 
@@ -53,7 +51,6 @@ namespace UnityEngine
 		internal bool m_active = true, m_template, m_keep;
 		public int layer;
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) : this(name, false) { }
 
 		internal GameObject(string name, bool template)
@@ -92,11 +89,9 @@ namespace UnityEngine
 
 		public T[] GetComponents<T>() => m_components.Where(c => c is T && !c.m_destroyed).Cast<T>().ToArray();
 
-		public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
-
-		public T GetComponentInChildren<T>(bool includeInactive)
+		public T GetComponentInChildren<T>()
 		{
-			var all = GetComponentsInChildren<T>(includeInactive);
+			var all = GetComponentsInChildren<T>(false);
 			return all.Length > 0 ? all[0] : default;
 		}
 
@@ -167,7 +162,6 @@ namespace UnityEngine
 		public override string name { get => m_gameObject.name; set => m_gameObject.name = value; }
 
 		public T GetComponent<T>() => m_gameObject.GetComponent<T>();
-		public Component GetComponent(Type type) => m_gameObject.GetComponent(type);
 		public T[] GetComponents<T>() => m_gameObject.GetComponents<T>();
 		public T GetComponentInChildren<T>() => m_gameObject.GetComponentInChildren<T>();
 		public T[] GetComponentsInChildren<T>() => m_gameObject.GetComponentsInChildren<T>();
@@ -176,7 +170,6 @@ namespace UnityEngine
 
 		public Renderer renderer => GetComponent<Renderer>();
 		public Camera camera => GetComponent<Camera>();
-		public Collider collider => GetComponent<Collider>();
 	}
 
 	public class Behaviour : Component
@@ -196,7 +189,7 @@ namespace UnityEngine
 		}
 	}
 
-	public class Transform : Component, IEnumerable
+	public class Transform : Component
 	{
 		internal Transform m_parent;
 		internal readonly List<Transform> m_children = new List<Transform>();
@@ -205,7 +198,7 @@ namespace UnityEngine
 
 		public Transform parent { get => m_parent; set => SetParent(value); }
 
-		public void SetParent(Transform p)
+		void SetParent(Transform p)
 		{
 			if (p == m_parent) return;
 			Vector3 pos = position, scale = lossyScale;
@@ -226,7 +219,6 @@ namespace UnityEngine
 		public int childCount => m_children.Count;
 		public Transform GetChild(int index) => m_children[index];
 		public Transform root => m_parent == null ? this : m_parent.root;
-		public IEnumerator GetEnumerator() => m_children.ToArray().GetEnumerator();
 
 		public Transform Find(string name)
 		{
@@ -250,8 +242,6 @@ namespace UnityEngine
 			set => m_rot = value.x == 0 && value.y == 0 && value.z == 0 && value.w == 0 ? Quaternion.identity : value;
 		}
 
-		public Vector3 localEulerAngles { get => m_rot.eulerAngles; set => m_rot = Quaternion.Euler(value); }
-		public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
 
 		public Vector3 lossyScale => m_parent == null ? m_scale : Vector3.Scale(m_parent.lossyScale, m_scale);
 

@@ -61,7 +61,6 @@ namespace UnityEngine
 	public class Renderer : Component
 	{
 		Material m_material;
-		public bool enabled { get; set; } = true;
 		public Material sharedMaterial { get => m_material; set => m_material = value; }
 		public Material material { get => m_material ??= new Material(null); set => m_material = value; }
 	}
@@ -148,7 +147,7 @@ namespace UnityEngine
 	public static class RenderSettings
 	{
 		public static bool fog { get; set; }
-//PRUNE 		public static Color fogColor { get; set; }
+		public static Color fogColor { get; set; }
 		public static float fogStartDistance { get; set; }
 		public static float fogEndDistance { get; set; }
 	}
@@ -167,7 +166,8 @@ namespace UnityEngine
 	{
 		public static Color contentColor { get; set; } = Color.white;
 		public static GUISkin skin { get; } = new GUISkin();
-		public static bool Button(Rect position, string text) => false;
+		internal static string s_clicked;
+		public static bool Button(Rect position, string text) => text == s_clicked;
 		public static void Label(Rect position, string text) { }
 		public static string TextField(Rect position, string text) => text;
 		public static bool Toggle(Rect position, bool value, string text) => value;
@@ -180,10 +180,11 @@ namespace UnityEngine
 
 	public class AndroidJavaObject : IDisposable
 	{
+		public static List<(string method, object[] args)> Calls = new List<(string, object[])>();
 		public AndroidJavaObject(string className, params object[] args) { }
-		public void Call(string methodName, params object[] args) { }
+		public void Call(string methodName, params object[] args) => Calls.Add((methodName, args));
 		public T Call<T>(string methodName, params object[] args) => default;
-		public T GetStatic<T>(string fieldName) => default;
+		public T GetStatic<T>(string fieldName) => typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject(fieldName) : default;
 		public void CallStatic(string methodName, params object[] args) { }
 		public T CallStatic<T>(string methodName, params object[] args) => default;
 		public void Dispose() { }

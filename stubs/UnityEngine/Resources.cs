@@ -6,6 +6,7 @@ using System.Linq;
 using System.Reflection;
 using System.Text.Json;
 using System.Text.Json.Serialization;
+using System.Text.Json.Serialization.Metadata;
 
 namespace UnityEngine
 {
@@ -24,7 +25,20 @@ namespace UnityEngine
 	{
 		internal static readonly Dictionary<string, Object> s_cache = new Dictionary<string, Object>();
 		static readonly Dictionary<string, Type> s_types = new Dictionary<string, Type>();
-		static readonly JsonSerializerOptions s_json = new JsonSerializerOptions { IncludeFields = true, Converters = { new JsonStringEnumConverter() } };
+		static readonly JsonSerializerOptions s_json = new JsonSerializerOptions { IncludeFields = true, Converters = { new JsonStringEnumConverter() }, TypeInfoResolver = new DefaultJsonTypeInfoResolver { Modifiers = { AddSerializeFields } } };
+
+		static void AddSerializeFields(JsonTypeInfo info)
+		{
+			if (info.Kind != JsonTypeInfoKind.Object) return;
+			foreach (var f in info.Type.GetFields(BindingFlags.NonPublic | BindingFlags.Instance))
+				if (f.IsDefined(typeof(SerializeField)))
+				{
+					var p = info.CreateJsonPropertyInfo(f.FieldType, f.Name);
+					p.Get = f.GetValue;
+					p.Set = f.SetValue;
+					info.Properties.Add(p);
+				}
+		}
 
 		public static Object Load(string path) => Load(path, typeof(Object));
 		public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
@@ -60,8 +74,8 @@ namespace UnityEngine
 			using var doc = JsonDocument.Parse(json);
 			foreach (var p in doc.RootElement.EnumerateObject())
 			{
-				var f = type.GetField(p.Name, BindingFlags.Public | BindingFlags.Instance);
-				if (f != null) f.SetValue(asset, p.Value.Deserialize(f.FieldType, s_json));
+				var f = type.GetField(p.Name, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
+				if (f != null && (f.IsPublic || f.IsDefined(typeof(SerializeField)))) f.SetValue(asset, p.Value.Deserialize(f.FieldType, s_json));
 			}
 			return asset;
 		}
