@@ -72,6 +72,7 @@ public static class Program
 		global.AddComponent<CheatManager>();
 
 		GameObject loadingObj = Child(global, "UILoading");
+		loadingObj.AddComponent<UIPanel>();
 		UILoading loading = loadingObj.AddComponent<UILoading>();
 		loading.m_tween = new[] { loadingObj.AddComponent<TweenAlpha>() };
 		loading.m_textures.Add("Achievement");

@@ -1,0 +1,194 @@
+using System.Text.Json;
+using KiiCorp.Cloud.Storage;
+using UnityEngine;
+using Xunit;
+
+public class BuyTests : GameTest
+{
+	readonly List<JsonOrg.JsonObject> m_sent = new List<JsonOrg.JsonObject>();
+	readonly List<DataItem> m_bought = new List<DataItem>();
+	UIBuyItem m_buy;
+	UIBuyConnect m_connect;
+	GameObject m_addBtn, m_connectBtn;
+
+	static GameObject Child(GameObject parent, string name)
+	{
+		var child = new GameObject(name);
+		child.transform.parent = parent.transform;
+		return child;
+	}
+
+	static T Child<T>(GameObject parent, string name) where T : Component => Child(parent, name).AddComponent<T>();
+
+	static GameObject Button(GameObject parent, string name, EventDelegate.Callback onClick)
+	{
+		var button = Child<UIButton>(parent, name);
+		EventDelegate.Set(button.onClick, onClick);
+		return button.gameObject;
+	}
+
+	static GameObject Inactive(string name)
+	{
+		var obj = new GameObject(name);
+		obj.SetActive(false);
+		return obj;
+	}
+
+	/// <summary>The game started, with the buy dialog, the connect popup and the store as a scene holds them.</summary>
+	void StartWithBuyWindows()
+	{
+		SyncTests.StartGame();
+		var root = Inactive("UIBuyItem");
+		m_buy = root.AddComponent<UIBuyItem>();
+		var panel = Child(root, "Panel");
+		m_buy.m_tween = panel.AddComponent<ShowSimpleUIEffect>();
+		m_buy.m_name = Child<UILabel>(panel, "Name");
+		m_buy.m_des = Child<UILabel>(panel, "Des");
+		m_buy.m_num = Child<UILabel>(panel, "Num");
+		m_buy.m_price = Child<UILabel>(panel, "Price");
+		m_buy.m_coinNum = Child<UILabel>(panel, "Coins");
+		m_buy.m_icon = Child<UISprite>(panel, "Icon");
+		m_buy.m_playlist = new ShowSimpleUIEffect[0];
+		m_addBtn = Button(panel, "AddBtn", m_buy.onClickAdd);
+		m_buy.m_buyBtn = Button(panel, "BuyBtn", m_buy.onClickBuy);
+		m_buy.m_loadingBtn = Child(panel, "LoadingBtn");
+		root.SetActive(true);
+
+		root = Inactive("UIBuyConnect");
+		m_connect = root.AddComponent<UIBuyConnect>();
+		m_connect.m_anchor = Child(root, "Anchor");
+		m_connect.m_tween = m_connect.m_anchor.AddComponent<ShowSimpleUIEffect>();
+		m_connect.m_text = Child<UILabel>(m_connect.m_anchor, "Text");
+		m_connect.m_icon = Child<UISprite>(m_connect.m_anchor, "Icon");
+		m_connect.m_slash = Child(m_connect.m_anchor, "Slash");
+		m_connect.m_loading = Child(m_connect.m_anchor, "Loading");
+		m_connect.m_finish = Child(m_connect.m_anchor, "Finish");
+		m_connectBtn = Button(m_connect.m_finish, "OkBtn", m_connect.onClick);
+		root.SetActive(true);
+
+		root = Inactive("UIStorePanel");
+		var store = root.AddComponent<UIStorePanel>();
+		store.m_anchor = Child(root, "Anchor");
+		store.m_tween = store.m_anchor.AddComponent<ShowSimpleUIEffect>();
+		store.m_collider = root.AddComponent<BoxCollider>();
+		store.m_grid = Child<UIGrid>(store.m_anchor, "Grid");
+		Child(store.m_anchor, "okBtn");
+		var cell = Child<UIStoreCell>(root, "Cell");
+		cell.m_icon = Child<UISprite>(cell.gameObject, "Icon");
+		cell.m_discountBg = Child<UISprite>(cell.gameObject, "DiscountBg");
+		cell.m_name = Child<UILabel>(cell.gameObject, "Name");
+		cell.m_des = Child<UILabel>(cell.gameObject, "Des");
+		cell.m_price = Child<UILabel>(cell.gameObject, "Price");
+		cell.m_discount = Child<UILabel>(cell.gameObject, "Discount");
+		cell.m_doubleLabel = Child<UILabel>(cell.gameObject, "Double");
+		cell.m_maxHeart = Child(cell.gameObject, "MaxHeart");
+		cell.m_firstCharge = Child(cell.gameObject, "FirstCharge");
+		store.m_prefab = cell.gameObject;
+		root.SetActive(true);
+		Run(0.5f);
+	}
+
+	void PlayServer(Func<JsonOrg.JsonObject, string> buyItem)
+	{
+		Kii.SetHandler("sync_user_new", SyncTests.Server(m_sent));
+		Kii.SetHandler("buy_item", request => { m_sent.Add(request); return buyItem(request); });
+	}
+
+	void Buy(string id, int count)
+	{
+		m_buy.show(DataManager.Instance.getItemById(id), item => { if (item != null) m_bought.Add(item); });
+		for (int i = 1; i < count; i++)
+			UICamera.Click(m_addBtn);
+		UICamera.Click(m_buy.m_buyBtn);
+		Run(2);
+	}
+
+	static string BuyItemAnswer(int gold, int item, int num) =>
+		JsonSerializer.Serialize(new { firstPlus5 = 0, gold, item, num });
+
+	[Fact]
+	public void BuyingThreeSendsBuyItemAndAppliesTheServersGoldAndCount()
+	{
+		StartWithBuyWindows();
+		PlayServer(request => BuyItemAnswer(717, 1, 5));
+		Buy("ItemPreGame_AddStep", 3);
+
+		Assert.Equal("3", m_buy.m_num.text);
+		Assert.Equal("60", m_buy.m_price.text);
+		var buy = m_sent.Last();
+		Assert.Equal("ItemPreGame_AddStep", buy.GetString("id"));
+		Assert.Equal("3", buy.GetString("num"));
+		Assert.Equal("2", buy.GetString("own"));
+		Assert.Equal(717, DataManager.Instance.Gold);
+		Assert.Equal(5, DataManager.Instance.getItemNumber("ItemPreGame_AddStep"));
+		Assert.Equal("ItemPreGame_AddStep", Assert.Single(m_bought).m_id);
+		Assert.False(m_buy.m_isShow);
+		Assert.False(m_connect.m_anchor.activeSelf);
+	}
+
+	[Fact]
+	public void TooLittleGoldOpensTheStoreWithoutAServerCall()
+	{
+		StartWithBuyWindows();
+		PlayServer(request => BuyItemAnswer(0, 0, 1));
+		SaveDataInJson.Instance.saveAntiCheat("gold", new AntiCheat(0) { RealValue = 10 });
+		Buy("ItemPreGame_AddEatColor", 1);
+
+		Assert.Equal(Color.red, m_buy.m_price.color);
+		Assert.True(UIStorePanel.Instance.IsShow);
+		Assert.True(UIStorePanel.Instance.m_anchor.activeSelf);
+		Assert.False(m_buy.m_isShow);
+		Assert.NotNull(GlobalVars.OnCancelFunc);
+		Assert.Empty(m_sent);
+		Assert.Empty(m_bought);
+		Assert.Equal(10, DataManager.Instance.Gold);
+	}
+
+	[Fact]
+	public void AfterASuccessfulBuyAnOfflineTryShowsNoNetworkAndTheTapReportsFailure()
+	{
+		StartWithBuyWindows();
+		PlayServer(request => BuyItemAnswer(747, 1, 3));
+		Buy("ItemPreGame_AddStep", 1);
+		Assert.Single(m_bought);
+		int calls = m_sent.Count;
+
+		Application.internetReachability = NetworkReachability.NotReachable;
+		Buy("ItemPreGame_AddStep", 1);
+		Assert.Equal(Localization.Get("Failure_Lnternet"), m_connect.m_text.text);
+		Assert.Equal("Failure_connect", m_connect.m_icon.spriteName);
+		Assert.True(m_connect.m_slash.activeSelf);
+		Assert.Equal(calls, m_sent.Count);
+
+		UICamera.Click(m_connectBtn);
+		Run(0.5f);
+		Assert.Single(m_bought);
+		Assert.True(m_buy.m_isShow);
+		Assert.False(m_connect.m_anchor.activeSelf);
+		Assert.Equal(747, DataManager.Instance.Gold);
+	}
+
+	[Fact]
+	public void BuyingAHeartRefillSendsBuyHeartAndAppliesHeartsAndGold()
+	{
+		StartWithBuyWindows();
+		Kii.SetHandler("sync_user_new", SyncTests.Server(m_sent));
+		Kii.SetHandler("buy_heart", request =>
+		{
+			m_sent.Add(request);
+			return JsonSerializer.Serialize(new { maxHeart = 1, time = LoginManager.dateToTimeStamp(DateTime.UtcNow), gold = 677, heart = 6 });
+		});
+		var window = UIWindowManager.Singleton.CreateWindow<UINoMoreHearts>(true, false);
+		UINoMoreHearts.m_isDiscount = true;
+		UICamera.Click(window.mUIObject.transform.Find("BuyBtn").gameObject);
+		Run(2);
+
+		Assert.Equal("true", m_sent.Last().GetString("isDiscount"));
+		Assert.Equal(6, GlobalVars.HeartCount);
+		Assert.Equal(6, GlobalVars.MaxHeartCount);
+		Assert.Equal(677, DataManager.Instance.Gold);
+		Assert.False(UINoMoreHearts.m_isDiscount);
+		Assert.False(window.Visible);
+		Assert.False(m_connect.m_anchor.activeSelf);
+	}
+}
