@@ -96,10 +96,17 @@ namespace UnityEngine
 				{
 					var t = FindType(comp);
 					if (t == null) Debug.LogError("Unknown component type " + comp + " in view " + root.name);
-					else if (t != typeof(Transform)) go.AddComponent(t);
+					else if (t != typeof(Transform)) EmptyArrays(go.AddComponent(t));
 				}
 			}
 			return root;
+		}
+
+		// As Unity's serialization does for a prefab, a view's public array fields are empty, not null.
+		static void EmptyArrays(Component c)
+		{
+			foreach (var f in c.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
+				if (f.FieldType.IsArray && f.GetValue(c) == null) f.SetValue(c, Array.CreateInstance(f.FieldType.GetElementType(), 0));
 		}
 
 		static GameObject Node(string path, Dictionary<string, GameObject> nodes)
