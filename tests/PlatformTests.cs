@@ -1,0 +1,356 @@
+using System.Net;
+using System.Runtime.CompilerServices;
+using System.Text;
+using System.Text.Json;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Store, notifications, push tags, the LJ channel and pay servers, the cheat panel and in-game pieces (jobs 7, 20-25).
+/// </summary>
+public class PlatformTests : GameTest
+{
+	static HttpListener s_server;
+	static Func<string, string, string> s_answer;
+	static readonly List<string> s_requests = new List<string>();
+
+	// LJSDK reads LJSDK_SERVER once into a static readonly field, so it is set before any game type is touched.
+	[ModuleInitializer]
+	internal static void PointLJServerHere()
+	{
+		if (Environment.GetEnvironmentVariable("LJSDK_SERVER") != null)
+			return;
+		var probe = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
+		probe.Start();
+		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+		probe.Stop();
+		Environment.SetEnvironmentVariable("LJSDK_SERVER", "http://127.0.0.1:" + port + "/LJ/");
+		Environment.SetEnvironmentVariable("PAY_SERVER", Root + "pay");
+		Environment.SetEnvironmentVariable("PAY_RESTORE_SERVER", Root + "restore");
+	}
+
+	static string Root => new Uri(Environment.GetEnvironmentVariable("LJSDK_SERVER")).GetLeftPart(UriPartial.Authority) + "/";
+
+	/// <summary>Plays the server on this machine: answer(path and query, form body) gives the reply text.</summary>
+	static void Serve(Func<string, string, string> answer)
+	{
+		s_answer = answer;
+		lock (s_requests) s_requests.Clear();
+		if (s_server != null)
+			return;
+		s_server = new HttpListener();
+		s_server.Prefixes.Add(Root);
+		s_server.Start();
+		Task.Run(async () =>
+		{
+			while (true)
+			{
+				HttpListenerContext context = await s_server.GetContextAsync();
+				string url = context.Request.Url.PathAndQuery;
+				string body = WebUtility.UrlDecode(new StreamReader(context.Request.InputStream).ReadToEnd());
+				lock (s_requests) s_requests.Add(url);
+				string text;
+				try { text = s_answer(url, body); }
+				catch (Exception e) { text = ""; context.Response.StatusCode = 500; Console.WriteLine(e); }
+				byte[] reply = Encoding.UTF8.GetBytes(text);
+				context.Response.OutputStream.Write(reply);
+				context.Response.Close();
+			}
+		});
+	}
+
+	static string[] Requests()
+	{
+		lock (s_requests) return s_requests.ToArray();
+	}
+
+	static void RunUntil(Func<bool> done)
+	{
+		for (int i = 0; i < 200 && !done(); i++)
+		{
+			Engine.Frame(0.1f);
+			Thread.Sleep(10);
+		}
+		Assert.True(done());
+	}
+
+	static void StartGame()
+	{
+		Program.BuildGlobalObject();
+		Run(1);
+	}
+
+	static T Add<T>(Component parent, string name) where T : Component
+	{
+		GameObject obj = new GameObject(name);
+		obj.transform.parent = parent.transform;
+		return obj.AddComponent<T>();
+	}
+
+	static UIStoreCell StoreCell(string itemId)
+	{
+		UIStoreCell cell = new GameObject("Cell").AddComponent<UIStoreCell>();
+		cell.m_icon = Add<UISprite>(cell, "Icon");
+		cell.m_name = Add<UILabel>(cell, "Name");
+		cell.m_des = Add<UILabel>(cell, "Des");
+		cell.m_price = Add<UILabel>(cell, "Price");
+		cell.m_discount = Add<UILabel>(cell, "Discount");
+		cell.m_discountBg = Add<UISprite>(cell, "DiscountBg");
+		cell.m_doubleLabel = Add<UILabel>(cell, "Double");
+		cell.m_maxHeart = Add<UISprite>(cell, "MaxHeart").gameObject;
+		cell.m_firstCharge = Add<UISprite>(cell, "FirstCharge").gameObject;
+		cell.setup(DataManager.Instance.getItemById(itemId));
+		return cell;
+	}
+
+	static UIWindow Buying => UIWindowManager.Singleton.GetUIWindow("UIBuying");
+
+	[Fact]
+	public void StorePurchaseEndsUnpaidAndAPaidIdIsCreditedOnceThroughAddMoney()
+	{
+		StartGame();
+		SaveDataInJson save = SaveDataInJson.Instance;
+		int gold = DataManager.Instance.Gold;
+		StoreCell("Coins_1").onClick();
+		Assert.Equal("coins_60", GlobalVars.PurchasingItemName);
+		Run(0.5f);
+		Assert.True(GlobalVars.PurchaseCancel);
+		Assert.False(GlobalVars.PurchaseSuc);
+		Assert.False(Buying.Visible);
+		Assert.Equal(gold, DataManager.Instance.Gold);
+
+		PluginManager.Instance.onPurchaseFinish("coins_60");
+		Assert.Equal(gold + 120, DataManager.Instance.Gold);
+		Assert.True(GlobalVars.PurchaseSuc);
+		Assert.Equal(99, save.GetInt("PurchaseInTotal"));
+
+		// During a sync the bought id is only kept; restoreIap credits it afterwards, once.
+		LoginManager.Instance.IsInSyncUser = true;
+		PluginManager.Instance.onPurchaseFinish("coins_330");
+		LoginManager.Instance.IsInSyncUser = false;
+		Assert.Equal(gold + 120, DataManager.Instance.Gold);
+		Assert.Equal(99 + 499, save.GetInt("PurchaseInTotal"));
+		save.restoreIap();
+		save.restoreIap();
+		Assert.Equal(gold + 120 + 330, DataManager.Instance.Gold);
+	}
+
+	[Fact]
+	public void QuitSchedulesHeartsFullAndRetentionRemindersOnlyWhenEnabled()
+	{
+		StartGame();
+		GlobalVars.MaxHeartCount = 5;
+		GlobalVars.HeartCount = 3;
+		GlobalVars.GetHeartTime = DateTime.UtcNow.AddSeconds(-600);
+		Engine.SendApplicationQuit();
+		var alarm = Assert.Single(AndroidJavaObject.Calls, c => c.method == "setAlarm").args;
+		Assert.Equal(new object[] { "3000-259200-604800-1209600", "0-1-2-3" }, alarm.Take(2));
+		Assert.Equal(4, ((string)alarm[3]).Split('-').Length);
+
+		Notify.mInstance.mIsEnable = false;
+		Assert.Equal("cancelAlarm", AndroidJavaObject.Calls.Last().method);
+		Assert.Equal(0, PlayerPrefs.GetInt("NotifyEnable"));
+		AndroidJavaObject.Calls.Clear();
+		Notify.mInstance.Init();
+		Engine.SendApplicationQuit();
+		Assert.DoesNotContain(AndroidJavaObject.Calls, c => c.method == "setAlarm");
+	}
+
+	[Fact]
+	public void PushTagsSayPaidAndChurnedFromTheSave()
+	{
+		Program.BuildGlobalObject();
+		SaveDataInJson.Instance.SetInt("PurchaseInTotal", 99);
+		SaveDataInJson.Instance.SetString("lastPlayTime", DateTime.Now.AddHours(-11).ToString());
+		Engine.Frame(0.1f);
+		Assert.Equal("yes", GameThrive.Tags["paid"]);
+		Assert.Equal("yes", GameThrive.Tags["churned"]);
+
+		// A later start: the start stamped lastPlayTime, and no purchase is kept any more.
+		SaveDataInJson.Instance.DeleteKey("PurchaseInTotal", "ArkEncodingData");
+		GameObject again = new GameObject("Plugin");
+		again.SetActive(false);
+		again.AddComponent<PluginManager>().m_adjust = again.AddComponent<Adjust>();
+		again.SetActive(true);
+		Engine.Frame(0.1f);
+		Assert.Equal("no", GameThrive.Tags["paid"]);
+		Assert.Equal("no", GameThrive.Tags["churned"]);
+	}
+
+	[Fact]
+	public void LJOrderCheckFailsOnNoResultOrRetriedItemAndRefusesAPaidAnswerWithAWrongSign()
+	{
+		StartGame();
+		GameObject global = GameObject.Find("GlobalObject");
+		LJSDK.Instance.enabled = true;
+		global.SendMessage("onLoginSuccess", "{\"username\":\"u\",\"uid\":\"1\",\"channelid\":\"c\",\"productcode\":\"p\",\"token\":\"t\",\"channeluid\":\"cu\",\"customparams\":\"\",\"channellabel\":\"l\"}");
+		int gold = DataManager.Instance.Gold;
+		StoreCell("Coins_1").onClick();
+		object[] pay = Assert.Single(AndroidJavaObject.Calls, c => c.method == "pay").args;
+		Assert.Equal(6, pay[0]);
+		Assert.Equal(Root + "LJ/paycallback", pay[4]);
+		string order = ((string)pay[3]).Split(',')[0];
+		Assert.True(Buying.Visible);
+
+		foreach (string answer in new[] { "no result", "has retried item", "has payed,coins_60,0123456789abcdef0123456789abcdef" })
+		{
+			GlobalVars.PurchaseFailed = GlobalVars.PurchaseCancel = false;
+			Serve((url, body) => answer);
+			global.SendMessage("onPaySuccess", "");
+			RunUntil(() => GlobalVars.PurchaseFailed);
+			Assert.True(GlobalVars.PurchaseCancel);
+			Assert.Equal(new[] { "/LJ/checkorder?order=" + order }, Requests());
+		}
+		Assert.Equal(gold, DataManager.Instance.Gold);
+		Assert.False(SaveDataInJson.Instance.m_ht.ContainsKey("buyed"));
+	}
+
+	[Fact]
+	public void LJRestoreWithNoOpenOrderHidesTheBuyingWindow()
+	{
+		StartGame();
+		Serve((url, body) => "no result");
+		LJSDK.Instance.RestoreOrder();
+		Assert.False(Buying.Visible);
+
+		LJSDK.Instance.enabled = true;
+		LJSDK.Instance.RestoreOrder();
+		Assert.True(Buying.Visible);
+		RunUntil(() => !Buying.Visible);
+		Assert.Equal(new[] { "/LJ/getorder?id=" + SystemInfo.deviceUniqueIdentifier }, Requests());
+	}
+
+	[Fact]
+	public void PayServerCheckAtTheSettingCreditsOnlyAVerifiedAnswerWithTheSentToken()
+	{
+		StartGame();
+		Environment.SetEnvironmentVariable("PAY_SERVER", Root + "pay");
+		Environment.SetEnvironmentVariable("PAY_RESTORE_SERVER", Root + "restore");
+		string token = null;
+		var sent = new List<JsonElement>();
+		Serve((url, body) =>
+		{
+			JsonElement data = JsonDocument.Parse(body.Substring("data=".Length)).RootElement;
+			lock (sent) sent.Add(data);
+			if (!data.TryGetProperty("Token", out JsonElement sentToken))
+				return "{}";
+			return "{\"Token\":\"" + (token ?? sentToken.GetString()) + "\",\"VerifyStatus\":true}";
+		});
+		var item = new PurchasableItem { Id = "coins_60", localizedPriceString = "$0.99" };
+		GlobalVars.PurchasingItemName = "coins_60";
+		int gold = DataManager.Instance.Gold;
+		DataManager.Instance.checkPurchase(item, "receipt-1");
+		RunUntil(() => Requests().Length == 2);
+		Assert.Equal(new[] { "/pay", "/pay" }, Requests());
+		Assert.Equal("check", sent[0].GetProperty("opid").GetString());
+		Assert.Equal("coins_60", sent[0].GetProperty("ProductID").GetString());
+		Assert.Equal("confirm", sent[1].GetProperty("opid").GetString());
+		Assert.Equal("receipt-1", sent[1].GetProperty("Receipt").GetString());
+		Assert.Equal(gold + 120, DataManager.Instance.Gold);
+
+		token = "1";
+		Buying.ShowWindow();
+		DataManager.Instance.checkPurchase(item, "receipt-2");
+		RunUntil(() => !Buying.Visible);
+		Run(0.5f);
+		Assert.Equal(3, Requests().Length);
+		Assert.Equal(gold + 120, DataManager.Instance.Gold);
+
+		DataManager.Instance.restoreFromServer();
+		RunUntil(() => Requests().Length == 4);
+		Assert.Equal("/restore", Requests()[3]);
+		Assert.Equal("restore", sent[3].GetProperty("opid").GetString());
+		Assert.Equal(GlobalVars.GetDeviceID(), sent[3].GetProperty("DeviceID").GetString());
+	}
+
+	[Theory]
+	[InlineData(true)]
+	[InlineData(false)]
+	public void CheatButtonsChangeMoneyHeartsAndStageInADebugBuildOnly(bool debugBuild)
+	{
+		Debug.isDebugBuild = debugBuild;
+		StartGame();
+		int gold = DataManager.Instance.Gold;
+		GlobalVars.HeartCount = 2;
+		GlobalVars.AvailabeStageCount = GlobalVars.HeadStagePos = 12;
+		Engine.SetMouse(new Vector3(10, Screen.height - 10, 0), true);
+		Run(1.2f);
+		Engine.SetMouse(Vector3.zero, false);
+		foreach (string button in new[] { "add\nmoney", "add one\nheart", "set \nstage" })
+		{
+			Engine.ClickGUI(button);
+			Engine.Frame(0.1f);
+		}
+		Assert.Equal(debugBuild ? gold + 10000 : gold, DataManager.Instance.Gold);
+		Assert.Equal(debugBuild ? 3 : 2, GlobalVars.HeartCount);
+		Assert.Equal(debugBuild ? 0 : 12, GlobalVars.HeadStagePos);
+		Assert.Equal(12, GlobalVars.AvailabeStageCount);
+	}
+
+	[Fact]
+	public void BuffIconsAddStepsAndTimeWhenTheyLand()
+	{
+		StartGame();
+		GlobalVars.CurStageData = new StageData { StepLimit = 20, TimeLimit = 60 };
+		GameLogic logic = new GameObject("GameLogic").AddComponent<GameLogic>();
+		logic.PlayingStageData = new StageData { StepLimit = 15, TimeLimit = 40 };
+		UIGameBottom bottom = UIWindowManager.Singleton.CreateWindow<UIGameBottom>(true, false);
+		UIBuff buff = bottom.m_uiBuff;
+		buff.flyToTarget(0, PurchasedItem.ItemPreGame_AddStep);
+		buff.flyToTarget(1, PurchasedItem.ItemPreGame_PlusTime);
+		foreach (ShowBuffFlag flag in Enum.GetValues<ShowBuffFlag>())
+			buff.setCanShowBuff(flag);
+		Engine.Frame(0.1f);
+		Assert.True(logic.PauseTime && logic.m_blockMove);
+		Run(4);
+		Assert.Equal(27, GlobalVars.CurStageData.StepLimit);
+		Assert.Equal(22, logic.PlayingStageData.StepLimit);
+		Assert.Equal(80, GlobalVars.CurStageData.TimeLimit);
+		Assert.Equal(60, logic.PlayingStageData.TimeLimit);
+		Assert.Equal("22", bottom.mUIObject.transform.Find("Step").GetComponent<UILabel>().text);
+		Assert.False(logic.PauseTime || logic.m_blockMove);
+	}
+
+	[Fact]
+	public void PaceValueIsGoalLeftMinusMovesLeftPlusOneHeldForHalfASecond()
+	{
+		var pace = new ISlotView();
+		Assert.Equal(1f, pace.GetValue());
+		Run(0.6f);
+		GlobalVars.CurStageData = new StageData { Target = GameTarget.GetScore, StarScore = new[] { 1000, 2000, 3000 }, StepLimit = 20 };
+		GameLogic logic = new GameObject("GameLogic").AddComponent<GameLogic>();
+		logic.PlayingStageData = new StageData { StepLimit = 10 };
+		logic.m_progress = 200;
+		Assert.Equal(1.3f, pace.GetValue(), 4);
+		logic.m_progress = 800;
+		Assert.Equal(1.3f, pace.GetValue(), 4);
+		Run(0.6f);
+		Assert.Equal(0.7f, pace.GetValue(), 4);
+		Assert.Equal(0.5f, pace.GetUsedProgress(), 4);
+		logic.PlayingStageData.StepLimit = 0;
+		Run(0.6f);
+		Assert.Equal(1.19f, pace.GetValue(), 4);
+	}
+
+	[Fact]
+	public void TweenCurveReachesItsEndAndFiresFinishOnce()
+	{
+		TweenCurve tween = new GameObject("Fly").AddComponent<TweenCurve>();
+		tween.m_from = new Vector3(0, 10, 5);
+		tween.m_to = new Vector3(100, 50, 0);
+		tween.m_curveYMax = 1f;
+		tween.m_track = new AnimationCurve();
+		tween.duration = 1f;
+		int finished = 0;
+		EventDelegate.Add(tween.onFinished, () => finished++);
+		tween.ResetToBeginning();
+		tween.Play(true);
+		Run(0.5f);
+		Assert.InRange(tween.transform.localPosition.x, 30f, 70f);
+		Assert.Equal(0, finished);
+		Run(1f);
+		Assert.Equal(new Vector3(100, 10, 5), tween.transform.localPosition);
+		Assert.Equal(1, finished);
+		Assert.False(tween.enabled);
+	}
+}
