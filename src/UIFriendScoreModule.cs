@@ -26,7 +26,7 @@ public class UIFriendScoreModule : MonoBehaviour
 	/// </summary>
 	public void SetData(int rank, int stage)
 	{
-		SetTexts(rank, LoginManager.Instance.UserName, GlobalVars.StageScoreArray[stage - 1]);
+		SetTexts(rank, LoginManager.Instance.DisplayName, GlobalVars.StageScoreArray[stage - 1]);
 		LoginManager.Instance.GetMySelfHeadPhoto(OnIcon);
 	}
 

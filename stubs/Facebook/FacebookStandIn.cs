@@ -26,8 +26,8 @@ public static class FacebookStandIn
 	static List<Request> s_requests = new List<Request>();
 	static int s_requestCount;
 
-	public static readonly List<SentRequest> Sent = new List<SentRequest>();
-	public static readonly List<string> Shared = new List<string>();
+	public static List<SentRequest> Sent = new List<SentRequest>();
+	public static List<string> Shared = new List<string>();
 
 	public static void SignIn(string id, string name, params (string id, string name)[] friends)
 	{
