@@ -17,10 +17,10 @@ public abstract class GameTest
 		Environment.SetEnvironmentVariable("GAME_DATA_DIR", Directory.CreateTempSubdirectory("game").FullName);
 		if (s_statics == null)
 			s_statics = Snapshot();
+		Engine.Reset();
 		foreach (var (field, value) in s_statics)
 			field.SetValue(null, Copy(value));
 		KiiCorp.Cloud.Storage.Kii.ClearHandlers();
-		Engine.Reset();
 	}
 
 	static List<(FieldInfo, object)> Snapshot()

@@ -26,6 +26,12 @@ public abstract class UITweener : MonoBehaviour
 
 	protected abstract void OnUpdate(float factor, bool isFinished);
 
+	// Idle until Play, as a prefab's unchecked tween: code reads enabled as "playing" (UIMapHeart).
+	void Awake()
+	{
+		enabled = mPlayed;
+	}
+
 	// Runs only after Play: a view cannot mark a tween disabled, so one loaded from a view waits.
 	void Update()
 	{
