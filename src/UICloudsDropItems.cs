@@ -3,14 +3,12 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// The daily gold cloud: once a day the map's cloud coin shows; tapping it collects its gold and
-/// counts toward the cloud achievement. vecArray holds the cloud spots placed on the map.
+/// The daily gold cloud: once a day the map's cloud coin shows. vecArray holds the cloud spots
+/// placed on the map.
 /// </summary>
 public class UICloudsDropItems : MonoBehaviour
 {
 	public static List<Vector3> vecArray = new List<Vector3>();
-
-	public int m_gold = 10;
 
 	private static string Today
 	{
@@ -27,14 +25,5 @@ public class UICloudsDropItems : MonoBehaviour
 		{
 			heart.cloudCoin.SetActive(SaveDataInJson.Instance.GetString("EveryDayGoldCloud") != Today);
 		}
-	}
-
-	void OnClick()
-	{
-		SaveDataInJson.Instance.SetString("EveryDayGoldCloud", Today);
-		GlobalVars.CloudCollectNum++;
-		SaveDataInJson.Instance.SetInt("CollectGoldCloudNum", GlobalVars.CloudCollectNum);
-		DataManager.Instance.addGold(m_gold);
-		gameObject.SetActive(false);
 	}
 }

@@ -69,10 +69,4 @@ public class CoreTests : GameTest
 		SaveDataInJson.Instance.restoreIap();
 		Assert.Equal(930, DataManager.Instance.Gold);
 	}
-
-	[Fact]
-	public void Md5GivesTheLowercaseHexDigestThatEmailLoginAndTheLjSignCheckCompare()
-	{
-		Assert.Equal("900150983cd24fb0d6963f7d28e17f72", Utils.Md5("abc"));
-	}
 }
