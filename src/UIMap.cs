@@ -14,7 +14,6 @@ public class UIMap : UIWindow, MapImplement
 	private int m_curClickStageNumber;
 	private int m_curClickFriendList;
 	private UIWindow.WindowEffectFinished m_clickStageFunc;
-	private UIWindow.WindowEffectFinished m_clickFriendListFunc;
 
 	public override void OnCreate()
 	{
@@ -140,7 +139,6 @@ public class UIMap : UIWindow, MapImplement
 
 	void MapImplement.SetFriendListClickFunc(UIWindow.WindowEffectFinished clickFunc)
 	{
-		m_clickFriendListFunc = clickFunc;
 	}
 
 	void MapImplement.Update()
