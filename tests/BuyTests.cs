@@ -27,6 +27,22 @@ public class BuyTests : GameTest
 		return button.gameObject;
 	}
 
+	/// <summary>A store cell as the store's cell template holds it.</summary>
+	internal static UIStoreCell StoreCell(GameObject parent)
+	{
+		var cell = Child<UIStoreCell>(parent, "Cell");
+		cell.m_icon = Child<UISprite>(cell.gameObject, "Icon");
+		cell.m_discountBg = Child<UISprite>(cell.gameObject, "DiscountBg");
+		cell.m_name = Child<UILabel>(cell.gameObject, "Name");
+		cell.m_des = Child<UILabel>(cell.gameObject, "Des");
+		cell.m_price = Child<UILabel>(cell.gameObject, "Price");
+		cell.m_discount = Child<UILabel>(cell.gameObject, "Discount");
+		cell.m_doubleLabel = Child<UILabel>(cell.gameObject, "Double");
+		cell.m_maxHeart = Child(cell.gameObject, "MaxHeart");
+		cell.m_firstCharge = Child(cell.gameObject, "FirstCharge");
+		return cell;
+	}
+
 	static GameObject Inactive(string name)
 	{
 		var obj = new GameObject(name);
@@ -73,17 +89,7 @@ public class BuyTests : GameTest
 		store.m_collider = root.AddComponent<BoxCollider>();
 		store.m_grid = Child<UIGrid>(store.m_anchor, "Grid");
 		Child(store.m_anchor, "okBtn");
-		var cell = Child<UIStoreCell>(root, "Cell");
-		cell.m_icon = Child<UISprite>(cell.gameObject, "Icon");
-		cell.m_discountBg = Child<UISprite>(cell.gameObject, "DiscountBg");
-		cell.m_name = Child<UILabel>(cell.gameObject, "Name");
-		cell.m_des = Child<UILabel>(cell.gameObject, "Des");
-		cell.m_price = Child<UILabel>(cell.gameObject, "Price");
-		cell.m_discount = Child<UILabel>(cell.gameObject, "Discount");
-		cell.m_doubleLabel = Child<UILabel>(cell.gameObject, "Double");
-		cell.m_maxHeart = Child(cell.gameObject, "MaxHeart");
-		cell.m_firstCharge = Child(cell.gameObject, "FirstCharge");
-		store.m_prefab = cell.gameObject;
+		store.m_prefab = StoreCell(root).gameObject;
 		root.SetActive(true);
 		Run(0.5f);
 	}

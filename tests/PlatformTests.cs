@@ -80,25 +80,9 @@ public class PlatformTests : GameTest
 		Run(1);
 	}
 
-	static T Add<T>(Component parent, string name) where T : Component
-	{
-		GameObject obj = new GameObject(name);
-		obj.transform.parent = parent.transform;
-		return obj.AddComponent<T>();
-	}
-
 	static UIStoreCell StoreCell(string itemId)
 	{
-		UIStoreCell cell = new GameObject("Cell").AddComponent<UIStoreCell>();
-		cell.m_icon = Add<UISprite>(cell, "Icon");
-		cell.m_name = Add<UILabel>(cell, "Name");
-		cell.m_des = Add<UILabel>(cell, "Des");
-		cell.m_price = Add<UILabel>(cell, "Price");
-		cell.m_discount = Add<UILabel>(cell, "Discount");
-		cell.m_discountBg = Add<UISprite>(cell, "DiscountBg");
-		cell.m_doubleLabel = Add<UILabel>(cell, "Double");
-		cell.m_maxHeart = Add<UISprite>(cell, "MaxHeart").gameObject;
-		cell.m_firstCharge = Add<UISprite>(cell, "FirstCharge").gameObject;
+		UIStoreCell cell = BuyTests.StoreCell(new GameObject("Store"));
 		cell.setup(DataManager.Instance.getItemById(itemId));
 		return cell;
 	}
