@@ -1,6 +1,7 @@
 // The start: does the engine's part (what the first scene and the login scene hold), runs frames
 // and reads typed commands: tap <path>, type <path> <text>, key <KeyCode>, wait <seconds>, quit.
 using System;
+using System.Reflection;
 using System.Text;
 using KiiCorp.Cloud.Unity;
 using UnityEngine;
@@ -94,6 +95,19 @@ public static class Program
 		tip.m_loadIcon = Child(tip.m_loadAnchor, "Icon");
 		tip.m_loadResult = Child(tip.m_loadAnchor, "Result").AddComponent<UISprite>();
 
+		// Notices that the account sync and the map reach in any scene.
+		GameObject bind = Child(global, "UIFacebookBind");
+		UIFacebookBind bindPanel = bind.AddComponent<UIFacebookBind>();
+		bindPanel.m_anchor = Child(bind, "Anchor");
+		bindPanel.m_tween = bindPanel.m_anchor.AddComponent<ShowSimpleUIEffect>();
+		Button(bindPanel.m_anchor, "PolicyBtn", bindPanel.onPolicy);
+		Button(bindPanel.m_anchor, "OKBtn", bindPanel.onClick);
+		GameObject invite = Child(global, "UIInvitePopup");
+		UIInvitePopup invitePopup = invite.AddComponent<UIInvitePopup>();
+		invitePopup.m_tween = Child(invite, "Anchor").AddComponent<ShowSimpleUIEffect>();
+		Button(invitePopup.m_tween.gameObject, "OKBtn", invitePopup.onOk);
+		Button(invitePopup.m_tween.gameObject, "CloseBtn", invitePopup.onClose);
+
 		Child(global, "LoadingPanel");
 		CapsAppLaugher app = global.AddComponent<CapsAppLaugher>();
 		app.m_kiiInit = kii;
@@ -103,6 +117,8 @@ public static class Program
 
 	public static void OnSceneLoaded(string scene)
 	{
+		if (scene == "game")
+			BuildGameScene();
 		if (scene != "login")
 			return;
 		GameObject facebook = new GameObject("FacebookPanel");
@@ -113,7 +129,53 @@ public static class Program
 		EventDelegate.Set(Child(panel.m_anchor, "LoginBtn").AddComponent<UIButton>().onClick, panel.onClickFacebook);
 		EventDelegate.Set(Child(panel.m_anchor, "CloseBtn").AddComponent<UIButton>().onClick, panel.onClick);
 		facebook.SetActive(true);
+
+		GameObject checkTime = new GameObject("UICheckTime");
+		checkTime.SetActive(false);
+		UICheckTime check = checkTime.AddComponent<UICheckTime>();
+		check.m_anchor1 = Child(checkTime, "Anchor");
+		check.m_tween1 = check.m_anchor1.AddComponent<ShowSimpleUIEffect>();
+		Button(check.m_anchor1, "QuitBtn", check.onClickQuit);
+		Button(check.m_anchor1, "PlayBtn", check.onPlay);
+		Button(check.m_anchor1, "CloseBtn", check.onClickPage2);
+		checkTime.SetActive(true);
+
+		GameObject changeDevice = new GameObject("UIChangeDevice");
+		changeDevice.SetActive(false);
+		UIChangeDevice change = changeDevice.AddComponent<UIChangeDevice>();
+		change.m_tween = Child(changeDevice, "Anchor").AddComponent<ShowSimpleUIEffect>();
+		Button(change.m_tween.gameObject, "OKBtn", change.onOK);
+		Button(change.m_tween.gameObject, "CloseBtn", change.onClose);
+		changeDevice.SetActive(true);
+
 		new GameObject("LoginInit").AddComponent<LoginInit>();
+		// The window manager comes with the first frame, so the e-mail login is created on a frame.
+		Timer.AddDelayFunc(0f, delegate { UIWindowManager.Singleton.CreateWindow<UILoginWithEmail>(false, false); });
+	}
+
+	/// <summary>
+	/// The game scene: the board stand-in playing on a copy of the stage's data, the bars above and
+	/// below it, and the touch input. The board starts the stage as the real one would: it sends the
+	/// items taken along, starts and shows no tutorial, and UIBuff flies them in.
+	/// </summary>
+	static void BuildGameScene()
+	{
+		GameLogic logic = new GameObject("GameLogic").AddComponent<GameLogic>();
+		logic.PlayingStageData = (StageData)typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(GlobalVars.CurStageData, null);
+		GameObject camera = new GameObject("CameraUI");
+		new GameObject("GameRay").AddComponent<GameRay>().m_rayTestCamera = new[] { camera.AddComponent<Camera>() };
+		camera.AddComponent<UICamera>();
+		UIWindowManager.Singleton.CreateWindow<UIGameHead>(UIWindowManager.Anchor.Top, true, false);
+		UIBuff buff = UIWindowManager.Singleton.CreateWindow<UIGameBottom>(UIWindowManager.Anchor.Bottom, true, false).m_uiBuff;
+		for (int i = 0; i < UIStageInfo.m_takenItems.Count; i++)
+			buff.flyToTarget(i, UIStageInfo.m_takenItems[i]);
+		foreach (ShowBuffFlag flag in Enum.GetValues<ShowBuffFlag>())
+			buff.setCanShowBuff(flag);
+	}
+
+	static void Button(GameObject parent, string name, EventDelegate.Callback method)
+	{
+		EventDelegate.Set(Child(parent, name).AddComponent<UIButton>().onClick, method);
 	}
 
 	static GameObject Child(GameObject parent, string name)
@@ -146,12 +208,33 @@ public static class Program
 			if (!window.Visible)
 				continue;
 			screen.Append("[" + window.mUIObject.name + "]\n");
-			foreach (UILabel label in window.mUIObject.GetComponentsInChildren<UILabel>())
-				if (!string.IsNullOrEmpty(label.text))
-					screen.Append("  " + label.name + ": " + label.text + "\n");
-			foreach (UIButton button in window.mUIObject.GetComponentsInChildren<UIButton>())
-				screen.Append("  (" + button.name + ")\n");
+			AppendTexts(screen, window.mUIObject);
+		}
+		foreach (string path in s_panels)
+		{
+			GameObject panel = GameObject.Find(path);
+			if (panel == null)
+				continue;
+			screen.Append("[" + path + "]\n");
+			AppendTexts(screen, panel);
+			foreach (UISprite sprite in panel.GetComponentsInChildren<UISprite>())
+				screen.Append("  " + sprite.name + ": " + sprite.spriteName + "\n");
 		}
 		Console.Write(screen);
+	}
+
+	/// <summary>
+	/// The panels that are not windows, by the path of the part they show and hide.
+	/// </summary>
+	static readonly string[] s_panels = { "GlobalObject/UITip/Load", "GlobalObject/UIFacebookBind/Anchor",
+		"GlobalObject/UIInvitePopup/Anchor", "FacebookPanel/Anchor", "UICheckTime/Anchor", "UIChangeDevice/Anchor" };
+
+	static void AppendTexts(StringBuilder screen, GameObject obj)
+	{
+		foreach (UILabel label in obj.GetComponentsInChildren<UILabel>())
+			if (!string.IsNullOrEmpty(label.text))
+				screen.Append("  " + label.name + ": " + label.text + "\n");
+		foreach (UIButton button in obj.GetComponentsInChildren<UIButton>())
+			screen.Append("  (" + button.name + ")\n");
 	}
 }

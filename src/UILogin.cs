@@ -2,7 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// The login screen: play goes into the map; the Facebook button, shown while not logged in,
-/// opens the Facebook panel.
+/// opens the Facebook panel. Opened at the game's start it starts the account sync; a login that
+/// found the account on another device asks the player through UIChangeDevice.
 /// </summary>
 public class UILogin : UIWindow
 {
@@ -27,6 +28,11 @@ public class UILogin : UIWindow
 	{
 		base.OnShow();
 		RefreshLoginUI();
+		if (GlobalVars.CurAppFlow == TAppFlow.LoginStart)
+		{
+			LoginManager.Instance.autoLogin(string.Empty, onLogin);
+		}
+		checkChangeDevice();
 	}
 
 	public void OnPlayBtnClick()
@@ -37,6 +43,15 @@ public class UILogin : UIWindow
 	public void onLogin(bool success)
 	{
 		RefreshLoginUI();
+		checkChangeDevice();
+	}
+
+	private void checkChangeDevice()
+	{
+		if (LoginManager.Instance.IsChangeDevice)
+		{
+			UIChangeDevice.Instance.show();
+		}
 	}
 
 	public void showFacebookBtn()

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -14,6 +15,11 @@ public class UIStageInfo : UIWindow
 	private bool[] m_selected = new bool[3];
 	private StageToturialUI m_toturial;
 	private PurchasedItem m_toturialItem;
+
+	/// <summary>
+	/// The items taken along into the stage last started; the game scene flies them in.
+	/// </summary>
+	public static List<PurchasedItem> m_takenItems = new List<PurchasedItem>();
 
 	public override void OnCreate()
 	{
@@ -158,10 +164,12 @@ public class UIStageInfo : UIWindow
 	/// </summary>
 	private void OnPlayClicked()
 	{
+		m_takenItems.Clear();
 		for (int i = 0; i < m_items.Length; i++)
 		{
 			if (m_selected[i])
 			{
+				m_takenItems.Add(m_items[i]);
 				DataManager.Instance.subItemNumber(DataManager.Instance.getItemFromPurchase(m_items[i]).m_id, 1);
 			}
 		}
