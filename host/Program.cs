@@ -1,6 +1,9 @@
-// The start: does the engine's part (what the first scene and the login scene hold), runs frames
-// and reads typed commands: tap <path>, type <path> <text>, key <KeyCode>, wait <seconds>, quit.
+// The start: does the engine's part (what the first scene and the login and main scenes hold), runs
+// frames and reads typed commands: tap <path>, type <path> <text>, key <KeyCode>, show <Window>,
+// wait <seconds>, quit.
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Text;
 using KiiCorp.Cloud.Unity;
 using UnityEngine;
@@ -25,14 +28,15 @@ public static class Program
 			{
 				switch (words[0])
 				{
-					case "tap": UICamera.Click(Find(words[1])); break;
+					case "tap": Tap(Find(words[1])); break;
 					case "type":
 						string[] args = words[1].Split(' ', 2);
 						Find(args[0]).GetComponent<UILabel>().text = args.Length > 1 ? args[1] : "";
 						break;
 					case "key": Engine.PressKey(Enum.Parse<KeyCode>(words[1])); break;
+					case "show": UIWindowManager.Singleton.GetUIWindow(words[1]).ShowWindow(); break;
 					case "wait": Engine.Run(float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture)); break;
-					default: Console.WriteLine("commands: tap <path>, type <path> <text>, key <KeyCode>, wait <seconds>, quit"); break;
+					default: Console.WriteLine("commands: tap <path>, type <path> <text>, key <KeyCode>, show <Window>, wait <seconds>, quit"); break;
 				}
 			}
 			catch (Exception e)
@@ -103,6 +107,8 @@ public static class Program
 
 	public static void OnSceneLoaded(string scene)
 	{
+		if (scene == "main")
+			MainScene.Build();
 		if (scene != "login")
 			return;
 		GameObject facebook = new GameObject("FacebookPanel");
@@ -114,6 +120,23 @@ public static class Program
 		EventDelegate.Set(Child(panel.m_anchor, "CloseBtn").AddComponent<UIButton>().onClick, panel.onClick);
 		facebook.SetActive(true);
 		new GameObject("LoginInit").AddComponent<LoginInit>();
+	}
+
+	/// <summary>
+	/// A tap: an NGUI click, or on an object with a Collider and no button (the 3D map), a press and
+	/// release over it, which the engine's rays then hit.
+	/// </summary>
+	public static void Tap(GameObject target)
+	{
+		if (target.GetComponent<Collider>() == null || target.GetComponent<UIButton>() != null)
+		{
+			UICamera.Click(target);
+			return;
+		}
+		Engine.Touch(target, true);
+		Engine.Frame(0.1f);
+		Engine.Touch(target, false);
+		Engine.Frame(0.1f);
 	}
 
 	static GameObject Child(GameObject parent, string name)
@@ -142,16 +165,27 @@ public static class Program
 	{
 		StringBuilder screen = new StringBuilder("--- scene " + Application.loadedLevelName + "\n");
 		foreach (UIWindow window in UIWindowManager.Singleton.Windows)
-		{
-			if (!window.Visible)
-				continue;
-			screen.Append("[" + window.mUIObject.name + "]\n");
-			foreach (UILabel label in window.mUIObject.GetComponentsInChildren<UILabel>())
-				if (!string.IsNullOrEmpty(label.text))
-					screen.Append("  " + label.name + ": " + label.text + "\n");
-			foreach (UIButton button in window.mUIObject.GetComponentsInChildren<UIButton>())
-				screen.Append("  (" + button.name + ")\n");
-		}
+			if (window.Visible)
+				PrintObject(screen, window.mUIObject);
+		// The panels that are scene objects show what of them is active.
+		foreach (GameObject root in Engine.Roots)
+			if (root.name != "UIRoot" && root.name != "UISceneRoot" && Labels(root).Any())
+				PrintObject(screen, root);
 		Console.Write(screen);
+	}
+
+	/// <summary>The labels with text that are shown: active, and in no panel faded out.</summary>
+	static IEnumerable<UILabel> Labels(GameObject root) =>
+		root.GetComponentsInChildren<UILabel>().Where(l => !string.IsNullOrEmpty(l.text) && !Faded(l.transform));
+
+	static bool Faded(Transform t) => t != null && (t.GetComponent<UIPanel>()?.alpha == 0f || Faded(t.parent));
+
+	static void PrintObject(StringBuilder screen, GameObject root)
+	{
+		screen.Append("[" + root.name + "]\n");
+		foreach (UILabel label in Labels(root))
+			screen.Append("  " + label.name + ": " + label.text + "\n");
+		foreach (UIButton button in root.GetComponentsInChildren<UIButton>())
+			screen.Append("  (" + button.name + ")\n");
 	}
 }

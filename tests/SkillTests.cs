@@ -10,15 +10,15 @@ public class SkillTests : GameTest
 
 	static void ConfirmBox()
 	{
-		UIMessageBox box = MainScene.Window<UIMessageBox>();
+		UIMessageBox box = MapScene.Window<UIMessageBox>();
 		Assert.True(box.Visible);
-		MainScene.Tap(box, "OKBtn");
+		MapScene.Tap(box, "OKBtn");
 	}
 
 	[Fact]
 	public void SkillBoardFollowsPlayerLevelAndUpgradesEquipsAndUnloads()
 	{
-		MainScene.Enter(() =>
+		MapScene.Enter(() =>
 		{
 			GlobalVars.AvailabeStageCount = GlobalVars.HeadStagePos = 36;
 			GlobalVars.m_Player.m_curLevel = 12;
@@ -26,6 +26,7 @@ public class SkillTests : GameTest
 		});
 		UISkill board = UISkill.Instance;
 		board.show();
+		Run(0.1f);
 		Assert.True(board.IsShow);
 		Assert.Equal("Lv.12", board.PlayerLevel.text);
 		Assert.Equal("15", board.moonScrapNum.text);
@@ -61,7 +62,7 @@ public class SkillTests : GameTest
 		Assert.Equal("Empty", board.Buf1_1.text);
 
 		mega.onStrengthenClicked();
-		Assert.False(MainScene.Window<UIMessageBox>().Visible);
+		Assert.False(MapScene.Window<UIMessageBox>().Visible);
 		Assert.True(UIBuyItem.Instance.m_isShow);
 		Assert.Equal("MoonScrap_100", UIBuyItem.Instance.m_icon.spriteName);
 		Assert.Equal(2, UIBuyItem.Instance.m_currentNum);
@@ -71,7 +72,7 @@ public class SkillTests : GameTest
 	[Fact]
 	public void ShortfallOffersAPackSizedToItAndSkillsStayLockedUpToStage35()
 	{
-		MainScene.Enter(() =>
+		MapScene.Enter(() =>
 		{
 			GlobalVars.AvailabeStageCount = GlobalVars.HeadStagePos = 36;
 			GlobalVars.m_Player.m_curLevel = 12;
@@ -98,19 +99,19 @@ public class SkillTests : GameTest
 		UIBuyItem.Instance.m_currentNum = 0;
 		GlobalVars.m_Player.m_MoonScrap.RealValue = 100;
 		mega.onStrengthenClicked();
-		Assert.False(MainScene.Window<UIMessageBox>().Visible);
+		Assert.False(MapScene.Window<UIMessageBox>().Visible);
 		Assert.Equal(0, UIBuyItem.Instance.m_currentNum);
 	}
 
 	[Fact]
 	public void SkillTutorialGivesMoonScrapThenUpgradesAndEquipsTheFirstSkill()
 	{
-		MainScene.Enter(() =>
+		MapScene.Enter(() =>
 		{
 			GlobalVars.AvailabeStageCount = GlobalVars.HeadStagePos = 36;
 			GlobalVars.m_Player.m_curLevel = 1;
 		});
-		SkillToturialUI start = MainScene.Window<UIMapHeart>().m_stUI;
+		SkillToturialUI start = MapScene.Window<UIMapHeart>().m_stUI;
 		start.onClick();
 		Assert.Equal(1, SaveDataInJson.Instance.GetInt("skill_toturial"));
 		Assert.True(UISkill.Instance.IsShow);
@@ -127,7 +128,7 @@ public class SkillTests : GameTest
 		Assert.Equal("Tap a skill to see what it does.", tutorial.m_bottomTip.text);
 
 		tutorial.onClickUpgrade();
-		Assert.True(MainScene.Window<UIMessageBox>().IsInTutorial);
+		Assert.True(MapScene.Window<UIMessageBox>().IsInTutorial);
 		ConfirmBox();
 		Run(1.2f);
 		Assert.Equal(1, SkillManager.GetSkill(SkillType.SK_MegaCombos).m_curLevel);

@@ -21,6 +21,9 @@ namespace UnityEngine
 		public static event Action<string> SceneLoaded;
 		public static bool QuitRequested { get; internal set; }
 
+		/// <summary>The active objects at the top of the scene, for the host's screen.</summary>
+		public static IEnumerable<GameObject> Roots => s_objects.Where(g => g.m_transform.m_parent == null && g.activeInHierarchy).ToArray();
+
 		public static void NextFrame(Action a) => s_next.Add(a);
 		public static void PressKey(KeyCode k) => Input.s_pressed.Add(k);
 		public static void ClickGUI(string buttonText) => GUI.s_clicked = buttonText;
@@ -29,6 +32,14 @@ namespace UnityEngine
 		{
 			Input.mousePosition = position;
 			Input.s_mouse = button0Down;
+			Physics.s_pointed = null;
+		}
+
+		/// <summary>Presses (down) or releases the pointer over an object; rays then hit its collider.</summary>
+		public static void Touch(GameObject target, bool down)
+		{
+			Input.s_mouse = down;
+			Physics.s_pointed = target.GetComponent<Collider>();
 		}
 
 		public static void Run(float seconds, float step = 0.1f)
@@ -83,6 +94,7 @@ namespace UnityEngine
 			s_frame = 0;
 			Time.Clear();
 			Input.Clear();
+			Physics.s_pointed = null;
 			PlayerPrefs.s_data = null;
 			Debug.isDebugBuild = false;
 			QuitRequested = false;

@@ -103,15 +103,25 @@ namespace UnityEngine
 
 	public struct RaycastHit
 	{
-		public Collider collider => null;
-		public Transform transform => null;
+		public Collider collider { get; internal set; }
+		public Transform transform => collider?.transform;
 	}
 
+	/// <summary>Nothing is rendered, so a ray hits the collider that the pointer was last pressed over (Engine.Touch).</summary>
 	public static class Physics
 	{
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo) { hitInfo = default; return false; }
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) { hitInfo = default; return false; }
-		public static RaycastHit[] RaycastAll(Ray ray) => new RaycastHit[0];
+		internal static Collider s_pointed;
+
+		public static bool Raycast(Ray ray, out RaycastHit hitInfo) => Raycast(ray, out hitInfo, float.MaxValue);
+
+		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
+		{
+			bool hit = Object.Alive(s_pointed) && s_pointed.enabled && s_pointed.gameObject.activeInHierarchy;
+			hitInfo = new RaycastHit { collider = hit ? s_pointed : null };
+			return hit;
+		}
+
+		public static RaycastHit[] RaycastAll(Ray ray) => Raycast(ray, out var hit) ? new[] { hit } : new RaycastHit[0];
 	}
 
 	public static class LayerMask

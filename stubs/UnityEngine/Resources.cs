@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text.Json;
+using System.Text.RegularExpressions;
 using System.Text.Json.Serialization;
 using System.Text.Json.Serialization.Metadata;
 
@@ -83,6 +84,7 @@ namespace UnityEngine
 		static GameObject LoadView(string[] lines)
 		{
 			var nodes = new Dictionary<string, GameObject>();
+			var links = new List<(Component, string, string)>();
 			GameObject root = null;
 			foreach (var raw in lines)
 			{
@@ -92,12 +94,23 @@ namespace UnityEngine
 				var go = Node(colon < 0 ? line : line.Substring(0, colon).Trim(), nodes);
 				root ??= go;
 				if (colon < 0) continue;
-				foreach (var comp in line.Substring(colon + 1).Split(',').Select(s => s.Trim()).Where(s => s.Length > 0))
+				// "Type" or "Type(field=Path/To/Object field2=...)": a component and its links to other objects of the view.
+				foreach (Match m in Regex.Matches(line.Substring(colon + 1), @"(\w+)(?:\(([^)]*)\))?"))
 				{
-					var t = FindType(comp);
-					if (t == null) Debug.LogError("Unknown component type " + comp + " in view " + root.name);
-					else if (t != typeof(Transform)) EmptyArrays(go.AddComponent(t));
+					var t = FindType(m.Groups[1].Value);
+					if (t == null) { Debug.LogError("Unknown component type " + m.Groups[1].Value + " in view " + root.name); continue; }
+					if (t == typeof(Transform)) continue;
+					var c = go.AddComponent(t);
+					EmptyArrays(c);
+					foreach (var link in m.Groups[2].Value.Split(' ', StringSplitOptions.RemoveEmptyEntries))
+						links.Add((c, link.Split('=')[0], link.Split('=')[1]));
 				}
+			}
+			foreach (var (c, field, path) in links)
+			{
+				var f = c.GetType().GetField(field);
+				var target = nodes[root.name + "/" + path];
+				f.SetValue(c, f.FieldType == typeof(GameObject) ? target : target.GetComponent(f.FieldType));
 			}
 			return root;
 		}
