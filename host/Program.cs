@@ -1,6 +1,9 @@
-// The start: does the engine's part (what the first scene and the login scene hold), runs frames
-// and reads typed commands: tap <path>, type <path> <text>, key <KeyCode>, wait <seconds>, quit.
+// The start: does the engine's part (what the first scene and the login and main scenes hold), runs
+// frames and reads typed commands: tap <path>, type <path> <text>, key <KeyCode>, show <Window>,
+// wait <seconds>, quit.
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using System.Text;
 using KiiCorp.Cloud.Unity;
@@ -26,14 +29,15 @@ public static class Program
 			{
 				switch (words[0])
 				{
-					case "tap": UICamera.Click(Find(words[1])); break;
+					case "tap": Tap(Find(words[1])); break;
 					case "type":
 						string[] args = words[1].Split(' ', 2);
 						Find(args[0]).GetComponent<UILabel>().text = args.Length > 1 ? args[1] : "";
 						break;
 					case "key": Engine.PressKey(Enum.Parse<KeyCode>(words[1])); break;
+					case "show": UIWindowManager.Singleton.GetUIWindow(words[1]).ShowWindow(); break;
 					case "wait": Engine.Run(float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture)); break;
-					default: Console.WriteLine("commands: tap <path>, type <path> <text>, key <KeyCode>, wait <seconds>, quit"); break;
+					default: Console.WriteLine("commands: tap <path>, type <path> <text>, key <KeyCode>, show <Window>, wait <seconds>, quit"); break;
 				}
 			}
 			catch (Exception e)
@@ -100,11 +104,13 @@ public static class Program
 		UIFacebookBind bindPanel = bind.AddComponent<UIFacebookBind>();
 		bindPanel.m_anchor = Child(bind, "Anchor");
 		bindPanel.m_tween = bindPanel.m_anchor.AddComponent<ShowSimpleUIEffect>();
+		Label(bindPanel.m_anchor, "This game is now saved to your Facebook account.");
 		Button(bindPanel.m_anchor, "PolicyBtn", bindPanel.onPolicy);
 		Button(bindPanel.m_anchor, "OKBtn", bindPanel.onClick);
 		GameObject invite = Child(global, "UIInvitePopup");
 		UIInvitePopup invitePopup = invite.AddComponent<UIInvitePopup>();
 		invitePopup.m_tween = Child(invite, "Anchor").AddComponent<ShowSimpleUIEffect>();
+		Label(invitePopup.m_tween.gameObject, "Invite your friends to play!");
 		Button(invitePopup.m_tween.gameObject, "OKBtn", invitePopup.onOk);
 		Button(invitePopup.m_tween.gameObject, "CloseBtn", invitePopup.onClose);
 
@@ -117,6 +123,8 @@ public static class Program
 
 	public static void OnSceneLoaded(string scene)
 	{
+		if (scene == "main")
+			MainScene.Build();
 		if (scene == "game")
 			BuildGameScene();
 		if (scene != "login")
@@ -135,6 +143,7 @@ public static class Program
 		UICheckTime check = checkTime.AddComponent<UICheckTime>();
 		check.m_anchor1 = Child(checkTime, "Anchor");
 		check.m_tween1 = check.m_anchor1.AddComponent<ShowSimpleUIEffect>();
+		Label(check.m_anchor1, "The clock of this device is wrong. Quit and set it, or clear this device's data and log in again.");
 		Button(check.m_anchor1, "QuitBtn", check.onClickQuit);
 		Button(check.m_anchor1, "PlayBtn", check.onPlay);
 		Button(check.m_anchor1, "CloseBtn", check.onClickPage2);
@@ -144,6 +153,7 @@ public static class Program
 		changeDevice.SetActive(false);
 		UIChangeDevice change = changeDevice.AddComponent<UIChangeDevice>();
 		change.m_tween = Child(changeDevice, "Anchor").AddComponent<ShowSimpleUIEffect>();
+		Label(change.m_tween.gameObject, "This account is played on another device. Play it on this one?");
 		Button(change.m_tween.gameObject, "OKBtn", change.onOK);
 		Button(change.m_tween.gameObject, "CloseBtn", change.onClose);
 		changeDevice.SetActive(true);
@@ -178,6 +188,28 @@ public static class Program
 		EventDelegate.Set(Child(parent, name).AddComponent<UIButton>().onClick, method);
 	}
 
+	static void Label(GameObject parent, string text)
+	{
+		Child(parent, "Text").AddComponent<UILabel>().text = text;
+	}
+
+	/// <summary>
+	/// A tap: an NGUI click, or on an object with a Collider and no button (the 3D map), a press and
+	/// release over it, which the engine's rays then hit.
+	/// </summary>
+	public static void Tap(GameObject target)
+	{
+		if (target.GetComponent<Collider>() == null || target.GetComponent<UIButton>() != null)
+		{
+			UICamera.Click(target);
+			return;
+		}
+		Engine.Touch(target, true);
+		Engine.Frame(0.1f);
+		Engine.Touch(target, false);
+		Engine.Frame(0.1f);
+	}
+
 	static GameObject Child(GameObject parent, string name)
 	{
 		GameObject child = new GameObject(name);
@@ -204,37 +236,27 @@ public static class Program
 	{
 		StringBuilder screen = new StringBuilder("--- scene " + Application.loadedLevelName + "\n");
 		foreach (UIWindow window in UIWindowManager.Singleton.Windows)
-		{
-			if (!window.Visible)
-				continue;
-			screen.Append("[" + window.mUIObject.name + "]\n");
-			AppendTexts(screen, window.mUIObject);
-		}
-		foreach (string path in s_panels)
-		{
-			GameObject panel = GameObject.Find(path);
-			if (panel == null)
-				continue;
-			screen.Append("[" + path + "]\n");
-			AppendTexts(screen, panel);
-			foreach (UISprite sprite in panel.GetComponentsInChildren<UISprite>())
-				screen.Append("  " + sprite.name + ": " + sprite.spriteName + "\n");
-		}
+			if (window.Visible)
+				PrintObject(screen, window.mUIObject);
+		// The panels that are scene objects show what of them is active.
+		foreach (GameObject root in Engine.Roots)
+			if (root.name != "UIRoot" && root.name != "UISceneRoot" && Labels(root).Any())
+				PrintObject(screen, root);
 		Console.Write(screen);
 	}
 
-	/// <summary>
-	/// The panels that are not windows, by the path of the part they show and hide.
-	/// </summary>
-	static readonly string[] s_panels = { "GlobalObject/UITip/Load", "GlobalObject/UIFacebookBind/Anchor",
-		"GlobalObject/UIInvitePopup/Anchor", "FacebookPanel/Anchor", "UICheckTime/Anchor", "UIChangeDevice/Anchor" };
+	/// <summary>The labels with text that are shown: active, and in no panel faded out.</summary>
+	static IEnumerable<UILabel> Labels(GameObject root) =>
+		root.GetComponentsInChildren<UILabel>().Where(l => !string.IsNullOrEmpty(l.text) && !Faded(l.transform));
 
-	static void AppendTexts(StringBuilder screen, GameObject obj)
+	static bool Faded(Transform t) => t != null && (t.GetComponent<UIPanel>()?.alpha == 0f || Faded(t.parent));
+
+	static void PrintObject(StringBuilder screen, GameObject root)
 	{
-		foreach (UILabel label in obj.GetComponentsInChildren<UILabel>())
-			if (!string.IsNullOrEmpty(label.text))
-				screen.Append("  " + label.name + ": " + label.text + "\n");
-		foreach (UIButton button in obj.GetComponentsInChildren<UIButton>())
+		screen.Append("[" + root.name + "]\n");
+		foreach (UILabel label in Labels(root))
+			screen.Append("  " + label.name + ": " + label.text + "\n");
+		foreach (UIButton button in root.GetComponentsInChildren<UIButton>())
 			screen.Append("  (" + button.name + ")\n");
 	}
 }
