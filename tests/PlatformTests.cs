@@ -272,26 +272,29 @@ public class PlatformTests : GameTest
 	}
 
 	[Fact]
-	public void BuffIconsAddStepsAndTimeWhenTheyLand()
+	public void AMovesItemTakenIntoAStageFliesInAndAddsItsMoves()
 	{
-		StartGame();
-		GlobalVars.CurStageData = new StageData { StepLimit = 20, TimeLimit = 60 };
-		GameLogic logic = new GameObject("GameLogic").AddComponent<GameLogic>();
-		logic.PlayingStageData = new StageData { StepLimit = 15, TimeLimit = 40 };
-		UIGameBottom bottom = UIWindowManager.Singleton.CreateWindow<UIGameBottom>(true, false);
-		UIBuff buff = bottom.m_uiBuff;
-		buff.flyToTarget(0, PurchasedItem.ItemPreGame_AddStep);
-		buff.flyToTarget(1, PurchasedItem.ItemPreGame_PlusTime);
-		foreach (ShowBuffFlag flag in Enum.GetValues<ShowBuffFlag>())
-			buff.setCanShowBuff(flag);
+		MapScene.Enter(() =>
+		{
+			GlobalVars.AvailabeStageCount = GlobalVars.HeadStagePos = 5;
+			DataManager.Instance.giveItem("ItemPreGame_AddStep", 1);
+		});
+		Program.Tap(MapScene.Stage(5).gameObject);
+		UIStageInfo info = MapScene.Window<UIStageInfo>();
+		MapScene.Tap(info, "Item1");
+		MapScene.Tap(info, "PlayBtn");
+		for (int i = 0; i < 20 && Application.loadedLevelName != "game"; i++)
+			Engine.Frame(0.1f);
 		Engine.Frame(0.1f);
+		GameLogic logic = GameLogic.Singleton;
+		UILabel steps = MapScene.Window<UIGameBottom>().GetChildComponent<UILabel>("Step");
+		Assert.Equal("22", steps.text);
 		Assert.True(logic.PauseTime && logic.m_blockMove);
 		Run(4);
-		Assert.Equal(27, GlobalVars.CurStageData.StepLimit);
-		Assert.Equal(22, logic.PlayingStageData.StepLimit);
-		Assert.Equal(80, GlobalVars.CurStageData.TimeLimit);
-		Assert.Equal(60, logic.PlayingStageData.TimeLimit);
-		Assert.Equal("22", bottom.mUIObject.transform.Find("Step").GetComponent<UILabel>().text);
+		Assert.Equal("29", steps.text);
+		Assert.Equal(29, logic.PlayingStageData.StepLimit);
+		Assert.Equal(29, GlobalVars.CurStageData.StepLimit);
+		Assert.Equal(0, DataManager.Instance.getItemNumber("ItemPreGame_AddStep"));
 		Assert.False(logic.PauseTime || logic.m_blockMove);
 	}
 
@@ -301,9 +304,13 @@ public class PlatformTests : GameTest
 		var pace = new ISlotView();
 		Assert.Equal(1f, pace.GetValue());
 		Run(0.6f);
+		Engine.SceneLoaded += Program.OnSceneLoaded;
+		StartGame();
 		GlobalVars.CurStageData = new StageData { Target = GameTarget.GetScore, StarScore = new[] { 1000, 2000, 3000 }, StepLimit = 20 };
-		GameLogic logic = new GameObject("GameLogic").AddComponent<GameLogic>();
-		logic.PlayingStageData = new StageData { StepLimit = 10 };
+		CapsAppLaugher.Instance.changeSceneToGame();
+		Run(1.5f);
+		GameLogic logic = GameLogic.Singleton;
+		logic.PlayingStageData.StepLimit = 10;
 		logic.m_progress = 200;
 		Assert.Equal(1.3f, pace.GetValue(), 4);
 		logic.m_progress = 800;

@@ -38,13 +38,6 @@ public class SyncTests : GameTest
 		};
 	}
 
-	static GameObject Child(GameObject parent, string name)
-	{
-		var child = new GameObject(name);
-		child.transform.parent = parent.transform;
-		return child;
-	}
-
 	void StartWithSave()
 	{
 		StartGame();
@@ -62,20 +55,17 @@ public class SyncTests : GameTest
 	static string LoadResult => UITip.Instance.m_loadResult.spriteName;
 
 	[Fact]
-	public void AutoLoginSendsTheSaveAndAppliesTheServersAccount()
+	public void TheStartSyncsTheSaveOnceAndAppliesTheServersAccount()
 	{
-		StartWithSave();
 		Kii.SetHandler("sync_user_new", Server(m_sent));
-		AutoLogin();
+		StartGame();
 
 		var sent = Assert.Single(m_sent);
 		Assert.Equal("login", sent.GetString("action"));
 		Assert.Equal(GlobalVars.GetDeviceID(), sent.GetString("user"));
-		Assert.Equal("120", sent.GetString("gold"));
-		Assert.Equal("2", sent.GetString("level"));
-		Assert.Equal("4", sent.GetString("heart"));
+		Assert.Equal("150", sent.GetString("gold"));
+		Assert.Equal("5", sent.GetString("heart"));
 
-		Assert.True(m_result);
 		Assert.True(LoginManager.Instance.IsKiiLogin);
 		Assert.Equal(777, DataManager.Instance.Gold);
 		Assert.Equal(3, GlobalVars.HeartCount);
@@ -89,6 +79,7 @@ public class SyncTests : GameTest
 		Assert.Equal(1, SkillManager.m_Skills[1].m_curLevel);
 		Assert.Equal((SkillType)2, GlobalVars.m_Player.m_SkillSlot[1]);
 		Assert.Equal("Loadingsucceed", LoadResult);
+		Assert.False(UIChangeDevice.Instance.m_tween.gameObject.activeSelf);
 	}
 
 	[Fact]
@@ -115,45 +106,39 @@ public class SyncTests : GameTest
 	}
 
 	[Fact]
-	public void ADeviceErrorMarksTheDeviceChangeAndAppliesNothing()
+	public void ADeviceErrorAtTheStartAppliesNothingAndAsksThePlayer()
 	{
-		StartWithSave();
 		Kii.SetHandler("sync_user_new", Server(m_sent, a => a["dev_error"] = 1));
-		AutoLogin();
+		StartGame();
 
-		Assert.False(m_result);
 		Assert.True(LoginManager.Instance.IsChangeDevice);
 		Assert.Equal("change device", LoginManager.Instance.Error);
 		Assert.False(LoginManager.Instance.IsKiiLogin);
-		Assert.Equal(120, DataManager.Instance.Gold);
-		Assert.Equal(2, GlobalVars.AvailabeStageCount);
+		Assert.Equal(150, DataManager.Instance.Gold);
+		Assert.True(UIChangeDevice.Instance.m_tween.gameObject.activeSelf);
+		Assert.Equal("login", Application.loadedLevelName);
 	}
 
 	[Fact]
-	public void AServerClockTwoHoursOffRaisesTheClockAlertOnceCounted()
+	public void AServerClockTwoHoursOffAtTheStartRaisesTheClockAlertOnceCounted()
 	{
-		StartWithSave();
-		var obj = new GameObject("UICheckTime");
-		obj.SetActive(false);
-		var check = obj.AddComponent<UICheckTime>();
-		check.m_anchor1 = Child(obj, "Anchor");
-		check.m_tween1 = check.m_anchor1.AddComponent<ShowSimpleUIEffect>();
-		obj.SetActive(true);
 		long twoHoursOn = LoginManager.dateToTimeStamp(DateTime.UtcNow.AddHours(2));
 		Kii.SetHandler("sync_user_new", Server(m_sent, a => a["time"] = twoHoursOn));
+		StartGame();
 
-		AutoLogin();
-		Assert.True(m_result);
-		Assert.True(check.m_anchor1.activeSelf);
+		GameObject alert = UICheckTime.Instance.m_anchor1;
+		Assert.True(LoginManager.Instance.IsKiiLogin);
+		Assert.True(alert.activeSelf);
 		Assert.Equal(1, PlayerPrefs.GetInt("isCheat"));
 		Assert.Equal(1, SaveDataInJson.Instance.GetInt("cheatN"));
 
-		check.m_anchor1.SetActive(false);
+		UICamera.Click(GameObject.Find("UICheckTime/Anchor/CloseBtn"));
+		Assert.False(alert.activeSelf);
 		GlobalVars.CurAppFlow = TAppFlow.Map;
 		LoginManager.Instance.updateUser(true);
 		Run(2);
 		Assert.True(LoginManager.Instance.NeedShowLocalTimeAlert);
-		Assert.False(check.m_anchor1.activeSelf);
+		Assert.False(alert.activeSelf);
 		Assert.Equal(1, SaveDataInJson.Instance.GetInt("cheatN"));
 	}
 
