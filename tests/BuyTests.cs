@@ -20,13 +20,6 @@ public class BuyTests : GameTest
 
 	static T Child<T>(GameObject parent, string name) where T : Component => Child(parent, name).AddComponent<T>();
 
-	static GameObject Button(GameObject parent, string name, EventDelegate.Callback onClick)
-	{
-		var button = Child<UIButton>(parent, name);
-		EventDelegate.Set(button.onClick, onClick);
-		return button.gameObject;
-	}
-
 	/// <summary>A store cell as the store's cell template holds it.</summary>
 	internal static UIStoreCell StoreCell(GameObject parent)
 	{
@@ -43,55 +36,14 @@ public class BuyTests : GameTest
 		return cell;
 	}
 
-	static GameObject Inactive(string name)
-	{
-		var obj = new GameObject(name);
-		obj.SetActive(false);
-		return obj;
-	}
-
-	/// <summary>The game started, with the buy dialog, the connect popup and the store as a scene holds them.</summary>
+	/// <summary>The game started and on the map, with the buy dialog, the connect popup and the store the map scene holds.</summary>
 	void StartWithBuyWindows()
 	{
-		SyncTests.StartGame();
-		var root = Inactive("UIBuyItem");
-		m_buy = root.AddComponent<UIBuyItem>();
-		var panel = Child(root, "Panel");
-		m_buy.m_tween = panel.AddComponent<ShowSimpleUIEffect>();
-		m_buy.m_name = Child<UILabel>(panel, "Name");
-		m_buy.m_des = Child<UILabel>(panel, "Des");
-		m_buy.m_num = Child<UILabel>(panel, "Num");
-		m_buy.m_price = Child<UILabel>(panel, "Price");
-		m_buy.m_coinNum = Child<UILabel>(panel, "Coins");
-		m_buy.m_icon = Child<UISprite>(panel, "Icon");
-		m_buy.m_playlist = new ShowSimpleUIEffect[0];
-		m_addBtn = Button(panel, "AddBtn", m_buy.onClickAdd);
-		m_buy.m_buyBtn = Button(panel, "BuyBtn", m_buy.onClickBuy);
-		m_buy.m_loadingBtn = Child(panel, "LoadingBtn");
-		root.SetActive(true);
-
-		root = Inactive("UIBuyConnect");
-		m_connect = root.AddComponent<UIBuyConnect>();
-		m_connect.m_anchor = Child(root, "Anchor");
-		m_connect.m_tween = m_connect.m_anchor.AddComponent<ShowSimpleUIEffect>();
-		m_connect.m_text = Child<UILabel>(m_connect.m_anchor, "Text");
-		m_connect.m_icon = Child<UISprite>(m_connect.m_anchor, "Icon");
-		m_connect.m_slash = Child(m_connect.m_anchor, "Slash");
-		m_connect.m_loading = Child(m_connect.m_anchor, "Loading");
-		m_connect.m_finish = Child(m_connect.m_anchor, "Finish");
-		m_connectBtn = Button(m_connect.m_finish, "OkBtn", m_connect.onClick);
-		root.SetActive(true);
-
-		root = Inactive("UIStorePanel");
-		var store = root.AddComponent<UIStorePanel>();
-		store.m_anchor = Child(root, "Anchor");
-		store.m_tween = store.m_anchor.AddComponent<ShowSimpleUIEffect>();
-		store.m_collider = root.AddComponent<BoxCollider>();
-		store.m_grid = Child<UIGrid>(store.m_anchor, "Grid");
-		Child(store.m_anchor, "okBtn");
-		store.m_prefab = StoreCell(root).gameObject;
-		root.SetActive(true);
-		Run(0.5f);
+		MapScene.Enter(() => { });
+		m_buy = UIBuyItem.Instance;
+		m_connect = UIBuyConnect.Instance;
+		m_addBtn = UIToolkits.FindChild(m_buy.transform, "AddBtn").gameObject;
+		m_connectBtn = UIToolkits.FindChild(m_connect.transform, "OkBtn").gameObject;
 	}
 
 	void PlayServer(Func<JsonOrg.JsonObject, string> buyItem)
@@ -184,7 +136,8 @@ public class BuyTests : GameTest
 			m_sent.Add(request);
 			return JsonSerializer.Serialize(new { maxHeart = 1, time = LoginManager.dateToTimeStamp(DateTime.UtcNow), gold = 677, heart = 6 });
 		});
-		var window = UIWindowManager.Singleton.CreateWindow<UINoMoreHearts>(true, false);
+		var window = MapScene.Window<UINoMoreHearts>();
+		window.ShowWindow();
 		UINoMoreHearts.m_isDiscount = true;
 		UICamera.Click(window.mUIObject.transform.Find("BuyBtn").gameObject);
 		Run(2);

@@ -1,4 +1,3 @@
-using System.Reflection;
 using JsonOrg;
 using KiiCorp.Cloud.Storage;
 using UnityEngine;
@@ -83,7 +82,8 @@ public class MapTests : GameTest
 		}
 
 		GlobalVars.HeartCount = 0;
-		MapController.Instance.OnStageClicked(5);
+		GlobalVars.GetHeartTime = DateTime.UtcNow;
+		Program.Tap(MapScene.Stage(5).gameObject);
 		UINoMoreHearts hearts = MapScene.Window<UINoMoreHearts>();
 		Assert.True(hearts.Visible);
 		Assert.False(MapScene.Window<UIStageInfo>().Visible);
@@ -99,9 +99,8 @@ public class MapTests : GameTest
 		Assert.False(MapScene.Window<UIStageInfo>().Visible);
 		UIUnlockStage.Instance.onClose();
 
-		MethodInfo tapWindmill = typeof(Map3D).GetMethod("OnWindMillTaped", BindingFlags.NonPublic | BindingFlags.Instance);
-		tapWindmill.Invoke(MapController.Instance.Map, null);
-		tapWindmill.Invoke(MapController.Instance.Map, null);
+		Program.Tap(GameObject.Find("mission01_windmill1"));
+		Program.Tap(GameObject.Find("mission01_windmill1"));
 		Assert.Equal(2, GlobalVars.WindMillRotaion);
 		Assert.Equal(2, SaveDataInJson.Instance.GetInt("WindMillRotationSpeed"));
 		Run(12f);
@@ -260,6 +259,7 @@ public class MapTests : GameTest
 		Assert.Equal(8, SaveDataInJson.Instance.GetInt("unlockLevel"));
 		UIMapHeart hud = MapScene.Window<UIMapHeart>();
 		Assert.True(UIToolkits.FindChild(hud.mUIObject.transform, "UIhualan").gameObject.activeSelf);
+		Assert.False(hud.m_stUI.gameObject.activeSelf);
 
 		MapScene.Tap(MapScene.Window<UIStageInfo>(), "CloseBtn");
 		MapController.Instance.OnStageClicked(8);

@@ -111,8 +111,11 @@ public class SkillTests : GameTest
 			GlobalVars.AvailabeStageCount = GlobalVars.HeadStagePos = 36;
 			GlobalVars.m_Player.m_curLevel = 1;
 		});
-		SkillToturialUI start = MapScene.Window<UIMapHeart>().m_stUI;
-		start.onClick();
+		UIMapHeart hud = MapScene.Window<UIMapHeart>();
+		SkillToturialUI start = hud.m_stUI;
+		Assert.True(start.gameObject.activeSelf);
+		Assert.True(start.m_startHand.gameObject.activeSelf);
+		MapScene.Tap(hud, "toturial");
 		Assert.Equal(1, SaveDataInJson.Instance.GetInt("skill_toturial"));
 		Assert.True(UISkill.Instance.IsShow);
 		Assert.False(start.gameObject.activeSelf);
@@ -145,5 +148,8 @@ public class SkillTests : GameTest
 		Assert.Equal("Equipped skills work in every stage!", tutorial.m_bottomTip.text);
 		tutorial.gameObject.SendMessage("onClickMask");
 		Assert.False(tutorial.gameObject.activeSelf);
+		hud.HideWindow();
+		hud.ShowWindow();
+		Assert.False(start.gameObject.activeSelf);
 	}
 }
