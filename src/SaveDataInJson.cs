@@ -38,6 +38,7 @@ public class SaveDataInJson
             PlayerPrefs.DeleteAll();
             m_ht = new Hashtable();
             m_htArray = new Hashtable();
+            VersionCheck();
         }
 
         // Runs after any wipe so that a fresh or reset save always starts with the configured

@@ -78,6 +78,13 @@ public class SaveTests : GameTest
 		Start();
 		Assert.False(Save.HasKeyInt("HeartCount"));
 		Assert.Equal(77, DataManager.Instance.Gold);
+		for (int i = 0; i < 2; i++)
+		{
+			Engine.SendApplicationQuit();
+			Restart();
+			Start();
+			Assert.Equal(77, DataManager.Instance.Gold);
+		}
 	}
 
 	[Fact]
