@@ -1610,11 +1610,11 @@ public class LoginManager : SynState
         m_updateItemChange = true;
         clearOp();
         m_loginCallback = callback;
+        m_userName = GlobalVars.GetDeviceID();
         if (SaveDataInJson.Instance.HasKeyInt("user_name"))
         {
             m_userName = SaveDataInJson.Instance.GetString("user_name");
         }
-        m_userName = GlobalVars.GetDeviceID();
         m_currentLoginAction = LoginAction.login;
         addOp(syncUser);
         beginSyn("kii");

@@ -133,6 +133,25 @@ public class BuyTests : GameTest
 	}
 
 	[Fact]
+	public void AfterABoundSignInAndARestartABuySendsTheBoundUser()
+	{
+		SyncTests.StartGame();
+		FacebookStandIn.SignIn("fb_ann", "Ann");
+		Kii.SetHandler("sync_user_new", SyncTests.Server(m_sent));
+		Kii.SetHandler("get_friends", request => "{\"list\":[]}");
+		LoginManager.Instance.manuLogin(string.Empty, null, true);
+		Run(3);
+		Engine.SendApplicationQuit();
+		SaveTests.Restart();
+
+		StartWithBuyWindows();
+		PlayServer(request => BuyItemAnswer(717, 1, 5));
+		Buy("ItemPreGame_AddStep", 1);
+		Assert.Equal("fb_ann", m_sent.Last().GetString("user"));
+		Assert.Single(m_bought);
+	}
+
+	[Fact]
 	public void TooLittleGoldOpensTheStoreWithoutAServerCall()
 	{
 		StartWithBuyWindows();
