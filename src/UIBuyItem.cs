@@ -260,7 +260,7 @@ public class UIBuyItem : MonoBehaviour {
         // The limit covers stock already owned, so with 95 owned at most 4 more can be bought.
         if (m_currentNum + DataManager.Instance.getItemNumber(m_item.m_id) > 99)
         {
-            UIPopup.Instance.show("buy_item_number_limit", false, null, null);
+            UIPopup.Instance.show(Localization.Get("buy_item_number_limit"), false, null, null);
             return;
         }
         if (DataManager.Instance.Gold >= m_currenPrice.RealValue)
