@@ -47,7 +47,7 @@ namespace UnityEngine
 		public Vector3[] vertices { get; set; }
 		public Vector3[] normals { get; set; }
 		public Vector2[] uv { get; set; }
-		public Vector2[] uv1 { get; set; }
+		public Vector2[] uv1 { get => uv2; set => uv2 = value; }
 		public Vector2[] uv2 { get; set; }
 		public Color[] colors { get; set; }
 		public int[] triangles { get; set; }
