@@ -19,7 +19,11 @@ public class StartTests : GameTest
 	[Fact]
 	public void StartShowsLoginDropsLoadingPanelAfterTwoSecondsAndPlaysMapMusic()
 	{
+		string lang = Environment.GetEnvironmentVariable("LANG");
+		Environment.SetEnvironmentVariable("LANG", "zh_TW.UTF-8");
 		StartGame();
+		Environment.SetEnvironmentVariable("LANG", lang);
+		Assert.Equal(Language.Chinese_th, GlobalVars.CurLanguage);
 		GameObject panel = GameObject.Find("LoadingPanel");
 		Assert.NotNull(panel);
 		Run(1.5f);

@@ -186,7 +186,16 @@ namespace UnityEngine
 		public T Call<T>(string methodName, params object[] args) => default;
 		public T GetStatic<T>(string fieldName) => typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject(fieldName) : default;
 		public void CallStatic(string methodName, params object[] args) { }
-		public T CallStatic<T>(string methodName, params object[] args) => default;
+		// The device's language and country answer this machine's locale setting (LANG=zh_TW.UTF-8: "zh", "TW").
+		public T CallStatic<T>(string methodName, params object[] args)
+		{
+			string[] locale = (Environment.GetEnvironmentVariable("LANG") ?? "").Split('.')[0].Split('_');
+			if (methodName == "getLanguage")
+				return (T)(object)locale[0];
+			if (methodName == "getCountry")
+				return (T)(object)(locale.Length > 1 ? locale[1] : "");
+			return default;
+		}
 		public void Dispose() { }
 	}
 
