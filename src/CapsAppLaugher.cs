@@ -326,6 +326,7 @@ public class CapsAppLaugher : MonoBehaviour
 		}
 		
 		Resources.UnloadUnusedAssets();
+		Unibiller.onPurchaseCompleteEvent += DataManager.Instance.checkPurchase;
 		Unibiller.restoreTransactions();
 	}
 

@@ -90,7 +90,7 @@ public class PlatformTests : GameTest
 	static UIWindow Buying => UIWindowManager.Singleton.GetUIWindow("UIBuying");
 
 	[Fact]
-	public void StorePurchaseEndsUnpaidAndAPaidIdIsCreditedOnceThroughAddMoney()
+	public void StorePurchaseEndsUnpaidAndAPaidOneIsCreditedOnceAfterThePayServerVerifiesIt()
 	{
 		StartGame();
 		SaveDataInJson save = SaveDataInJson.Instance;
@@ -103,7 +103,16 @@ public class PlatformTests : GameTest
 		Assert.False(Buying.Visible);
 		Assert.Equal(gold, DataManager.Instance.Gold);
 
-		PluginManager.Instance.onPurchaseFinish("coins_60");
+		// A paid purchase goes with its receipt to the pay server, which refuses the first and verifies the next:
+		// only the verified one is credited, once.
+		Serve((url, body) => JsonDocument.Parse(body.Substring("data=".Length)).RootElement.TryGetProperty("Token", out JsonElement token)
+			? "{\"Token\":\"" + token + "\",\"VerifyStatus\":" + (Requests().Length > 1 ? "true" : "false") + "}" : "{}");
+		Unibiller.TestSucceedNextPurchase = true;
+		StoreCell("Coins_1").onClick();
+		RunUntil(() => Requests().Length == 1);
+		Unibiller.TestSucceedNextPurchase = true;
+		StoreCell("Coins_1").onClick();
+		RunUntil(() => Requests().Length == 3);
 		Assert.Equal(gold + 120, DataManager.Instance.Gold);
 		Assert.True(GlobalVars.PurchaseSuc);
 		Assert.Equal(99, save.GetInt("PurchaseInTotal"));

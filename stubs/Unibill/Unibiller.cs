@@ -1,4 +1,4 @@
-// Stand-in for the Unibill store plugin (Unibiller, PurchasableItem): no store; a purchase ends cancelled unless a test sets it to succeed.
+// Stand-in for the Unibill store plugin (Unibiller, PurchasableItem): no store; a purchase ends cancelled unless a test sets it to succeed, and a paid one goes with a receipt to the purchase-complete handler.
 public class PurchasableItem
 {
 	public string Id;
@@ -8,6 +8,7 @@ public class PurchasableItem
 public static class Unibiller
 {
 	public static bool TestSucceedNextPurchase;
+	public static event System.Action<PurchasableItem, string> onPurchaseCompleteEvent;
 
 	public static void restoreTransactions()
 	{
@@ -24,9 +25,13 @@ public static class Unibiller
 		{
 			bool paid = TestSucceedNextPurchase;
 			TestSucceedNextPurchase = false;
-			if (PluginManager.Instance != null)
+			if (paid)
 			{
-				PluginManager.Instance.onPurchaseFinish(paid ? productId : "cancel");
+				onPurchaseCompleteEvent?.Invoke(new PurchasableItem { Id = productId }, "receipt-" + System.Guid.NewGuid().ToString("N"));
+			}
+			else if (PluginManager.Instance != null)
+			{
+				PluginManager.Instance.onPurchaseFinish("cancel");
 			}
 		});
 	}
