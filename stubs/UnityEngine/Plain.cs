@@ -47,7 +47,7 @@ namespace UnityEngine
 		public Vector3[] vertices { get; set; }
 		public Vector3[] normals { get; set; }
 		public Vector2[] uv { get; set; }
-		public Vector2[] uv1 { get; set; }
+		public Vector2[] uv1 { get => uv2; set => uv2 = value; }
 		public Vector2[] uv2 { get; set; }
 		public Color[] colors { get; set; }
 		public int[] triangles { get; set; }
@@ -196,7 +196,16 @@ namespace UnityEngine
 		public T Call<T>(string methodName, params object[] args) => default;
 		public T GetStatic<T>(string fieldName) => typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject(fieldName) : default;
 		public void CallStatic(string methodName, params object[] args) { }
-		public T CallStatic<T>(string methodName, params object[] args) => default;
+		// The device's language and country answer this machine's locale setting (LANG=zh_TW.UTF-8: "zh", "TW").
+		public T CallStatic<T>(string methodName, params object[] args)
+		{
+			string[] locale = (Environment.GetEnvironmentVariable("LANG") ?? "").Split('.')[0].Split('_');
+			if (methodName == "getLanguage")
+				return (T)(object)locale[0];
+			if (methodName == "getCountry")
+				return (T)(object)(locale.Length > 1 ? locale[1] : "");
+			return default;
+		}
 		public void Dispose() { }
 	}
 
