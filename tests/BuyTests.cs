@@ -11,31 +11,6 @@ public class BuyTests : GameTest
 	UIBuyConnect m_connect;
 	GameObject m_addBtn, m_connectBtn;
 
-	static GameObject Child(GameObject parent, string name)
-	{
-		var child = new GameObject(name);
-		child.transform.parent = parent.transform;
-		return child;
-	}
-
-	static T Child<T>(GameObject parent, string name) where T : Component => Child(parent, name).AddComponent<T>();
-
-	/// <summary>A store cell as the store's cell template holds it.</summary>
-	internal static UIStoreCell StoreCell(GameObject parent)
-	{
-		var cell = Child<UIStoreCell>(parent, "Cell");
-		cell.m_icon = Child<UISprite>(cell.gameObject, "Icon");
-		cell.m_discountBg = Child<UISprite>(cell.gameObject, "DiscountBg");
-		cell.m_name = Child<UILabel>(cell.gameObject, "Name");
-		cell.m_des = Child<UILabel>(cell.gameObject, "Des");
-		cell.m_price = Child<UILabel>(cell.gameObject, "Price");
-		cell.m_discount = Child<UILabel>(cell.gameObject, "Discount");
-		cell.m_doubleLabel = Child<UILabel>(cell.gameObject, "Double");
-		cell.m_maxHeart = Child(cell.gameObject, "MaxHeart");
-		cell.m_firstCharge = Child(cell.gameObject, "FirstCharge");
-		return cell;
-	}
-
 	/// <summary>The game started and on the map, with the buy dialog, the connect popup and the store the map scene holds.</summary>
 	void StartWithBuyWindows()
 	{

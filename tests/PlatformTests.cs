@@ -80,22 +80,18 @@ public class PlatformTests : GameTest
 		Run(1);
 	}
 
-	static UIStoreCell StoreCell(string itemId)
-	{
-		UIStoreCell cell = BuyTests.StoreCell(new GameObject("Store"));
-		cell.setup(DataManager.Instance.getItemById(itemId));
-		return cell;
-	}
+	/// <summary>The map's store cell of "Coins_1", the store's first item.</summary>
+	static UIStoreCell StoreCell() => UIStorePanel.Instance.m_grid.GetComponentsInChildren<UIStoreCell>(true)[0];
 
 	static UIWindow Buying => UIWindowManager.Singleton.GetUIWindow("UIBuying");
 
 	[Fact]
 	public void StorePurchaseEndsUnpaidAndAPaidOneIsCreditedOnceAfterThePayServerVerifiesIt()
 	{
-		StartGame();
+		MapScene.Enter(() => { });
 		SaveDataInJson save = SaveDataInJson.Instance;
 		int gold = DataManager.Instance.Gold;
-		StoreCell("Coins_1").onClick();
+		StoreCell().onClick();
 		Assert.Equal("coins_60", GlobalVars.PurchasingItemName);
 		Run(0.5f);
 		Assert.True(GlobalVars.PurchaseCancel);
@@ -108,10 +104,10 @@ public class PlatformTests : GameTest
 		Serve((url, body) => JsonDocument.Parse(body.Substring("data=".Length)).RootElement.TryGetProperty("Token", out JsonElement token)
 			? "{\"Token\":\"" + token + "\",\"VerifyStatus\":" + (Requests().Length > 1 ? "true" : "false") + "}" : "{}");
 		Unibiller.TestSucceedNextPurchase = true;
-		StoreCell("Coins_1").onClick();
+		StoreCell().onClick();
 		RunUntil(() => Requests().Length == 1);
 		Unibiller.TestSucceedNextPurchase = true;
-		StoreCell("Coins_1").onClick();
+		StoreCell().onClick();
 		RunUntil(() => Requests().Length == 3);
 		Assert.Equal(gold + 120, DataManager.Instance.Gold);
 		Assert.True(GlobalVars.PurchaseSuc);
@@ -173,12 +169,12 @@ public class PlatformTests : GameTest
 	[Fact]
 	public void LJOrderCheckFailsOnNoResultOrRetriedItemAndRefusesAPaidAnswerWithAWrongSign()
 	{
-		StartGame();
+		MapScene.Enter(() => { });
 		GameObject global = GameObject.Find("GlobalObject");
 		LJSDK.Instance.enabled = true;
 		global.SendMessage("onLoginSuccess", "{\"username\":\"u\",\"uid\":\"1\",\"channelid\":\"c\",\"productcode\":\"p\",\"token\":\"t\",\"channeluid\":\"cu\",\"customparams\":\"\",\"channellabel\":\"l\"}");
 		int gold = DataManager.Instance.Gold;
-		StoreCell("Coins_1").onClick();
+		StoreCell().onClick();
 		object[] pay = Assert.Single(AndroidJavaObject.Calls, c => c.method == "pay").args;
 		Assert.Equal(6, pay[0]);
 		Assert.Equal(Root + "LJ/paycallback", pay[4]);
