@@ -42,7 +42,7 @@ public class SkillTests : GameTest
 		Assert.Equal("10", mega.m_needMoonScrap.text);
 		Assert.False(mega.m_EquipBtn.gameObject.activeSelf);
 
-		mega.onStrengthenClicked();
+		UICamera.Click(mega.m_StrengthenBtn.gameObject);
 		ConfirmBox();
 		Assert.Equal(1, SkillManager.GetSkill(SkillType.SK_MegaCombos).m_curLevel);
 		Assert.Equal(5, GlobalVars.m_Player.m_MoonScrap.RealValue);
@@ -52,7 +52,7 @@ public class SkillTests : GameTest
 		Assert.Equal("Next level: 6%", mega.m_skillRate.text);
 		Assert.True(mega.m_EquipBtn.gameObject.activeSelf);
 
-		mega.onUnloadClicked();
+		UICamera.Click(mega.m_EquipBtn.gameObject);
 		Assert.Equal(new[] { 1, 0, 0 }, Saved("SkillSlot", 3));
 		Assert.Equal("Unload", mega.m_Equip.text);
 		Assert.Equal("Mega Combos 5%", board.Buf1_1.text);

@@ -27,6 +27,10 @@ public class EventDelegate
 		list.Add(new EventDelegate(callback));
 	}
 
+	/// <summary>In a copied object tree a delegate on a copied script calls the copy, as NGUI's serialized target does.</summary>
+	internal EventDelegate Copy(System.Func<Object, Object> map) =>
+		mCallback?.Target is Object target && map(target) != target ? new EventDelegate((Callback)System.Delegate.CreateDelegate(typeof(Callback), map(target), mCallback.Method)) : this;
+
 	public static void Execute(List<EventDelegate> list)
 	{
 		foreach (EventDelegate d in list.ToArray())

@@ -283,7 +283,9 @@ namespace UnityEngine
 					else if (v is IList list && v.GetType().IsGenericType && v.GetType().GetGenericTypeDefinition() == typeof(List<>))
 					{
 						var l = (IList)Activator.CreateInstance(v.GetType(), v);
-						for (int i = 0; i < l.Count; i++) if (l[i] is Object e && map.TryGetValue(e, out var ne)) l[i] = ne;
+						for (int i = 0; i < l.Count; i++)
+							if (l[i] is Object e && map.TryGetValue(e, out var ne)) l[i] = ne;
+							else if (l[i] is EventDelegate d) l[i] = d.Copy(x => map.TryGetValue(x, out var nx) ? nx : x);
 						f.SetValue(c, l);
 					}
 				}
