@@ -32,6 +32,11 @@ public class UILogin : UIWindow
 		{
 			LoginManager.Instance.autoLogin(string.Empty, onLogin);
 		}
+		if (LoginManager.Instance.NeedShowLocalTimeAlert)
+		{
+			LoginManager.Instance.NeedShowLocalTimeAlert = false;
+			UICheckTime.Instance.show();
+		}
 		checkChangeDevice();
 	}
 

@@ -140,6 +140,13 @@ public class SyncTests : GameTest
 		Assert.True(LoginManager.Instance.NeedShowLocalTimeAlert);
 		Assert.False(alert.activeSelf);
 		Assert.Equal(1, SaveDataInJson.Instance.GetInt("cheatN"));
+
+		// The map sends the player back to the login screen, which shows the alert once.
+		CapsAppLaugher.Instance.changeSceneToMain();
+		Run(6);
+		Assert.Equal("login", Application.loadedLevelName);
+		Assert.True(UICheckTime.Instance.m_anchor1.activeSelf);
+		Assert.False(LoginManager.Instance.NeedShowLocalTimeAlert);
 	}
 
 	[Fact]
