@@ -82,15 +82,11 @@ public static class MainScene
 			Join(Node("CloseBtn", u.m_anchor), u.onClose);
 			Join(u.m_searchPanel.m_startBtn.gameObject, u.m_searchPanel.onClickStart);
 			Join(Node("CloseBtn", u.m_searchPanel.gameObject), u.m_searchPanel.onClickClose);
+			// The search shows when the panel hides its anchor, so it stands beside it.
+			u.m_searchPanel.transform.parent = u.transform;
 		});
 		Make<UIAskFriends>("UIAskFriends", null, a =>
 			a.m_prefab = Make<UIFriendCell>("FriendCell", prefabs, c => c.m_button = Add<UIButton>(c.gameObject)).gameObject);
-		Make<SharePanelUI>("SharePanelUI", null, s =>
-		{
-			Join(Node("ShareBtn", s.m_tween.gameObject), s.onClickShare);
-			Join(Node("ShareBtn", s.m_bottomTween.gameObject), s.onClickShareBottom);
-			Join(Node("CloseBtn", s.m_storyBoard), s.closeStory);
-		});
 
 		Node("Camera", null, typeof(UICamera), typeof(Camera));
 		GameObject target = Node("CameraTarget");
@@ -125,10 +121,10 @@ public static class MainScene
 	}
 
 	/// <summary>A click on go runs the callback, as a button the scene joined in its inspector does.</summary>
-	static void Join(GameObject go, EventDelegate.Callback onClick) =>
+	internal static void Join(GameObject go, EventDelegate.Callback onClick) =>
 		EventDelegate.Set((go.GetComponent<UIButton>() ?? go.AddComponent<UIButton>()).onClick, onClick);
 
-	static GameObject Node(string name, GameObject parent = null, params Type[] types)
+	internal static GameObject Node(string name, GameObject parent = null, params Type[] types)
 	{
 		GameObject go = new GameObject(name);
 		if (parent != null)
@@ -149,7 +145,7 @@ public static class MainScene
 	/// for a back reference; the parts go under the panel's anchor (m_anchor, m_hideObj or m_tween's
 	/// object), which it shows and hides. fix runs before it wakes.
 	/// </summary>
-	static T Make<T>(string name, GameObject parent = null, Action<T> fix = null) where T : Component
+	internal static T Make<T>(string name, GameObject parent = null, Action<T> fix = null) where T : Component
 	{
 		GameObject go = Node(name, parent);
 		go.SetActive(false);

@@ -165,7 +165,7 @@ public static class Program
 
 	/// <summary>
 	/// The game scene: the board stand-in playing on a copy of the stage's data, the bars above and
-	/// below it, and the touch input. The board starts the stage as the real one would: it sends the
+	/// below it, the touch input and the share panel, hidden until shown. The board starts the stage as the real one would: it sends the
 	/// items taken along, starts and shows no tutorial, and UIBuff flies them in.
 	/// </summary>
 	static void BuildGameScene()
@@ -181,6 +181,13 @@ public static class Program
 			buff.flyToTarget(i, UIStageInfo.m_takenItems[i]);
 		foreach (ShowBuffFlag flag in Enum.GetValues<ShowBuffFlag>())
 			buff.setCanShowBuff(flag);
+		MainScene.Make<SharePanelUI>("SharePanelUI", null, s =>
+		{
+			MainScene.Join(MainScene.Node("ShareBtn", s.m_tween.gameObject), s.onClickShare);
+			MainScene.Join(MainScene.Node("ShareBtn", s.m_bottomTween.gameObject), s.onClickShareBottom);
+			MainScene.Join(MainScene.Node("CloseBtn", s.m_storyBoard), s.closeStory);
+			s.hideAll();
+		});
 	}
 
 	static void Button(GameObject parent, string name, EventDelegate.Callback method)

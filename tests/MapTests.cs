@@ -182,7 +182,7 @@ public class MapTests : GameTest
 		Assert.Equal("1/3", unlock.m_itemNumText.text);
 		UIUnlockSearch search = unlock.m_searchPanel;
 		unlock.onItem();
-		Assert.True(search.m_isShow);
+		Assert.True(search.m_isShow && search.gameObject.activeInHierarchy);
 		Assert.True(search.m_timerObj.activeSelf);
 		Assert.StartsWith("23:", search.m_timer.text);
 		Assert.False(search.m_startBtn.isEnabled);
