@@ -14,10 +14,10 @@ public class SkillToturialUI : MonoBehaviour {
 		m_startHand.localPosition = v;
 	}
 	
-	/// <summary>Shown once the player has reached m_levelLimit stages, until the skill tutorial starts.</summary>
+	/// <summary>Shown once skills open (past m_levelLimit stages), until the skill tutorial starts.</summary>
 	public void startTouturial()
 	{
-		bool show = GlobalVars.AvailabeStageCount >= m_levelLimit && !SaveDataInJson.Instance.HasKeyInt("skill_toturial");
+		bool show = GlobalVars.AvailabeStageCount > m_levelLimit && !SaveDataInJson.Instance.HasKeyInt("skill_toturial");
 		gameObject.SetActive(show);
 		m_startHand.gameObject.SetActive(show);
 	}

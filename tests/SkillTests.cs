@@ -96,6 +96,10 @@ public class SkillTests : GameTest
 		Assert.Equal("Locked", mega.m_Strengthen.text);
 		Assert.False(mega.m_StrengthenBtn.enabled);
 		Assert.False(mega.m_EquipBtn.gameObject.activeSelf);
+		UIMapHeart hud = MapScene.Window<UIMapHeart>();
+		hud.HideWindow();
+		hud.ShowWindow();
+		Assert.False(hud.m_stUI.gameObject.activeSelf);
 		UIBuyItem.Instance.m_currentNum = 0;
 		GlobalVars.m_Player.m_MoonScrap.RealValue = 100;
 		mega.onStrengthenClicked();
@@ -128,7 +132,7 @@ public class SkillTests : GameTest
 		Run(0.3f);
 		Assert.Equal(2, SaveDataInJson.Instance.GetInt("skill_toturial"));
 		Assert.Equal(200, GlobalVars.m_Player.m_MoonScrap.RealValue);
-		Assert.Equal("Tap a skill to see what it does.", tutorial.m_bottomTip.text);
+		Assert.Equal("Enhance the skill with Moon Scraps.", tutorial.m_bottomTip.text);
 
 		tutorial.onClickUpgrade();
 		Assert.True(MapScene.Window<UIMessageBox>().IsInTutorial);
@@ -137,13 +141,13 @@ public class SkillTests : GameTest
 		Assert.Equal(1, SkillManager.GetSkill(SkillType.SK_MegaCombos).m_curLevel);
 		Assert.Equal(190, GlobalVars.m_Player.m_MoonScrap.RealValue);
 		Assert.Equal(3, SaveDataInJson.Instance.GetInt("skill_toturial"));
-		Assert.Equal("Enhance the skill with Moon Scraps.", tutorial.m_bottomTip.text);
+		Assert.Equal("Equip the skill in a slot.", tutorial.m_bottomTip.text);
 
 		tutorial.onClickEquip();
 		Assert.Equal(4, SaveDataInJson.Instance.GetInt("skill_toturial"));
 		Assert.Equal(new[] { 1, 0, 0 }, Saved("SkillSlot", 3));
 		Run(0.3f);
-		Assert.Equal("Equip the skill in a slot.", tutorial.m_bottomTip.text);
+		Assert.Equal("Drag a skill to move it to another slot.", tutorial.m_bottomTip.text);
 		tutorial.gameObject.SendMessage("onClickMask");
 		Assert.Equal("Equipped skills work in every stage!", tutorial.m_bottomTip.text);
 		tutorial.gameObject.SendMessage("onClickMask");
