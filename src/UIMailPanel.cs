@@ -2,8 +2,9 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// The map's mail list: friends asking for a heart (tap sends one) and hearts friends sent (tap
-/// takes it). Each request is one tappable line; a tap on the panel itself closes it.
+/// The map's mail list: friends asking for a heart (tap sends one, once a day per friend), friends
+/// asking for a stage's key (tap sends it) and hearts friends sent (tap takes it). Each request is
+/// one tappable line; a tap on the panel itself closes it.
 /// </summary>
 public class UIMailPanel : MonoBehaviour
 {
@@ -25,7 +26,21 @@ public class UIMailPanel : MonoBehaviour
 			SocialUser user = LoginManager.Instance.getFriendByID(kv.Key);
 			AddLine(string.Format(Localization.Get("Mail_AskHeart"), NameOf(user, kv.Key)), delegate()
 			{
-				LoginManager.Instance.giveHeart(user);
+				if (user != null && LoginManager.Instance.canGiveToFriend(user))
+				{
+					LoginManager.Instance.giveHeart(user);
+				}
+				LoginManager.Instance.receiveHeart(request);
+			});
+		}
+		foreach (KeyValuePair<string, SocialRequest> kv in LoginManager.Instance.AskKeyRequest)
+		{
+			SocialRequest request = kv.Value;
+			SocialUser user = LoginManager.Instance.getFriendByID(request.m_fromId);
+			string stage = request.m_idType.Substring(LoginManager.ASK_KEY.Length);
+			AddLine(string.Format(Localization.Get("Mail_AskKey"), NameOf(user, request.m_fromId), stage), delegate()
+			{
+				LoginManager.Instance.giveKey(user, stage);
 				LoginManager.Instance.receiveHeart(request);
 			});
 		}
