@@ -197,6 +197,11 @@ public class UIMapHeart : UIWindow
         RefreshCollectNumber();
 
         m_stUI.startTouturial();
+        if (GlobalVars.m_LevelUpFlag)
+        {
+            GlobalVars.m_LevelUpFlag = false;
+            GlobalVars.m_Player.LevelUp();
+        }
     }
 
     public void RefreshCollectNumber()

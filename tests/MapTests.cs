@@ -302,4 +302,20 @@ public class MapTests : GameTest
 		Assert.False(box.Visible);
 		Assert.True(MapScene.Window<UIMainMenu>().Visible);
 	}
+
+	[Fact]
+	public void ALevelUpShowsWhenTheMapNextShowsAndItsOkClosesIt()
+	{
+		MapScene.Enter(() => { });
+		PlayerLvlDataManager.Singleton.CalcPlayerLevel(450);
+		UIMapHeart hud = MapScene.Window<UIMapHeart>();
+		hud.HideWindow();
+		hud.ShowWindow();
+		Assert.False(GlobalVars.m_LevelUpFlag);
+		Transform levelUp = UIPlayerLevelUp.Instance.transform;
+		Assert.True(levelUp.gameObject.activeSelf);
+		Assert.Equal("Level up! You are now level 4.", levelUp.Find("Level").GetComponent<UILabel>().text);
+		UICamera.Click(levelUp.Find("OkBtn").gameObject);
+		Assert.False(levelUp.gameObject.activeSelf);
+	}
 }
