@@ -71,7 +71,9 @@ public static class Program
 		global.AddComponent<Notify>();
 		PluginManager plugin = global.AddComponent<PluginManager>();
 		plugin.m_adjust = global.AddComponent<Adjust>();
-		plugin.m_iapProudcts = new IapProduct[0];
+		// The native store's products: the coin packs' product ids and store prices (in hundredths).
+		plugin.m_iapProudcts = data.m_storeItems.Select(id => data.m_allItems.m_items.First(i => i.m_id == id))
+			.Select(i => new IapProduct { m_id = i.m_productId, m_price = (i.m_storePrice / 100f).ToString("0.00", System.Globalization.CultureInfo.InvariantCulture) }).ToArray();
 		plugin.m_adjustTokens = new AdjustToken[0];
 		global.AddComponent<LJSDK>().enabled = false;
 		global.AddComponent<CheatManager>();

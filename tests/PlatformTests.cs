@@ -167,6 +167,19 @@ public class PlatformTests : GameTest
 	}
 
 	[Fact]
+	public void CoinsTheNativeStoreLeftAreCreditedPerPackAndOnlyOnce()
+	{
+		Program.BuildGlobalObject();
+		Engine.Frame(0.1f);
+		SaveDataInJson.Instance.SetInt("firstCharge", 1);
+		int gold = DataManager.Instance.Gold;
+		PlayerPrefs.SetInt("coins_330", 2);
+		PluginManager.Instance.giveCunsumeItem();
+		PluginManager.Instance.giveCunsumeItem();
+		Assert.Equal(gold + 660, DataManager.Instance.Gold);
+	}
+
+	[Fact]
 	public void LJOrderCheckFailsOnNoResultOrRetriedItemAndRefusesAPaidAnswerWithAWrongSign()
 	{
 		MapScene.Enter(() => { });
