@@ -91,10 +91,15 @@ namespace UnityEngine
 				string line = raw.Trim();
 				if (line.Length == 0 || line[0] == '#') continue;
 				int colon = line.IndexOf(':');
-				var go = Node(colon < 0 ? line : line.Substring(0, colon).Trim(), nodes);
+				string path = colon < 0 ? line : line.Substring(0, colon).Trim();
+				// "Path (inactive)": an object saved hidden in the view.
+				bool inactive = path.EndsWith(" (inactive)");
+				var go = Node(inactive ? path.Substring(0, path.Length - 11) : path, nodes);
+				if (inactive) go.m_active = false;
 				root ??= go;
 				if (colon < 0) continue;
-				// "Type" or "Type(field=Path/To/Object field2=...)": a component and its links to other objects of the view.
+				// "Type" or "Type(field=Path/To/Object field2=...)": a component and its links to other objects of the view;
+				// an event list field joins a script's method on an object: "onClick=Path/To/Object.Method".
 				foreach (Match m in Regex.Matches(line.Substring(colon + 1), @"(\w+)(?:\(([^)]*)\))?"))
 				{
 					var t = FindType(m.Groups[1].Value);
@@ -109,6 +114,14 @@ namespace UnityEngine
 			foreach (var (c, field, path) in links)
 			{
 				var f = c.GetType().GetField(field);
+				if (f.GetValue(c) is List<EventDelegate> calls)
+				{
+					int dot = path.LastIndexOf('.');
+					string method = path.Substring(dot + 1);
+					var script = nodes[root.name + "/" + path.Substring(0, dot)].m_components.First(s => s.GetType().GetMethod(method) != null);
+					calls.Add(new EventDelegate((EventDelegate.Callback)Delegate.CreateDelegate(typeof(EventDelegate.Callback), script, method)));
+					continue;
+				}
 				var target = nodes[root.name + "/" + path];
 				f.SetValue(c, f.FieldType == typeof(GameObject) ? target : target.GetComponent(f.FieldType));
 			}
