@@ -174,9 +174,12 @@ public class PlatformTests : GameTest
 		LJSDK.Instance.enabled = true;
 		global.SendMessage("onLoginSuccess", "{\"username\":\"u\",\"uid\":\"1\",\"channelid\":\"c\",\"productcode\":\"p\",\"token\":\"t\",\"channeluid\":\"cu\",\"customparams\":\"\",\"channellabel\":\"l\"}");
 		int gold = DataManager.Instance.Gold;
+		MapScene.Tap(MapScene.Window<UIMapHeart>(), "StoreBtn");
+		Assert.Equal("￥6", StoreCell().m_price.text);
+		Assert.False(StoreCell().m_discountBg.gameObject.activeSelf);
 		StoreCell().onClick();
 		object[] pay = Assert.Single(AndroidJavaObject.Calls, c => c.method == "pay").args;
-		Assert.Equal(6, pay[0]);
+		Assert.Equal(600, pay[0]);
 		Assert.Equal(Root + "LJ/paycallback", pay[4]);
 		string order = ((string)pay[3]).Split(',')[0];
 		Assert.True(Buying.Visible);
