@@ -113,6 +113,22 @@ public class MapTests : GameTest
 	}
 
 	[Fact]
+	public void MapMeshKeepsItsTwoUVSetsApart()
+	{
+		GameObject map = new GameObject("Map");
+		map.SetActive(false);
+		map.AddComponent<MeshFilter>();
+		CustomMesh curve = map.AddComponent<CustomMesh>();
+		curve.m_cells = 1;
+		curve.m_yMax = 0.5f;
+		curve.m_hasSecondUV = true;
+		map.SetActive(true);
+		Mesh mesh = map.GetComponent<MeshFilter>().sharedMesh;
+		Assert.Equal(new Vector2(1f, 0.5f), mesh.uv[7]);
+		Assert.Equal(new Vector2(1f, 1f), mesh.uv2[7]);
+	}
+
+	[Fact]
 	public void GoldKeyBoughtOnTheServerUnlocksTheStoryStage()
 	{
 		MapScene.Enter(() => GlobalVars.AvailabeStageCount = GlobalVars.HeadStagePos = 10);

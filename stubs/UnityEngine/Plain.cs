@@ -44,13 +44,19 @@ namespace UnityEngine
 
 	public class Mesh : Object
 	{
-		public Vector3[] vertices { get; set; }
-		public Vector3[] normals { get; set; }
-		public Vector2[] uv { get; set; }
+		// As Unity's, a mesh keeps copies of the arrays set on it and hands out copies.
+		Vector3[] m_vertices, m_normals;
+		Vector2[] m_uv, m_uv2;
+		Color[] m_colors;
+		int[] m_triangles;
+		static T[] Copy<T>(T[] a) => (T[])a?.Clone();
+		public Vector3[] vertices { get => Copy(m_vertices); set => m_vertices = Copy(value); }
+		public Vector3[] normals { get => Copy(m_normals); set => m_normals = Copy(value); }
+		public Vector2[] uv { get => Copy(m_uv); set => m_uv = Copy(value); }
 		public Vector2[] uv1 { get => uv2; set => uv2 = value; }
-		public Vector2[] uv2 { get; set; }
-		public Color[] colors { get; set; }
-		public int[] triangles { get; set; }
+		public Vector2[] uv2 { get => Copy(m_uv2); set => m_uv2 = Copy(value); }
+		public Color[] colors { get => Copy(m_colors); set => m_colors = Copy(value); }
+		public int[] triangles { get => Copy(m_triangles); set => m_triangles = Copy(value); }
 	}
 
 	public class MeshFilter : Component
