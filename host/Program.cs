@@ -227,18 +227,33 @@ public static class Program
 	}
 
 	/// <summary>
-	/// A path from a root object, or from a window: "UILogin/PlayBtn".
+	/// A path from a root object, or from a window: "UILogin/PlayBtn"; a lone name is any active object
+	/// so named. "name#k" is the k-th (from 1) of the siblings that share the name.
 	/// </summary>
 	static GameObject Find(string path)
 	{
-		GameObject found = GameObject.Find(path);
-		string[] parts = path.Split('/', 2);
-		UIWindow window = UIWindowManager.Singleton.GetUIWindow(parts[0]);
-		if (found == null && window != null)
-			found = parts.Length == 1 ? window.mUIObject : window.mUIObject.transform.Find(parts[1])?.gameObject;
+		string[] parts = path.Split('/');
+		GameObject found = parts.Length == 1 && !path.Contains('#') ? GameObject.Find(path) : Engine.Roots.FirstOrDefault(r => r.name == parts[0]);
+		found ??= UIWindowManager.Singleton.GetUIWindow(parts[0])?.mUIObject;
+		for (int i = 1; found != null && i < parts.Length; i++)
+		{
+			string[] part = parts[i].Split('#');
+			found = Children(found.transform).Where(c => c.name == part[0]).Skip(part.Length > 1 ? int.Parse(part[1]) - 1 : 0).FirstOrDefault()?.gameObject;
+		}
 		if (found == null)
 			Console.WriteLine("no object " + path);
 		return found;
+	}
+
+	static IEnumerable<Transform> Children(Transform t) => Enumerable.Range(0, t.childCount).Select(t.GetChild);
+
+	/// <summary>The path tap takes, with "#k" where siblings share a name.</summary>
+	static string PathOf(GameObject root, Transform t)
+	{
+		if (t == root.transform)
+			return root.name;
+		List<Transform> same = Children(t.parent).Where(c => c.name == t.name).ToList();
+		return PathOf(root, t.parent) + "/" + t.name + (same.Count > 1 ? "#" + (same.IndexOf(t) + 1) : "");
 	}
 
 	static void PrintScreen()
@@ -266,6 +281,6 @@ public static class Program
 		foreach (UILabel label in Labels(root))
 			screen.Append("  " + label.name + ": " + label.text + "\n");
 		foreach (UIButton button in root.GetComponentsInChildren<UIButton>())
-			screen.Append("  (" + button.name + ")\n");
+			screen.Append("  (" + PathOf(root, button.transform) + ")\n");
 	}
 }
