@@ -121,10 +121,10 @@ public static class MainScene
 	}
 
 	/// <summary>A click on go runs the callback, as a button the scene joined in its inspector does.</summary>
-	internal static void Join(GameObject go, EventDelegate.Callback onClick) =>
+	static void Join(GameObject go, EventDelegate.Callback onClick) =>
 		EventDelegate.Set((go.GetComponent<UIButton>() ?? go.AddComponent<UIButton>()).onClick, onClick);
 
-	internal static GameObject Node(string name, GameObject parent = null, params Type[] types)
+	static GameObject Node(string name, GameObject parent = null, params Type[] types)
 	{
 		GameObject go = new GameObject(name);
 		if (parent != null)

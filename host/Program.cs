@@ -136,8 +136,8 @@ public static class Program
 		FacebookPanel panel = facebook.AddComponent<FacebookPanel>();
 		panel.m_anchor = Child(facebook, "Anchor");
 		panel.m_tween = panel.m_anchor.AddComponent<ShowSimpleUIEffect>();
-		EventDelegate.Set(Child(panel.m_anchor, "LoginBtn").AddComponent<UIButton>().onClick, panel.onClickFacebook);
-		EventDelegate.Set(Child(panel.m_anchor, "CloseBtn").AddComponent<UIButton>().onClick, panel.onClick);
+		Button(panel.m_anchor, "LoginBtn", panel.onClickFacebook);
+		Button(panel.m_anchor, "CloseBtn", panel.onClick);
 		facebook.SetActive(true);
 
 		GameObject checkTime = new GameObject("UICheckTime");
@@ -167,8 +167,9 @@ public static class Program
 
 	/// <summary>
 	/// The game scene: the board stand-in playing on a copy of the stage's data, the bars above and
-	/// below it, the touch input and the share panel, hidden until shown. The board starts the stage as the real one would: it sends the
-	/// items taken along, starts and shows no tutorial, and UIBuff flies them in.
+	/// below it, the touch input and the share panel, hidden until shown. The board starts the stage
+	/// as the real one would: it sends the items taken along, starts and shows no tutorial, and UIBuff
+	/// flies them in.
 	/// </summary>
 	static void BuildGameScene()
 	{
@@ -185,9 +186,9 @@ public static class Program
 			buff.setCanShowBuff(flag);
 		MainScene.Make<SharePanelUI>("SharePanelUI", null, s =>
 		{
-			MainScene.Join(MainScene.Node("ShareBtn", s.m_tween.gameObject), s.onClickShare);
-			MainScene.Join(MainScene.Node("ShareBtn", s.m_bottomTween.gameObject), s.onClickShareBottom);
-			MainScene.Join(MainScene.Node("CloseBtn", s.m_storyBoard), s.closeStory);
+			Button(s.m_tween.gameObject, "ShareBtn", s.onClickShare);
+			Button(s.m_bottomTween.gameObject, "ShareBtn", s.onClickShareBottom);
+			Button(s.m_storyBoard, "CloseBtn", s.closeStory);
 			s.hideAll();
 		});
 	}
@@ -238,21 +239,23 @@ public static class Program
 		for (int i = 1; found != null && i < parts.Length; i++)
 		{
 			string[] part = parts[i].Split('#');
-			found = Children(found.transform).Where(c => c.name == part[0]).Skip(part.Length > 1 ? int.Parse(part[1]) - 1 : 0).FirstOrDefault()?.gameObject;
+			found = Named(found.transform, part[0]).ElementAtOrDefault(part.Length > 1 ? int.Parse(part[1]) - 1 : 0)?.gameObject;
 		}
 		if (found == null)
 			Console.WriteLine("no object " + path);
 		return found;
 	}
 
-	static IEnumerable<Transform> Children(Transform t) => Enumerable.Range(0, t.childCount).Select(t.GetChild);
+	/// <summary>The children of parent with the name, in the list's order.</summary>
+	static List<Transform> Named(Transform parent, string name) =>
+		Enumerable.Range(0, parent.childCount).Select(parent.GetChild).Where(c => c.name == name).ToList();
 
 	/// <summary>The path tap takes, with "#k" where siblings share a name.</summary>
 	static string PathOf(GameObject root, Transform t)
 	{
 		if (t == root.transform)
 			return root.name;
-		List<Transform> same = Children(t.parent).Where(c => c.name == t.name).ToList();
+		List<Transform> same = Named(t.parent, t.name);
 		return PathOf(root, t.parent) + "/" + t.name + (same.Count > 1 ? "#" + (same.IndexOf(t) + 1) : "");
 	}
 

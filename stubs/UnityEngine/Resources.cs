@@ -119,7 +119,7 @@ namespace UnityEngine
 					int dot = path.LastIndexOf('.');
 					string method = path.Substring(dot + 1);
 					var script = nodes[root.name + "/" + path.Substring(0, dot)].m_components.First(s => s.GetType().GetMethod(method) != null);
-					calls.Add(new EventDelegate((EventDelegate.Callback)Delegate.CreateDelegate(typeof(EventDelegate.Callback), script, method)));
+					EventDelegate.Add(calls, (EventDelegate.Callback)Delegate.CreateDelegate(typeof(EventDelegate.Callback), script, method));
 					continue;
 				}
 				var target = nodes[root.name + "/" + path];
