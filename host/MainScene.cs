@@ -84,6 +84,7 @@ public static class MainScene
 			Join(Node("CloseBtn", u.m_searchPanel.gameObject), u.m_searchPanel.onClickClose);
 			// The search shows when the panel hides its anchor, so it stands beside it.
 			u.m_searchPanel.transform.parent = u.transform;
+			u.m_searchPanel.m_timer.transform.parent = u.m_searchPanel.m_timerObj.transform;
 		});
 		Make<UIAskFriends>("UIAskFriends", null, a =>
 			a.m_prefab = Make<UIFriendCell>("FriendCell", prefabs, c => c.m_button = Add<UIButton>(c.gameObject)).gameObject);

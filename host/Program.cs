@@ -3,6 +3,7 @@
 // wait <seconds>, quit.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using System.Text;
@@ -53,6 +54,8 @@ public static class Program
 
 	public static void BuildGlobalObject()
 	{
+		// The game's tables and saves write numbers and dates the invariant way.
+		CultureInfo.DefaultThreadCurrentCulture = CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
 		GameObject global = new GameObject("GlobalObject");
 		global.SetActive(false);
 		UnityEngine.Object.DontDestroyOnLoad(global);
@@ -267,7 +270,7 @@ public static class Program
 				PrintObject(screen, window.mUIObject);
 		// The panels that are scene objects show what of them is active.
 		foreach (GameObject root in Engine.Roots)
-			if (root.name != "UIRoot" && root.name != "UISceneRoot" && Labels(root).Any())
+			if (root.name != "UIRoot" && root.name != "UISceneRoot" && (Labels(root).Any() || root.GetComponentInChildren<UIButton>() != null))
 				PrintObject(screen, root);
 		Console.Write(screen);
 	}

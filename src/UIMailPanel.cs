@@ -19,6 +19,7 @@ public class UIMailPanel : MonoBehaviour
 			Destroy(old);
 		}
 		m_lines.Clear();
+		LoginManager.Instance.checkDay();
 		LoginManager.Instance.refreshRequset();
 		foreach (KeyValuePair<string, SocialRequest> kv in LoginManager.Instance.AskHeartRequst)
 		{

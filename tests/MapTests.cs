@@ -206,6 +206,7 @@ public class MapTests : GameTest
 		search.onClickClose();
 		unlock.onItem();
 		Assert.True(search.m_startBtn.isEnabled);
+		Assert.False(search.m_timer.gameObject.activeInHierarchy);
 		search.onClickStart();
 		Assert.Equal(UnlockUseage.item, GlobalVars.m_unlockData.m_useage);
 		Assert.Equal(25, GlobalVars.CurStageData.StepLimit);

@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 using Xunit;
 
@@ -18,6 +19,8 @@ public class SkillTests : GameTest
 	[Fact]
 	public void SkillBoardFollowsPlayerLevelAndUpgradesEquipsAndUnloads()
 	{
+		// On a machine that writes decimals with a comma the skill table still reads "0.05" as 5%.
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
 		MapScene.Enter(() =>
 		{
 			GlobalVars.AvailabeStageCount = GlobalVars.HeadStagePos = 36;
