@@ -75,16 +75,16 @@ public class BGCheat : MonoBehaviour
 		
 		GUI.Label( getRect(0f, y, 0.2f ,0.1f ), "width" );
 		// The text field is parsed every OnGUI pass and written straight back to the selected
-		// component.
-		m_mwg[m_currentIndex].Width = (float)System.Convert.ToDouble( GUI.TextField( getRect(0.2f, y, 0.2f ,0.1f ), m_mwg[m_currentIndex].Width.ToString() ) );
+		// component; an empty or non-numeric field reads as 0.
+		float.TryParse( GUI.TextField( getRect(0.2f, y, 0.2f ,0.1f ), m_mwg[m_currentIndex].Width.ToString() ), out m_mwg[m_currentIndex].Width );
 		y +=0.1f;
 		
 		GUI.Label( getRect(0f, y, 0.2f ,0.1f ), "up" );
-		m_mwg[m_currentIndex].Up = (float)System.Convert.ToDouble( GUI.TextField( getRect(0.2f, y, 0.2f ,0.1f ), m_mwg[m_currentIndex].Up.ToString() ) );
+		float.TryParse( GUI.TextField( getRect(0.2f, y, 0.2f ,0.1f ), m_mwg[m_currentIndex].Up.ToString() ), out m_mwg[m_currentIndex].Up );
 		y +=0.1f;
 		
 		GUI.Label( getRect(0f, y, 0.2f ,0.1f ), "down" );
-		m_mwg[m_currentIndex].Down = (float)System.Convert.ToDouble( GUI.TextField( getRect(0.2f, y, 0.2f ,0.1f ), m_mwg[m_currentIndex].Down.ToString() ) );
+		float.TryParse( GUI.TextField( getRect(0.2f, y, 0.2f ,0.1f ), m_mwg[m_currentIndex].Down.ToString() ), out m_mwg[m_currentIndex].Down );
 		y +=0.1f;
 		m_mwg[m_currentIndex].bInvert = GUI.Toggle( getRect( 0f, y, 0.2f, 0.1f ), m_mwg[m_currentIndex].bInvert, "invert" );
 	}

@@ -201,8 +201,9 @@ public class CheatManager : MonoBehaviour {
 		}
 		// money	
 		y += 0.1f;
-		// Parsed every pass, so the entered amount is kept between frames.
-		m_moneyNum = System.Convert.ToInt32( GUI.TextField( getRect(0f, y, 0.2f, 0.1f ), m_moneyNum.ToString()));
+		// Parsed every pass, so the entered amount is kept between frames; an empty or non-numeric
+		// field reads as 0.
+		int.TryParse( GUI.TextField( getRect(0f, y, 0.2f, 0.1f ), m_moneyNum.ToString()), out m_moneyNum );
 		if( GUI.Button( getRect(0.2f, y, 0.2f, 0.1f ), "add\nmoney" ) )
         {
 			DataManager.Instance.addGold(m_moneyNum);
@@ -287,7 +288,7 @@ public class CheatManager : MonoBehaviour {
 		
 		// level ctrl
 		y += 0.1f;
-		m_levelNum = System.Convert.ToInt32(GUI.TextField(getRect(0f, y, 0.2f, 0.1f ), m_levelNum.ToString()));	
+		int.TryParse(GUI.TextField(getRect(0f, y, 0.2f, 0.1f ), m_levelNum.ToString()), out m_levelNum);	
 		if (GUI.Button(getRect(0.2f, y, 0.2f, 0.1f), "set \nstage"))
 		{
 			// The available stage count only grows; the head stage moves to the entered number
@@ -302,7 +303,7 @@ public class CheatManager : MonoBehaviour {
 		
 		
 		// lvl up
-		m_levelUp = System.Convert.ToInt32(GUI.TextField(getRect(0.6f, y, 0.2f, 0.1f ), m_levelUp.ToString()));	
+		int.TryParse(GUI.TextField(getRect(0.6f, y, 0.2f, 0.1f ), m_levelUp.ToString()), out m_levelUp);	
 		if (GUI.Button(getRect(0.8f, y, 0.2f, 0.1f), "Add \nLevel"))
 		{
 			// Total exp gains one m_curNeedExp, read after the level change, whatever m_levelUp
@@ -318,7 +319,7 @@ public class CheatManager : MonoBehaviour {
 
 		// add exp
 		y += 0.1f;
-		m_addExp = System.Convert.ToInt32(GUI.TextField(getRect(0.0f, y, 0.2f, 0.1f), m_addExp.ToString()));
+		int.TryParse(GUI.TextField(getRect(0.0f, y, 0.2f, 0.1f), m_addExp.ToString()), out m_addExp);
 		if (GUI.Button(getRect(0.2f, y, 0.2f, 0.1f), "Add \nPlayerExp"))
 		{
 			GlobalVars.m_Player.m_TotalExp += m_addExp;

@@ -17,7 +17,7 @@ public class ShakeWave : MonoBehaviour {
     {
         m_render = GetComponent<MeshRenderer>();
         // A new material per instance, so the texture and center set here do not touch other
-        // renderers.
+        // renderers; it goes with this object.
         m_render.sharedMaterial = new Material(m_shader);
         m_render.sharedMaterial.SetTexture("_BumpTex", m_texture);
     }
@@ -35,4 +35,9 @@ public class ShakeWave : MonoBehaviour {
         center = m_camera.WorldToViewportPoint(center);
         m_render.sharedMaterial.SetVector("_Center",center);
 	}
+
+    void OnDestroy()
+    {
+        Destroy(m_render.sharedMaterial);
+    }
 }

@@ -245,13 +245,13 @@ public class PlatformTests : GameTest
 		GlobalVars.PurchasingItemName = "coins_60";
 		int gold = DataManager.Instance.Gold;
 		DataManager.Instance.checkPurchase(item, "receipt-1");
-		RunUntil(() => Requests().Length == 2);
+		RunUntil(() => { lock (sent) return sent.Count == 2; });
 		Assert.Equal(new[] { "/pay", "/pay" }, Requests());
 		Assert.Equal("check", sent[0].GetProperty("opid").GetString());
 		Assert.Equal("coins_60", sent[0].GetProperty("ProductID").GetString());
 		Assert.Equal("confirm", sent[1].GetProperty("opid").GetString());
 		Assert.Equal("receipt-1", sent[1].GetProperty("Receipt").GetString());
-		Assert.Equal(gold + 120, DataManager.Instance.Gold);
+		RunUntil(() => DataManager.Instance.Gold == gold + 120);
 
 		token = "1";
 		Buying.ShowWindow();
@@ -262,7 +262,7 @@ public class PlatformTests : GameTest
 		Assert.Equal(gold + 120, DataManager.Instance.Gold);
 
 		DataManager.Instance.restoreFromServer();
-		RunUntil(() => Requests().Length == 4);
+		RunUntil(() => { lock (sent) return sent.Count == 4; });
 		Assert.Equal("/restore", Requests()[3]);
 		Assert.Equal("restore", sent[3].GetProperty("opid").GetString());
 		Assert.Equal(GlobalVars.GetDeviceID(), sent[3].GetProperty("DeviceID").GetString());
@@ -286,8 +286,12 @@ public class PlatformTests : GameTest
 			Engine.ClickGUI(button);
 			Engine.Frame(0.1f);
 		}
+		// An emptied money field reads as 0 and the rest of the panel still works.
+		Engine.TypeGUI("10000", "");
+		Engine.ClickGUI("add one\nheart");
+		Engine.Frame(0.1f);
 		Assert.Equal(debugBuild ? gold + 10000 : gold, DataManager.Instance.Gold);
-		Assert.Equal(debugBuild ? 3 : 2, GlobalVars.HeartCount);
+		Assert.Equal(debugBuild ? 4 : 2, GlobalVars.HeartCount);
 		Assert.Equal(debugBuild ? 0 : 12, GlobalVars.HeadStagePos);
 		Assert.Equal(12, GlobalVars.AvailabeStageCount);
 	}

@@ -27,6 +27,8 @@ namespace UnityEngine
 		public static void NextFrame(Action a) => s_next.Add(a);
 		public static void PressKey(KeyCode k) => Input.s_pressed.Add(k);
 		public static void ClickGUI(string buttonText) => GUI.s_clicked = buttonText;
+		/// <summary>For one GUI pass, the text field that shows <paramref name="shown"/> holds <paramref name="typed"/>.</summary>
+		public static void TypeGUI(string shown, string typed) => GUI.s_typed = (shown, typed);
 
 		public static void SetMouse(Vector3 position, bool button0Down)
 		{
@@ -77,6 +79,7 @@ namespace UnityEngine
 			Each(list, "LateUpdate");
 			Each(list, "OnGUI");
 			GUI.s_clicked = null;
+			GUI.s_typed = default;
 			Each(list, "FixedUpdate");
 			FlushDestroy();
 			Input.EndFrame();

@@ -185,7 +185,8 @@ namespace UnityEngine
 		internal static string s_clicked;
 		public static bool Button(Rect position, string text) => text == s_clicked;
 		public static void Label(Rect position, string text) { }
-		public static string TextField(Rect position, string text) => text;
+		internal static (string shown, string typed) s_typed;
+		public static string TextField(Rect position, string text) => text == s_typed.shown ? s_typed.typed : text;
 		public static bool Toggle(Rect position, bool value, string text) => value;
 	}
 
