@@ -738,7 +738,10 @@ public class MapController : MonoBehaviour
             {
                 UIWindowManager.Singleton.GetUIWindow<UIStageInfo>().ShowWindow();
 
-                Map.CameraMove(true);
+                if (GlobalVars.Use3DMap)
+                {
+                    Map.CameraMove(true);
+                }
 
                 UIWindowManager.Singleton.GetUIWindow<UIFriendStageInfo>().mCurrentStage = GlobalVars.CurStageNum;
                 UIWindowManager.Singleton.GetUIWindow<UIFriendStageInfo>().ShowWindow();

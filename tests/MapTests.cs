@@ -113,6 +113,20 @@ public class MapTests : GameTest
 	}
 
 	[Fact]
+	public void TheFlatMapOpensAClickedStage()
+	{
+		MapScene.Enter(() =>
+		{
+			GlobalVars.Use3DMap = false;
+			GlobalVars.AvailabeStageCount = GlobalVars.HeadStagePos = 3;
+		});
+		MapScene.Tap(MapScene.Window<UIMap>(), "Stage2");
+		Assert.Equal(2, GlobalVars.CurStageNum);
+		Assert.True(MapScene.Window<UIStageInfo>().Visible);
+		Assert.True(MapScene.Window<UIFriendStageInfo>().Visible);
+	}
+
+	[Fact]
 	public void MapMeshKeepsItsTwoUVSetsApart()
 	{
 		GameObject map = new GameObject("Map");
