@@ -47,13 +47,13 @@ public class FlyIcon : MonoBehaviour
         if (m_deactiveWhenFinish)
         {
             base.gameObject.SetActive(false);
-            if (m_finishCallback != null)
-            {
-                m_finishCallback();
-            }
-            // Cleared so the callback never fires again on a later fly unless reassigned.
-            m_finishCallback = (Action)null;
         }
+        if (m_finishCallback != null)
+        {
+            m_finishCallback();
+        }
+        // Cleared so the callback never fires again on a later fly unless reassigned.
+        m_finishCallback = (Action)null;
     }
 
     /// <summary>
@@ -85,6 +85,8 @@ public class FlyIcon : MonoBehaviour
 
     public void startFly()
     {
+        // A stop still waiting from an earlier fly would cut this one short.
+        StopAllCoroutines();
         base.gameObject.SetActive(true);
         this.gameObject.SetActive(true);
         if (m_target != (UnityEngine.Transform)null)

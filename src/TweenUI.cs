@@ -21,9 +21,9 @@ public class TweenUI : UITweener {
 	
 	protected override void OnUpdate (float factor, bool isFinished)
 	{
-		// A curve left unset here is the same as having no channel. The alpha channel needs a
-		// UISprite on the object.
-		if(m_posCurve != null)
+		// A curve left unset here (null, or empty with no keys) is the same as having no channel.
+		// The alpha channel needs a UISprite on the object.
+		if(m_posCurve != null && m_posCurve.length > 0)
 		{
 			Vector3 v = Vector3.Lerp(
 				m_posFrom,
@@ -32,7 +32,7 @@ public class TweenUI : UITweener {
 			m_tran.localPosition = v;
 		}
 		
-		if(m_scaleCurve!=null)
+		if(m_scaleCurve!=null && m_scaleCurve.length > 0)
 		{
 			Vector3 v = Vector3.Lerp(
 				m_scaleFrom,
@@ -41,7 +41,7 @@ public class TweenUI : UITweener {
 			m_tran.localScale = v;
 		}
 		
-		if(m_alphaCurve!=null)
+		if(m_alphaCurve!=null && m_alphaCurve.length > 0)
 		{
 			float a = Mathf.Lerp(m_alphaFrom,
 			                     m_alphaTo,

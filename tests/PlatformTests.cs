@@ -365,4 +365,30 @@ public class PlatformTests : GameTest
 		Assert.Equal(1, finished);
 		Assert.False(tween.enabled);
 	}
+	[Fact]
+	public void AFlyIconStartedAgainMidFlightFliesItsFullTimeAndItsTweenLeavesUnsetCurvesAlone()
+	{
+		GameObject go = new GameObject("Fly");
+		go.transform.localPosition = new Vector3(5, 6, 0);
+		TweenUI tween = go.AddComponent<TweenUI>();
+		tween.m_posCurve = tween.m_scaleCurve = tween.m_alphaCurve = new AnimationCurve();
+		tween.duration = 0.5f;
+		FlyIcon fly = go.AddComponent<FlyIcon>();
+		fly.m_tweens = new UITweener[] { tween };
+		fly.m_flyTime = 1f;
+		int finished = 0;
+		fly.m_finishCallback = () => finished++;
+		fly.startFly();
+		Run(0.6f);
+		fly.startFly();
+		Run(0.6f);
+		Assert.True(go.activeSelf);
+		Assert.Equal(0, finished);
+		Assert.False(tween.enabled);
+		Assert.Equal(new Vector3(5, 6, 0), go.transform.localPosition);
+		Assert.Equal(Vector3.one, go.transform.localScale);
+		Run(0.6f);
+		Assert.False(go.activeSelf);
+		Assert.Equal(1, finished);
+	}
 }

@@ -150,8 +150,10 @@ namespace UnityEngine
 		public void Play(string stateName) { }
 	}
 
+	// Holds no keys, as a curve left unset in a view.
 	public class AnimationCurve
 	{
+		public int length => 0;
 		public float Evaluate(float time) => 0f;
 	}
 
