@@ -59,7 +59,7 @@ public class StagePos : MonoBehaviour {
 		for (int i=start;i<end;i++)
 		{
 			int x0=-1;
-			int x1=-1;
+			int x1=tex.width;
 			for (int j=0;j<tex.width;j++)
 			{
 				if(tex.GetPixel(j,i).a > 0.5f)
@@ -78,7 +78,7 @@ public class StagePos : MonoBehaviour {
 			}
 			
 			// This is the middle of the opaque run, normalized. If the run reaches the right edge,
-			// x1 stays -1.
+			// it ends at the texture's width.
 			Vector2 v = new Vector2( (x0+x1)/2f / tex.width, i/(float)tex.height);
 
 			float dis = 0;
@@ -122,7 +122,7 @@ public class StagePos : MonoBehaviour {
 	{
 		int j = (int)(y * tex.height);
 		int x0 =-1;
-		int x1=-1;
+		int x1=tex.width;
 		for (int i=0;i<tex.width;i++)
 		{
 			if(tex.GetPixel(i, j).a > 0.5f)
