@@ -113,7 +113,12 @@ public class UILoading : MonoBehaviour {
                     PlayerPrefs.SetInt("hasShowArc", 1);
                 }
             }
-            // When random is false the tip from the previous screen is shown again.
+            // When random is false the tip from the previous screen is shown again. The image of an
+            // earlier show is removed first.
+            for (int i = 0; i < m_fatherAnchor.childCount; i++)
+            {
+                Destroy(m_fatherAnchor.GetChild(i).gameObject);
+            }
             setIcon(m_currentTexture, m_fatherAnchor);
         }
         else
