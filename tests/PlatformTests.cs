@@ -369,6 +369,7 @@ public class PlatformTests : GameTest
 		Assert.Equal(1, finished);
 		Assert.False(tween.enabled);
 	}
+
 	[Fact]
 	public void AFlyIconStartedAgainMidFlightFliesItsFullTimeAndItsTweenLeavesUnsetCurvesAlone()
 	{
