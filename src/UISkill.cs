@@ -173,6 +173,7 @@ public class UISkill : MonoBehaviour
         
         // Slot contents are checked against SK_Invalid and the level gate again here, because a
         // slot below its unlock level is shown as empty even if it still holds a skill.
+        Buf3_1.text = Buf3_2.text = Buf3_3.text = string.Empty;
         if (GlobalVars.m_Player.m_SkillSlot[0] > SkillType.SK_Invalid)
             skillConfig = SkillManager.GetSkillConfig((GlobalVars.m_Player.m_SkillSlot[0]).ToString(), SkillManager.m_Skills[(int)GlobalVars.m_Player.m_SkillSlot[0] - 1].m_curLevel);
         else skillConfig = null;
@@ -222,8 +223,8 @@ public class UISkill : MonoBehaviour
             m_Layer1.SetActive(true);
             m_Layer2.SetActive(false);
             m_Layer3.SetActive(false);
-            // Packing picks the first non-empty Buf3 label. This relies on those labels being
-            // empty for unused slots, but this method only writes them when a slot is filled.
+            // Packing picks the first non-empty Buf3 label; the labels of unused slots were
+            // emptied above.
             if (Buf3_1.text != string.Empty)
                 Buf1_1.text = Buf3_1.text;
             else if (Buf3_2.text != string.Empty)

@@ -26,6 +26,7 @@ public class SkillTests : GameTest
 			GlobalVars.AvailabeStageCount = GlobalVars.HeadStagePos = 36;
 			GlobalVars.m_Player.m_curLevel = 12;
 			GlobalVars.m_Player.m_MoonScrap.RealValue = 15;
+			SaveDataInJson.Instance.SetIntArray("SkillsData", new[] { 0, 1, 0, 0, 0, 0, 0, 0, 0, 0 });
 		});
 		UISkill board = UISkill.Instance;
 		board.show();
@@ -59,9 +60,15 @@ public class SkillTests : GameTest
 		Assert.Equal(new[] { 1, 0, 0 }, Saved("SkillSlot", 3));
 		Assert.Equal("Unload", mega.m_Equip.text);
 		Assert.Equal("Mega Combos 5%", board.Buf1_1.text);
+		// With the first slot emptied, the summary shows the bonus still equipped, not the old one.
+		UISkillCell bonus = Cell(SkillType.SK_Bonus);
+		UICamera.Click(bonus.m_EquipBtn.gameObject);
 		mega.onUnloadClicked();
-		Assert.Equal(new[] { 0, 0, 0 }, Saved("SkillSlot", 3));
+		Assert.Equal(new[] { 0, 2, 0 }, Saved("SkillSlot", 3));
 		Assert.Equal("Equip", mega.m_Equip.text);
+		Assert.Equal("Bonus 5%", board.Buf1_1.text);
+		bonus.onUnloadClicked();
+		Assert.Equal(new[] { 0, 0, 0 }, Saved("SkillSlot", 3));
 		Assert.Equal("Empty", board.Buf1_1.text);
 
 		mega.onStrengthenClicked();
