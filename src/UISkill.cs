@@ -140,6 +140,7 @@ public class UISkill : MonoBehaviour
         }
         else
         {
+            GlobalVars.m_AvailableSlotNum = 1;
             GlobalVars.m_Player.m_SkillSlot[1] = SkillType.SK_Invalid;
         }
 
