@@ -273,9 +273,10 @@ public class UISkill : MonoBehaviour
         {
             // A filled slot's icon is set after a one-second delay, while an empty slot's icon is
             // set to "None" right away. The lambda reads the slot when it runs, not when it is
-            // queued.
+            // queued, and leaves the icon alone if the slot was emptied meanwhile.
             Timer.AddDelayFunc(1f, () =>
             {
+                if (GlobalVars.m_Player.m_SkillSlot[0] == SkillType.SK_Invalid) return;
                 Sk1btnSprite.spriteName = "Skill_" + GlobalVars.m_Player.m_SkillSlot[0].ToString();
                 Sk1btn.normalSprite = "Skill_" + GlobalVars.m_Player.m_SkillSlot[0].ToString();
             });
@@ -289,6 +290,7 @@ public class UISkill : MonoBehaviour
         {
             Timer.AddDelayFunc(1f, () =>
             {
+                if (GlobalVars.m_Player.m_SkillSlot[1] == SkillType.SK_Invalid) return;
                 Sk2btnSprite.spriteName = "Skill_" + GlobalVars.m_Player.m_SkillSlot[1].ToString();
                 Sk2btn.normalSprite = "Skill_" + GlobalVars.m_Player.m_SkillSlot[1].ToString();
             });
@@ -302,6 +304,7 @@ public class UISkill : MonoBehaviour
         {
             Timer.AddDelayFunc(1f, () => 
             {
+                if (GlobalVars.m_Player.m_SkillSlot[2] == SkillType.SK_Invalid) return;
                 Sk3btnSprite.spriteName = "Skill_" + GlobalVars.m_Player.m_SkillSlot[2].ToString();
                 Sk3btn.normalSprite = "Skill_" + GlobalVars.m_Player.m_SkillSlot[2].ToString();
             });
