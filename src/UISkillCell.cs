@@ -251,7 +251,9 @@ public class UISkillCell : MonoBehaviour
 					m_flyIcon.gameObject.GetComponent<TweenPosition> ().from = 
 						m_flyIcon.transform .localPosition;
 					
-					m_flyIcon.m_finishCallback = onFinishFly;
+					// Added to the shared icon's callback, so a card whose fly is still running
+					// gets its button back too.
+					m_flyIcon.m_finishCallback += onFinishFly;
 					m_flyIcon.startFly ();
 					return;
 				}
