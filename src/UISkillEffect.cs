@@ -64,10 +64,11 @@ public class UISkillEffect : UIWindow
         m_SkillName.text = reward_name;
         mSkillsToShow.Remove(type);
         // The next queued skill comes showTime + 0.5 seconds later. With showTime 1.0, the window
-        // hides at 1.0 s and the next skill appears at 1.5 s.
+        // hides at 1.0 s and the next skill appears at 1.5 s. A skill shown since then goes on
+        // with the queue from its own timer.
         Timer.AddDelayFunc(showTime+0.5f, delegate () 
         {
-            if (mSkillsToShow.Count > 0)
+            if (mSkillsToShow.Count > 0 && !is_playing)
             {
                 ShowSkill(mSkillsToShow[0]);
                 ShowWindow();
