@@ -95,6 +95,7 @@ public class UIUnlockItem : MonoBehaviour
                 if (it.m_giveNumber > 0)
                 {
                     m_unlockItem = it;
+                    m_lastShowLevel = level;
                     show(it.m_id, true);
                     return true;
                 }
