@@ -45,8 +45,10 @@ public class UIAskFriends : MonoBehaviour
 		m_anchor.SetActive (true);
 		m_tween.ShowEffect ();
 		m_isShow = true;
-		// Cells are cleared from the list but not destroyed here; only onTweenOver destroys them,
-		// so showing again without closing leaves the old rows in the grid.
+		// Rows of an earlier show that no close tween has removed yet are destroyed here.
+		for (int i=0; i<m_cells.Count; i++) {
+			UnityEngine.Object.Destroy(m_cells[i].gameObject);
+		}
 		m_cells.Clear ();
 		//滑动之前是禁用拖动
 		m_collider.enabled = false;//在滑动时禁止触发拽效果
