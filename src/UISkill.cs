@@ -140,6 +140,7 @@ public class UISkill : MonoBehaviour
         }
         else
         {
+            GlobalVars.m_AvailableSlotNum = 1;
             GlobalVars.m_Player.m_SkillSlot[1] = SkillType.SK_Invalid;
         }
 
@@ -173,6 +174,7 @@ public class UISkill : MonoBehaviour
         
         // Slot contents are checked against SK_Invalid and the level gate again here, because a
         // slot below its unlock level is shown as empty even if it still holds a skill.
+        Buf3_1.text = Buf3_2.text = Buf3_3.text = string.Empty;
         if (GlobalVars.m_Player.m_SkillSlot[0] > SkillType.SK_Invalid)
             skillConfig = SkillManager.GetSkillConfig((GlobalVars.m_Player.m_SkillSlot[0]).ToString(), SkillManager.m_Skills[(int)GlobalVars.m_Player.m_SkillSlot[0] - 1].m_curLevel);
         else skillConfig = null;
@@ -222,8 +224,8 @@ public class UISkill : MonoBehaviour
             m_Layer1.SetActive(true);
             m_Layer2.SetActive(false);
             m_Layer3.SetActive(false);
-            // Packing picks the first non-empty Buf3 label. This relies on those labels being
-            // empty for unused slots, but this method only writes them when a slot is filled.
+            // Packing picks the first non-empty Buf3 label; the labels of unused slots were
+            // emptied above.
             if (Buf3_1.text != string.Empty)
                 Buf1_1.text = Buf3_1.text;
             else if (Buf3_2.text != string.Empty)
@@ -271,9 +273,10 @@ public class UISkill : MonoBehaviour
         {
             // A filled slot's icon is set after a one-second delay, while an empty slot's icon is
             // set to "None" right away. The lambda reads the slot when it runs, not when it is
-            // queued.
+            // queued, and leaves the icon alone if the slot was emptied meanwhile.
             Timer.AddDelayFunc(1f, () =>
             {
+                if (GlobalVars.m_Player.m_SkillSlot[0] == SkillType.SK_Invalid) return;
                 Sk1btnSprite.spriteName = "Skill_" + GlobalVars.m_Player.m_SkillSlot[0].ToString();
                 Sk1btn.normalSprite = "Skill_" + GlobalVars.m_Player.m_SkillSlot[0].ToString();
             });
@@ -287,6 +290,7 @@ public class UISkill : MonoBehaviour
         {
             Timer.AddDelayFunc(1f, () =>
             {
+                if (GlobalVars.m_Player.m_SkillSlot[1] == SkillType.SK_Invalid) return;
                 Sk2btnSprite.spriteName = "Skill_" + GlobalVars.m_Player.m_SkillSlot[1].ToString();
                 Sk2btn.normalSprite = "Skill_" + GlobalVars.m_Player.m_SkillSlot[1].ToString();
             });
@@ -300,6 +304,7 @@ public class UISkill : MonoBehaviour
         {
             Timer.AddDelayFunc(1f, () => 
             {
+                if (GlobalVars.m_Player.m_SkillSlot[2] == SkillType.SK_Invalid) return;
                 Sk3btnSprite.spriteName = "Skill_" + GlobalVars.m_Player.m_SkillSlot[2].ToString();
                 Sk3btn.normalSprite = "Skill_" + GlobalVars.m_Player.m_SkillSlot[2].ToString();
             });
