@@ -417,7 +417,8 @@ public class DataManager : MonoBehaviour
 
         ac = new AntiCheat(-110, 11);
         SaveDataInJson.Instance.readAntiCheat("itemc_" + id, ac, 0);
-        ac.RealValue += n;
+        // The stored count now holds the net count, so the pending change starts again from 0.
+        ac.RealValue = 0;
         SaveDataInJson.Instance.saveAntiCheat("itemc_" + id, ac);
     }
 

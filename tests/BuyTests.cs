@@ -60,6 +60,17 @@ public class BuyTests : GameTest
 	}
 
 	[Fact]
+	public void ItemsAddedAfterOneWasUsedRaiseTheCountByTheirNumber()
+	{
+		StartWithBuyWindows();
+		int had = DataManager.Instance.getItemNumber("ItemPreGame_AddStep");
+		DataManager.Instance.addItemNumber("ItemPreGame_AddStep", 3);
+		DataManager.Instance.subItemNumber("ItemPreGame_AddStep", 1);
+		DataManager.Instance.addItemNumber("ItemPreGame_AddStep", 2);
+		Assert.Equal(had + 4, DataManager.Instance.getItemNumber("ItemPreGame_AddStep"));
+	}
+
+	[Fact]
 	public void AfterABoundSignInAndARestartABuySendsTheBoundUser()
 	{
 		SyncTests.StartGame();
