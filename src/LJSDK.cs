@@ -95,6 +95,7 @@ public class LJSDK : MonoBehaviour
 		else
 		{
 			UIWindowManager.Singleton.GetUIWindow<UIMessageBox> ().SetString (Localization.Get ("please login first!"));
+			UIWindowManager.Singleton.GetUIWindow<UIMessageBox> ().ShowWindow ();
 		}
 	}	
 
@@ -113,6 +114,7 @@ public class LJSDK : MonoBehaviour
 		else
 		{
 			UIWindowManager.Singleton.GetUIWindow<UIMessageBox> ().SetString (Localization.Get ("please login first!"));
+			UIWindowManager.Singleton.GetUIWindow<UIMessageBox> ().ShowWindow ();
 		}		
 	}
 
@@ -203,6 +205,7 @@ public class LJSDK : MonoBehaviour
 
 		GlobalVars.PurchaseCancel = true;		
 		GlobalVars.PurchaseFailed = true;			
+		if (mIsRestorOrder) CloseRestoreLoadingUI();
 	}	
 	
 	void afterSuccess(string msg)
@@ -361,6 +364,10 @@ public class LJSDK : MonoBehaviour
                 StartCoroutine(StartCheckOrderStatus());
             }
         }
+        else if (mIsRestorOrder)
+        {
+            CloseRestoreLoadingUI();
+        }
     }
     IEnumerator ConfirmOrder(string order)
     {
@@ -377,6 +384,10 @@ public class LJSDK : MonoBehaviour
             {
                 RestoreOrder();
             }
+        }
+        else if (mIsRestorOrder)
+        {
+            CloseRestoreLoadingUI();
         }
     }
     string GenCallbackInfo(string order_id, string current_coin, string item)

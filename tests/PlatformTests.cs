@@ -211,7 +211,7 @@ public class PlatformTests : GameTest
 	}
 
 	[Fact]
-	public void LJRestoreWithNoOpenOrderHidesTheBuyingWindow()
+	public void LJRestoreHidesTheBuyingWindowWithNoOpenOrderOrWhenItsCheckFails()
 	{
 		StartGame();
 		Serve((url, body) => "no result");
@@ -222,7 +222,18 @@ public class PlatformTests : GameTest
 		LJSDK.Instance.RestoreOrder();
 		Assert.True(Buying.Visible);
 		RunUntil(() => !Buying.Visible);
-		Assert.Equal(new[] { "/LJ/getorder?id=" + SystemInfo.deviceUniqueIdentifier }, Requests());
+		string getOrder = "/LJ/getorder?id=" + SystemInfo.deviceUniqueIdentifier;
+		Assert.Equal(new[] { getOrder }, Requests());
+
+		// An open order whose check answers "no result", then one whose check server stays down for the five tries.
+		foreach (bool down in new[] { false, true })
+		{
+			Serve((url, body) => url == getOrder ? "o1" : down ? throw new IOException() : "no result");
+			LJSDK.Instance.RestoreOrder();
+			Assert.True(Buying.Visible);
+			RunUntil(() => !Buying.Visible);
+			Assert.Equal(down ? 6 : 2, Requests().Length);
+		}
 	}
 
 	[Fact]
