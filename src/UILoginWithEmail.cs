@@ -69,12 +69,12 @@ public class UILoginWithEmail : UIWindow
                     UIWindowManager.Singleton.GetUIWindow<UIWait>().StartWaitWithParam(5, Localization.Get("WaitLogin"),
                         (state) =>
                         {
-                            // This window closes on every login result. On success the wait window
-                            // stays up until both downloads finish.
-                            HideWindow();
+                            // This window closes on a successful login, and the wait window then
+                            // stays up until both downloads finish. A failure keeps it open with the reason.
                             Debug.Log("Login with email, result = " + state.ToString());
                             if (state == KiiState.LoginSuccess)
                             {
+                                HideWindow();
                                 UIWindowManager.Singleton.GetUIWindow<UILogin>().RefreshLoginUI();
                                 CloudStore.Instance.DownloadProgressData(
                                             () =>
