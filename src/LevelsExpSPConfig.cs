@@ -37,13 +37,13 @@ public class LevelsExpSPConfig
 		{
 			string v = configOperator.GetStringValue(key);
 			// The value is the exp followed by comma-separated fields; doubled spaces yield empty
-			// tokens, which are skipped.
+			// tokens, which are skipped, and tokens past the second are ignored.
 			string[] vs = v.Split(' ');
 			string[] stringdata = new string[2];
 			int j = 0;
 			for( int i = 0 ; i < vs.Length ; i++ )
 			{
-				if(string.IsNullOrEmpty(vs[i]) || vs[i] == " ")
+				if(string.IsNullOrEmpty(vs[i]) || vs[i] == " " || j == stringdata.Length)
 					continue;
 				stringdata[j] = vs[i];
 				j++;
