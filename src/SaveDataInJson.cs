@@ -309,10 +309,10 @@ public class SaveDataInJson
 
     private void CreateXML(string fileName, string thisData)
     {
-        StreamWriter SW;
-        SW = File.CreateText(fileName);
-        SW.Write(thisData);
-        SW.Close();
+        using (StreamWriter SW = File.CreateText(fileName))
+        {
+            SW.Write(thisData);
+        }
     }
 
     private string LoadXML(string filePath)
