@@ -231,7 +231,7 @@ public class PlatformTests : GameTest
 			Serve((url, body) => url == getOrder ? "o1" : down ? throw new IOException() : "no result");
 			LJSDK.Instance.RestoreOrder();
 			Assert.True(Buying.Visible);
-			RunUntil(() => !Buying.Visible);
+			RunUntil(() => { Run(0.4f); return !Buying.Visible; }); // half a second a step: the check waits 3 s between its tries
 			Assert.Equal(down ? 6 : 2, Requests().Length);
 		}
 	}
