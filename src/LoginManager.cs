@@ -2124,6 +2124,14 @@ public class LoginManager : SynState
                 box.setBtnNumber(1);
                 box.ShowWindow();
                 m_userName = m_oldName;
+                if (m_currentLoginAction == LoginAction.bind)
+                {
+                    m_anonymous = true;
+                    PlayerPrefs.SetInt("anonymous", 1);
+                    SaveDataInJson.Instance.SetString("user_name", m_userName);
+                    SaveDataInJson.Instance.SaveFile("ArkEncodingData");
+                    PlayerPrefs.Save();
+                }
             }
             else
             {

@@ -149,12 +149,14 @@ public class SyncTests : GameTest
 		Assert.False(LoginManager.Instance.NeedShowLocalTimeAlert);
 	}
 
-	[Fact]
-	public void AFailedBindLeavesThePlayerAnonymousAcrossARestart()
+	[Theory]
+	[InlineData("bind failed")]
+	[InlineData("_bind_error")]
+	public void AFailedBindLeavesThePlayerAnonymousAcrossARestart(string error)
 	{
 		StartGame();
 		FacebookStandIn.SignIn("fb_ann", "Ann");
-		Kii.SetHandler("sync_user_new", request => "{\"err\":\"bind failed\"}");
+		Kii.SetHandler("sync_user_new", request => "{\"err\":\"" + error + "\"}");
 		LoginManager.Instance.manuLogin(string.Empty, ok => m_result = ok, true);
 		Run(3);
 
