@@ -84,22 +84,22 @@ public class PlayerLvlDataManager
 
     public int CalcPlayerLevel(int Exp)
     {
-        int num = 1;
+        int level = 1;
         for (int i = 1; i <= 99; i++)
         {
             Exp -= GetLvlDataFromConfig(i);
             if (Exp > 0)
             {
-                num ++;
+                level ++;
                 continue;
             }
             else if (Exp == 0)
             {
-                num ++;
+                level ++;
 
-                if (num > GlobalVars.m_Player.m_curLevel&&num!=1)
+                if (level > GlobalVars.m_Player.m_curLevel&&level!=1)
                 {
-                    GlobalVars.m_Player.m_curLevel = num;
+                    GlobalVars.m_Player.m_curLevel = level;
                     GlobalVars.m_LevelUpFlag = true;
                 }
 
@@ -107,9 +107,9 @@ public class PlayerLvlDataManager
             }
             else
             {
-                if (num > GlobalVars.m_Player.m_curLevel&&num!=1)
+                if (level > GlobalVars.m_Player.m_curLevel&&level!=1)
                 {
-                    GlobalVars.m_Player.m_curLevel = num;
+                    GlobalVars.m_Player.m_curLevel = level;
                     GlobalVars.m_LevelUpFlag = true;
                 }
 
