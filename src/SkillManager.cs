@@ -96,10 +96,10 @@ public class SkillManager
     {
         // Sums the cost of every level from 1 up to the current one. For example, level 3 with
         // costs 10, 20 and 30 refunds 60. A level with no table row adds nothing.
-        int lt;
-        lt = m_Skills[skill].m_curLevel;
+        int curLevel;
+        curLevel = m_Skills[skill].m_curLevel;
         int moonScrap = 0;
-        for (int i = 1; i <= lt; i++)
+        for (int i = 1; i <= curLevel; i++)
         {
             DataSkill skillInfo;
             skillInfo = GetSkillConfig(m_Skills[skill].m_skill_id.ToString(), i);
