@@ -255,10 +255,10 @@ public class SkillManager
         int lvl = 0;
         for (int i = 0; i <= 10; ++i)
         {
-            DataSkill test = GetSkillConfig(iSkill, (i + 1));
-            if (test != null)
+            DataSkill skillConfig = GetSkillConfig(iSkill, (i + 1));
+            if (skillConfig != null)
             {
-                if (Exp - test.m_skLvl >= 0)
+                if (Exp - skillConfig.m_skLvl >= 0)
                 {
                     lvl++;
                 }
