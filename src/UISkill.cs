@@ -148,9 +148,9 @@ public class UISkill : MonoBehaviour
         // the current level, both for the bar and for the "cur/needed" label.
         int curPalyerPureExp = PlayerLvlDataManager.Singleton.CalcPlayerLevel(GlobalVars.m_Player.m_TotalExp);
 
-        int temp = GlobalVars.m_Player.m_curLevel;
-        if (temp != 100)
-            progressBar.gameObject.GetComponent<UISlider>().value = (float)curPalyerPureExp / (float)PlayerLvlDataManager.Singleton.GetLvlDataFromConfig(temp);
+        int curLevel = GlobalVars.m_Player.m_curLevel;
+        if (curLevel != 100)
+            progressBar.gameObject.GetComponent<UISlider>().value = (float)curPalyerPureExp / (float)PlayerLvlDataManager.Singleton.GetLvlDataFromConfig(curLevel);
         else
             progressBar.gameObject.GetComponent<UISlider>().value = 1;
 
