@@ -341,9 +341,9 @@ public class UISkill : MonoBehaviour
         CapsApplication.Singleton.BlurGameArea(true);
 
         //starttutorial
-            UISkillCell m_cell = m_cells[0];
+            UISkillCell firstCell = m_cells[0];
             // The tutorial is always anchored to the first created cell, which is skill type 1.
-            m_tutorial.startTutorial(m_cell.m_StrengthenBtn.transform, m_cell.m_EquipBtn.transform, m_cell);
+            m_tutorial.startTutorial(firstCell.m_StrengthenBtn.transform, firstCell.m_EquipBtn.transform, firstCell);
     }
 
     // hide dialog
