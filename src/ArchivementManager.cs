@@ -165,7 +165,7 @@ public class ArchivementManager {
                 {
                     if (i < 0 || i >= m_sortList.Count)
                         continue;
-                    List<ArchivementData> datalist = (List<ArchivementData>)m_sortList[i];                    
+                    List<ArchivementData> datalist = m_sortList[i];                    
                     // isCount keeps a level from being counted and time-stamped twice.
                     if ((datalist[0].casename == key) && (datalist[level].isCount == false))
                     {

@@ -260,7 +260,7 @@ public class UIArchivement : UIWindow
 		// The analytics event is sent 0.4 seconds later; caseName and addCoins are captured by the
 		// closure at this point.
 		Timer.AddDelayFunc(0.4f, () =>{
-			GA.API.Design.NewEvent("GetFreeCoins:" + caseName, (float)addCoins);
+			GA.API.Design.NewEvent("GetFreeCoins:" + caseName, addCoins);
 		});
 				
 		UIWindowManager.Singleton.GetUIWindow<UIMapHeart>().RefreshCollectNumber();
@@ -310,7 +310,7 @@ public class UIArchivement : UIWindow
 		int value ;
 		// Enum.Parse throws if the button name is not an AchievementType member, so every
 		// clickable board's case name must be one.
-		AchievementType type = (AchievementType)(int)Enum.Parse(typeof(AchievementType),m_processingCase );
+		AchievementType type = (AchievementType)Enum.Parse(typeof(AchievementType),m_processingCase );
 		UIWindowManager.Singleton.GetUIWindow<UIWait>().setCancel(cancel);
 		UIWindowManager.Singleton.GetUIWindow<UIWait>().StartWait(30, Localization.Get("WaitArchivementSync"));
 		// When the case is missing from the map, value stays 0 and 0 is sent to the server.
