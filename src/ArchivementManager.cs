@@ -232,34 +232,34 @@ public class ArchivementManager {
 		
 		// When logged in, the level comes from LoginManager, not from m_archivementMap.
 		if(LoginManager.Instance.IsKiiLogin) {
-            List<ArchivementData> temp;
-			if( m_archivementDataMap.TryGetValue(caseName, out temp))
+            List<ArchivementData> dataList;
+			if( m_archivementDataMap.TryGetValue(caseName, out dataList))
 			{
-				int temp2;
-				temp2 = LoginManager.Instance.getArchiveLevel((int)Enum.Parse(typeof(AchievementType), caseName));
-				if(temp2 >= temp.Count)
+				int serverLevel;
+				serverLevel = LoginManager.Instance.getArchiveLevel((int)Enum.Parse(typeof(AchievementType), caseName));
+				if(serverLevel >= dataList.Count)
 				{
-					data = temp[temp.Count-1];
+					data = dataList[dataList.Count-1];
 					return true;
 				}
 				else
 				{
-					data = temp[temp2];
+					data = dataList[serverLevel];
 					return false;
 				}
 			}
 		} else{
-            List<ArchivementData> temp;
+            List<ArchivementData> dataList;
 			if( m_archivementMap.TryGetValue(caseName, out level) 
-				&& m_archivementDataMap.TryGetValue(caseName, out temp) )
+				&& m_archivementDataMap.TryGetValue(caseName, out dataList) )
 			{
-                if (level >= temp.Count) {
-					data = temp[temp.Count-1];
+                if (level >= dataList.Count) {
+					data = dataList[dataList.Count-1];
 					return true;
 				}
 				else
 				{
-                    data = temp[level];
+                    data = dataList[level];
 					return false;
 				}
 			}
