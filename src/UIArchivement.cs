@@ -89,8 +89,8 @@ public class UIArchivement : UIWindow
 			go = GameObject.Instantiate(m_ArchiveBoardObj) as GameObject;
 		
 		go.transform.parent = m_ArchiveBoardObj.transform.parent;
-		UIForwardEvents th=go.GetComponent<UIForwardEvents>();
-		th.target=getList;
+		UIForwardEvents forwardEvents=go.GetComponent<UIForwardEvents>();
+		forwardEvents.target=getList;
 		getList.GetComponent<BoxCollider>().enabled=false;
 		// Rows are stacked 135 units apart from y = 195 in insertion order, e.g. the third board
 		// (Count 2) sits at 195 - 270 = -75; sortAchieveBoard uses the same spacing.
