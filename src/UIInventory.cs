@@ -140,19 +140,19 @@ public class UIInventory : MonoBehaviour {
             // reduced by one.
             if (DataManager.Instance.m_itemsVisible[i] && DataManager.Instance.m_toturialDB.isUnlock(it.m_id, GlobalVars.AvailabeStageCount - 1))
             {
-                GameObject obj;
+                GameObject cellObj;
                 // These four MoonScrap packs use their own prefab and click handler; both checks
                 // must list the same ids.
                 if (it.m_id == "MoonScrap_100" || it.m_id == "MoonScrap_1000" || it.m_id == "MoonScrap_5000" || it.m_id == "MoonScrap_10000")
                 {
-                    obj = NGUITools.AddChild(m_grid.gameObject, m_prefabMoonScrap);
+                    cellObj = NGUITools.AddChild(m_grid.gameObject, m_prefabMoonScrap);
                 }
                 else
                 {
-                    obj = NGUITools.AddChild(m_grid.gameObject, m_prefab);
+                    cellObj = NGUITools.AddChild(m_grid.gameObject, m_prefab);
                 } 
                 
-                UIItemCell cell = obj.GetComponent<UIItemCell>();
+                UIItemCell cell = cellObj.GetComponent<UIItemCell>();
                 cell.setup(it);
                 if (it.m_id == "MoonScrap_100" || it.m_id == "MoonScrap_1000" || it.m_id == "MoonScrap_5000" || it.m_id == "MoonScrap_10000")
                 {
