@@ -58,10 +58,10 @@ public class UISkillEffect : UIWindow
     {
         Debug.Log("ShowSkill:" + mSkillsToShow.Count);
         is_playing = true;
-        string reward_name = Localization.Get(type.ToString());
+        string skillName = Localization.Get(type.ToString());
         string skillico= "Skill_"+type.ToString();
         m_SkillIcon.spriteName = skillico;
-        m_SkillName.text = reward_name;
+        m_SkillName.text = skillName;
         mSkillsToShow.Remove(type);
         // The next queued skill comes showTime + 0.5 seconds later. With showTime 1.0, the window
         // hides at 1.0 s and the next skill appears at 1.5 s. A skill shown since then goes on
