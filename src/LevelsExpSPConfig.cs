@@ -35,17 +35,17 @@ public class LevelsExpSPConfig
 		string[] keys = configOperator.GetKeys();
 		foreach( string key in keys )
 		{
-			string v = configOperator.GetStringValue(key);
+			string value = configOperator.GetStringValue(key);
 			// The value is the exp followed by comma-separated fields; doubled spaces yield empty
 			// tokens, which are skipped, and tokens past the second are ignored.
-			string[] vs = v.Split(' ');
+			string[] tokens = value.Split(' ');
 			string[] stringdata = new string[2];
 			int j = 0;
-			for( int i = 0 ; i < vs.Length ; i++ )
+			for( int i = 0 ; i < tokens.Length ; i++ )
 			{
-				if(string.IsNullOrEmpty(vs[i]) || vs[i] == " " || j == stringdata.Length)
+				if(string.IsNullOrEmpty(tokens[i]) || tokens[i] == " " || j == stringdata.Length)
 					continue;
-				stringdata[j] = vs[i];
+				stringdata[j] = tokens[i];
 				j++;
 			}
 			
