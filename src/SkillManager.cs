@@ -92,17 +92,17 @@ public class SkillManager
     }
 
     //计算某一技能可以兑换莫星换片
-    private int changeSkillToMoon(int skill)
+    private int changeSkillToMoon(int skillIndex)
     {
         // Sums the cost of every level from 1 up to the current one. For example, level 3 with
         // costs 10, 20 and 30 refunds 60. A level with no table row adds nothing.
         int curLevel;
-        curLevel = m_Skills[skill].m_curLevel;
+        curLevel = m_Skills[skillIndex].m_curLevel;
         int moonScrap = 0;
         for (int i = 1; i <= curLevel; i++)
         {
             DataSkill skillInfo;
-            skillInfo = GetSkillConfig(m_Skills[skill].m_skill_id.ToString(), i);
+            skillInfo = GetSkillConfig(m_Skills[skillIndex].m_skill_id.ToString(), i);
 
             if (skillInfo != null)
             {
