@@ -630,8 +630,8 @@ public class SaveDataInJson
             if (i + 1 < bytes.Length)
             {
                 bytes[i + 1] = (byte)~bytes[i + 1];
-                byte t = (byte)bytes[i];
-                bytes[i] = (byte)bytes[i + 1];
+                byte t = bytes[i];
+                bytes[i] = bytes[i + 1];
                 bytes[i + 1] = t;
             }
         }
