@@ -569,9 +569,7 @@ public class SaveDataInJson
 
     public string GetString(string key)
     {
-        string returnValue = LoadFromHashTable(key);
-
-        return returnValue;
+        return LoadFromHashTable(key);
     }
 
     public void SetIntArray(string key, int[] data)
@@ -656,8 +654,7 @@ public class SaveDataInJson
             }
         }
 
-        string str = System.Text.Encoding.UTF8.GetString(bytes);
-        return str;
+        return System.Text.Encoding.UTF8.GetString(bytes);
     }
 }
 [System.Serializable]
