@@ -331,27 +331,27 @@ public class SaveDataInJson
     /// </summary>
     public  void SaveFile(string prefskey)
     {
-        string taker;
+        string encoded;
         if ("ArkEncodingData" == prefskey)
         {
-            taker = JSON.JsonEncode(m_ht);
+            encoded = JSON.JsonEncode(m_ht);
         }
         else
         {
-            taker = JSON.JsonEncode(m_htArray);
+            encoded = JSON.JsonEncode(m_htArray);
         }
-        taker = encryptByte(taker);
+        encoded = encryptByte(encoded);
 
         if ("ArkEncodingData" == prefskey)
         {
-            CreateXML(Application.persistentDataPath + "/BloomBlastDataBakInt.dat", taker);
+            CreateXML(Application.persistentDataPath + "/BloomBlastDataBakInt.dat", encoded);
         }
         else
         {
-            CreateXML(Application.persistentDataPath + "/BloomBlastDataBakArray.dat", taker);
+            CreateXML(Application.persistentDataPath + "/BloomBlastDataBakArray.dat", encoded);
         }
             
-        PlayerPrefs.SetString(prefskey, taker);
+        PlayerPrefs.SetString(prefskey, encoded);
         PlayerPrefs.Save();
         
     }
@@ -421,16 +421,16 @@ public class SaveDataInJson
     //save to prefs with encode
     private void SaveToPrefsWithEncode(string prefskey)
     {
-        string taker;
+        string encoded;
         if ("ArkEncodingData" == prefskey)
         {
-            taker = JSON.JsonEncode(m_ht);
+            encoded = JSON.JsonEncode(m_ht);
         }
         else
         {
-            taker = JSON.JsonEncode(m_htArray);
+            encoded = JSON.JsonEncode(m_htArray);
         }
-        taker = encryptByte(taker);
+        encoded = encryptByte(encoded);
 
         // The encoded text above is not used; SaveFile encodes again. No write happens while
         // isClearAccount is set.
