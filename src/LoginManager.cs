@@ -1008,9 +1008,9 @@ public class LoginManager : SynState
 		if (ht.Contains ("loginTime")) {
 			m_loginTime = ht ["loginTime"].ToString ();
 			
-			long ddddd = long.Parse (m_loginTime);
-			System.DateTime ddd = timeStampToDate (ddddd);
-			if (ddd.Year != ServerTime.Year || ddd.DayOfYear != ServerTime.DayOfYear) {
+			long loginStamp = long.Parse (m_loginTime);
+			System.DateTime loginDate = timeStampToDate (loginStamp);
+			if (loginDate.Year != ServerTime.Year || loginDate.DayOfYear != ServerTime.DayOfYear) {
 				m_archiveLevel [3] = 0;
 			} else {
 				m_archiveLevel [3] = 1;
