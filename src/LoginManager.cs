@@ -750,8 +750,8 @@ public class LoginManager : SynState
                 {
                     m_isKiiLogin = true;
                     m_syncStartTime = Time.realtimeSinceStartup;
-                    long tt = long.Parse(ht["time"].ToString());
-                    m_syncTime = timeStampToDate(tt);
+                    long syncStamp = long.Parse(ht["time"].ToString());
+                    m_syncTime = timeStampToDate(syncStamp);
 					if(ht["action"].ToString() == LoginAction.change.ToString())
 					{
 						//切换玩家后直接解锁关卡
