@@ -845,9 +845,7 @@ public class LoginManager : SynState
         long heartTime = dateToTimeStamp(GlobalVars.GetHeartTime);
         obj.Put("heartTime", heartTime.ToString());
 		obj.Put("skillFtue", SaveDataInJson.Instance.GetInt("skill_toturial"));
-		int unlocknum = 0;
-        unlocknum = SaveDataInJson.Instance.GetInt("unlockStageNum");
-		obj.Put("unlockStage", unlocknum);
+		obj.Put("unlockStage", SaveDataInJson.Instance.GetInt("unlockStageNum"));
 
         obj.Put("exp", GlobalVars.m_Player.m_TotalExp);
         obj.Put("moon", GlobalVars.m_Player.m_MoonScrap.RealValue);
@@ -1000,9 +998,7 @@ public class LoginManager : SynState
 	{
 		for(int i = 0; i < m_archiveLevel.Length; i ++)
 		{
-			int al = (int)ht["archive" + i];
-			
-			m_archiveLevel[i] = al;
+			m_archiveLevel[i] = (int)ht["archive" + i];
 		}
 		
 		if (ht.Contains ("loginTime")) {
@@ -1048,7 +1044,6 @@ public class LoginManager : SynState
             SaveDataInJson.Instance.SetInt("cheatN", (int)ht["cheatN"]);
 		}
 
-        string item = ht["items"].ToString();
         //解锁武器解析
         string[] strArray = ht["items"].ToString().Split('|');
         for (int i = 0; i < strArray.Length; i++)
