@@ -1380,14 +1380,14 @@ public class LoginManager : SynState
                 fld.m_score = (int)ht2["score"];
                 fld.m_star = (int)ht2["star"];
                 fld.m_id = ht2["user"].ToString();
-                int l = (int)ht2["level"];
-                if (l == m_curretnFriendLevel)
+                int level = (int)ht2["level"];
+                if (level == m_curretnFriendLevel)
                 {
                     m_friendsLevel.Add(fld);
                 }
                 if (su != null)
                 {
-                    su.addLevelData(l, fld);
+                    su.addLevelData(level, fld);
                 }
             }
             m_savedFriendLevel.Add(m_curretnFriendLevel);
