@@ -889,7 +889,7 @@ public class LoginManager : SynState
         obj.Put("slot", slot);
 
         //计算分数星星
-        JsonArray jarr3 = new JsonArray();
+        JsonArray skillLevels = new JsonArray();
 		var sstar_list = new System.Collections.Generic.List<int>(GlobalVars.StageStarArray);
 		var scres_list = new System.Collections.Generic.List<int>(GlobalVars.StageScoreArray);
 		var sfail_list = new System.Collections.Generic.List<int>(GlobalVars.StageFailedArray);
@@ -899,7 +899,7 @@ public class LoginManager : SynState
 		sfail_list.RemoveRange(tmp_len, sfail_list.Count - tmp_len);
         for (int i = 0; i < 10; i++)
         {
-            jarr3.Put(SkillManager.m_Skills[i].m_curLevel);
+            skillLevels.Put(SkillManager.m_Skills[i].m_curLevel);
         }
 
         JsonArray jarr2 = new JsonArray();
@@ -921,7 +921,7 @@ public class LoginManager : SynState
         }
         obj.Put("fails", jarr2);
 
-        obj.Put("skill", jarr3);
+        obj.Put("skill", skillLevels);
 
         obj.Put("cloudNum", GlobalVars.CloudCollectNum);
 
