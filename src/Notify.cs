@@ -48,13 +48,13 @@ public class Notify : MonoBehaviour {
 		List<string> Sounds = new List<string>();
 		List<string> Titles = new List<string>();
 		List<string> Messages = new List<string>();
-        int reMaintime = GlobalVars.MaxHeartCount - GlobalVars.HeartCount;
-        if (reMaintime > 0)
+        int missingHearts = GlobalVars.MaxHeartCount - GlobalVars.HeartCount;
+        if (missingHearts > 0)
         {
             // Seconds until the next heart plus one full interval per further missing heart.
             // Example: interval 1800, 2 missing, 600s since last heart: 1200 + 1800 = 3000.
             System.TimeSpan t = LoginManager.Instance.ServerTime.Subtract(GlobalVars.GetHeartTime);
-            int interval = CapsConfig.Instance.GetHeartInterval - (int)t.TotalSeconds + (reMaintime - 1) * CapsConfig.Instance.GetHeartInterval;
+            int interval = CapsConfig.Instance.GetHeartInterval - (int)t.TotalSeconds + (missingHearts - 1) * CapsConfig.Instance.GetHeartInterval;
             string title = Localization.Get("Notifacation_Title");
             string message = Localization.Get("Notifacation_Heartfull");
             Times.Add(interval.ToString());
