@@ -66,14 +66,14 @@ public class Notify : MonoBehaviour {
         }
         // Retention delays in hours, three, seven and fourteen days.
         int[] RetentionRemind = new int[] { 72, 168, 336 };
-        string t2 = Localization.Get("Notifacation_Title");
-        string m2 = Localization.Get("Notifacation_Retention");
+        string retentionTitle = Localization.Get("Notifacation_Title");
+        string retentionMessage = Localization.Get("Notifacation_Retention");
         for (int i = 0; i < RetentionRemind.Length; i++)
         {
             int seconds = RetentionRemind[i] * 3600;
             Times.Add(seconds.ToString());
-            Titles.Add(t2);
-            Messages.Add(m2);
+            Titles.Add(retentionTitle);
+            Messages.Add(retentionMessage);
             Sounds.Add((i + 1).ToString());
         }
         // All four lists must stay the same length and order, since they are joined with "-" and
@@ -88,18 +88,18 @@ public class Notify : MonoBehaviour {
         List<string> Sounds = new List<string>();
         List<string> Titles = new List<string>();
         List<string> Messages = new List<string>();
-        string t = Localization.Get("Notifacation_Title");
-        string m = Localization.Get("Notifacation_Heartfull");
-        Titles.Add(t);
-        Messages.Add(m);
+        string title = Localization.Get("Notifacation_Title");
+        string message = Localization.Get("Notifacation_Heartfull");
+        Titles.Add(title);
+        Messages.Add(message);
         Sounds.Add("0");
         int[] RetentionRemind = new int[] { 72, 168, 336 };
-        string t1 = Localization.Get("Notifacation_Title");
-        string m1 = Localization.Get("Notifacation_Retention");
+        string retentionTitle = Localization.Get("Notifacation_Title");
+        string retentionMessage = Localization.Get("Notifacation_Retention");
         for (int i = 0; i < RetentionRemind.Length; i++)
         {
-            Titles.Add(t1);
-            Messages.Add(m1);
+            Titles.Add(retentionTitle);
+            Messages.Add(retentionMessage);
             Sounds.Add((i + 1).ToString());
         }
         ArcPlatform_Android.cancelNotify(Utils.Strings2String(Sounds, "-"), Utils.Strings2String(Titles, "-"), Utils.Strings2String(Messages, "-"));
