@@ -45,7 +45,7 @@ public class Notify : MonoBehaviour {
     public void SetAllNotify()
 	{
 		List<string> Times = new List<string>();
-		List<string> Sounds = new List<string>();
+		List<string> RequestCodes = new List<string>();
 		List<string> Titles = new List<string>();
 		List<string> Messages = new List<string>();
         int missingHearts = GlobalVars.MaxHeartCount - GlobalVars.HeartCount;
@@ -60,9 +60,9 @@ public class Notify : MonoBehaviour {
             Times.Add(interval.ToString());
             Titles.Add(title);
             Messages.Add(message);
-            // Sound IDs pair each reminder with its slot: 0 for lives full, 1 to 3 for retention;
+            // Request codes pair each reminder with its slot: 0 for lives full, 1 to 3 for retention;
             // cancelling relies on the same IDs.
-            Sounds.Add("0");
+            RequestCodes.Add("0");
         }
         // Retention delays in hours, three, seven and fourteen days.
         int[] RetentionRemind = new int[] { 72, 168, 336 };
@@ -74,25 +74,25 @@ public class Notify : MonoBehaviour {
             Times.Add(seconds.ToString());
             Titles.Add(retentionTitle);
             Messages.Add(retentionMessage);
-            Sounds.Add((i + 1).ToString());
+            RequestCodes.Add((i + 1).ToString());
         }
         // All four lists must stay the same length and order, since they are joined with "-" and
         // matched by position.
-        ArcPlatform_Android.setNotify(Utils.Strings2String(Times, "-"), Utils.Strings2String(Sounds, "-"), Utils.Strings2String(Titles, "-"), Utils.Strings2String(Messages, "-"));
+        ArcPlatform_Android.setNotify(Utils.Strings2String(Times, "-"), Utils.Strings2String(RequestCodes, "-"), Utils.Strings2String(Titles, "-"), Utils.Strings2String(Messages, "-"));
 	}
 
     public void CancelAllNotify()
     {
-        // Mirrors SetAllNotify's titles, messages and sound IDs so the same four reminders are
+        // Mirrors SetAllNotify's titles, messages and request codes so the same four reminders are
         // matched for cancelling; no times are needed.
-        List<string> Sounds = new List<string>();
+        List<string> RequestCodes = new List<string>();
         List<string> Titles = new List<string>();
         List<string> Messages = new List<string>();
         string title = Localization.Get("Notifacation_Title");
         string message = Localization.Get("Notifacation_Heartfull");
         Titles.Add(title);
         Messages.Add(message);
-        Sounds.Add("0");
+        RequestCodes.Add("0");
         int[] RetentionRemind = new int[] { 72, 168, 336 };
         string retentionTitle = Localization.Get("Notifacation_Title");
         string retentionMessage = Localization.Get("Notifacation_Retention");
@@ -100,8 +100,8 @@ public class Notify : MonoBehaviour {
         {
             Titles.Add(retentionTitle);
             Messages.Add(retentionMessage);
-            Sounds.Add((i + 1).ToString());
+            RequestCodes.Add((i + 1).ToString());
         }
-        ArcPlatform_Android.cancelNotify(Utils.Strings2String(Sounds, "-"), Utils.Strings2String(Titles, "-"), Utils.Strings2String(Messages, "-"));
+        ArcPlatform_Android.cancelNotify(Utils.Strings2String(RequestCodes, "-"), Utils.Strings2String(Titles, "-"), Utils.Strings2String(Messages, "-"));
     }
 }
