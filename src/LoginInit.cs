@@ -27,9 +27,9 @@ public class LoginInit : MonoBehaviour
         // is open.
         if (Input.GetKeyUp(KeyCode.Escape))
         {
-            UIWait uiwindow = UIWindowManager.Singleton.GetUIWindow<UIWait>();
+            UIWait wait = UIWindowManager.Singleton.GetUIWindow<UIWait>();
             // Ignored while the wait window is showing.
-            if (uiwindow.m_isShow)
+            if (wait.m_isShow)
             {
                 return;
             }
@@ -39,10 +39,10 @@ public class LoginInit : MonoBehaviour
             }
             else
             {
-                UIWindow uiwindow2 = UIWindowManager.Singleton.GetUIWindow<UIQuitConfirm>();
-                if (uiwindow2.Visible)
+                UIWindow quitConfirm = UIWindowManager.Singleton.GetUIWindow<UIQuitConfirm>();
+                if (quitConfirm.Visible)
                 {
-                    uiwindow2.HideWindow();
+                    quitConfirm.HideWindow();
                 }
                 else if (FacebookPanel.Instance.m_isShow)
                 {
@@ -50,8 +50,8 @@ public class LoginInit : MonoBehaviour
                 }
                 else
                 {
-                    uiwindow2 = UIWindowManager.Singleton.GetUIWindow<UIQuitConfirm>();
-                    uiwindow2.ShowWindow();
+                    quitConfirm = UIWindowManager.Singleton.GetUIWindow<UIQuitConfirm>();
+                    quitConfirm.ShowWindow();
                 }
             }
         }
