@@ -15,8 +15,7 @@ public class LoginInit : MonoBehaviour
         // appear.
         Timer.AddDelayFunc(2f, delegate()
         {
-            GameObject gameObject = GameObject.Find("LoadingPanel");
-            GameObject.Destroy(gameObject);
+            GameObject.Destroy(GameObject.Find("LoadingPanel"));
         });
         AudioController.PlayMusic("MapMusic");
     }
