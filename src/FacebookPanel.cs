@@ -32,7 +32,7 @@ public class FacebookPanel : MonoBehaviour {
     public void hide()
     {
         m_isShow = false;
-        m_tween.HideEffect(new UIWindow.WindowEffectFinished(doHide));
+        m_tween.HideEffect(doHide);
     }
 
     void doHide()
@@ -48,6 +48,6 @@ public class FacebookPanel : MonoBehaviour {
     public void onClickFacebook()
     {
         LoginManager.Instance.manuLogin(string.Empty,
-            new System.Action<bool>(UIWindowManager.Singleton.GetUIWindow<UILogin>().onLogin), true);
+            UIWindowManager.Singleton.GetUIWindow<UILogin>().onLogin, true);
     }
 }
