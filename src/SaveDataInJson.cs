@@ -408,8 +408,8 @@ public class SaveDataInJson
         if (m_htArray.ContainsKey(str))
         {
             
-            string an = "update user: " +m_htArray["err"];
-            Debug.Log("=AddToHashTable Error:========== " + an);
+            string message = "update user: " +m_htArray["err"];
+            Debug.Log("=AddToHashTable Error:========== " + message);
 
             return;
         }
