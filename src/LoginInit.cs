@@ -15,8 +15,7 @@ public class LoginInit : MonoBehaviour
         // appear.
         Timer.AddDelayFunc(2f, delegate()
         {
-            GameObject gameObject = GameObject.Find("LoadingPanel");
-            GameObject.Destroy(gameObject);
+            GameObject.Destroy(GameObject.Find("LoadingPanel"));
         });
         AudioController.PlayMusic("MapMusic");
     }
@@ -27,9 +26,9 @@ public class LoginInit : MonoBehaviour
         // is open.
         if (Input.GetKeyUp(KeyCode.Escape))
         {
-            UIWait uiwindow = UIWindowManager.Singleton.GetUIWindow<UIWait>();
+            UIWait wait = UIWindowManager.Singleton.GetUIWindow<UIWait>();
             // Ignored while the wait window is showing.
-            if (uiwindow.m_isShow)
+            if (wait.m_isShow)
             {
                 return;
             }
@@ -39,10 +38,10 @@ public class LoginInit : MonoBehaviour
             }
             else
             {
-                UIWindow uiwindow2 = UIWindowManager.Singleton.GetUIWindow<UIQuitConfirm>();
-                if (uiwindow2.Visible)
+                UIWindow quitConfirm = UIWindowManager.Singleton.GetUIWindow<UIQuitConfirm>();
+                if (quitConfirm.Visible)
                 {
-                    uiwindow2.HideWindow();
+                    quitConfirm.HideWindow();
                 }
                 else if (FacebookPanel.Instance.m_isShow)
                 {
@@ -50,8 +49,8 @@ public class LoginInit : MonoBehaviour
                 }
                 else
                 {
-                    uiwindow2 = UIWindowManager.Singleton.GetUIWindow<UIQuitConfirm>();
-                    uiwindow2.ShowWindow();
+                    quitConfirm = UIWindowManager.Singleton.GetUIWindow<UIQuitConfirm>();
+                    quitConfirm.ShowWindow();
                 }
             }
         }

@@ -750,8 +750,8 @@ public class LoginManager : SynState
                 {
                     m_isKiiLogin = true;
                     m_syncStartTime = Time.realtimeSinceStartup;
-                    long tt = long.Parse(ht["time"].ToString());
-                    m_syncTime = timeStampToDate(tt);
+                    long syncStamp = long.Parse(ht["time"].ToString());
+                    m_syncTime = timeStampToDate(syncStamp);
 					if(ht["action"].ToString() == LoginAction.change.ToString())
 					{
 						//切换玩家后直接解锁关卡
@@ -845,9 +845,7 @@ public class LoginManager : SynState
         long heartTime = dateToTimeStamp(GlobalVars.GetHeartTime);
         obj.Put("heartTime", heartTime.ToString());
 		obj.Put("skillFtue", SaveDataInJson.Instance.GetInt("skill_toturial"));
-		int unlocknum = 0;
-        unlocknum = SaveDataInJson.Instance.GetInt("unlockStageNum");
-		obj.Put("unlockStage", unlocknum);
+		obj.Put("unlockStage", SaveDataInJson.Instance.GetInt("unlockStageNum"));
 
         obj.Put("exp", GlobalVars.m_Player.m_TotalExp);
         obj.Put("moon", GlobalVars.m_Player.m_MoonScrap.RealValue);
@@ -891,7 +889,7 @@ public class LoginManager : SynState
         obj.Put("slot", slot);
 
         //计算分数星星
-        JsonArray jarr3 = new JsonArray();
+        JsonArray skillLevels = new JsonArray();
 		var sstar_list = new System.Collections.Generic.List<int>(GlobalVars.StageStarArray);
 		var scres_list = new System.Collections.Generic.List<int>(GlobalVars.StageScoreArray);
 		var sfail_list = new System.Collections.Generic.List<int>(GlobalVars.StageFailedArray);
@@ -901,7 +899,7 @@ public class LoginManager : SynState
 		sfail_list.RemoveRange(tmp_len, sfail_list.Count - tmp_len);
         for (int i = 0; i < 10; i++)
         {
-            jarr3.Put(SkillManager.m_Skills[i].m_curLevel);
+            skillLevels.Put(SkillManager.m_Skills[i].m_curLevel);
         }
 
         JsonArray jarr2 = new JsonArray();
@@ -923,7 +921,7 @@ public class LoginManager : SynState
         }
         obj.Put("fails", jarr2);
 
-        obj.Put("skill", jarr3);
+        obj.Put("skill", skillLevels);
 
         obj.Put("cloudNum", GlobalVars.CloudCollectNum);
 
@@ -1000,17 +998,15 @@ public class LoginManager : SynState
 	{
 		for(int i = 0; i < m_archiveLevel.Length; i ++)
 		{
-			int al = (int)ht["archive" + i];
-			
-			m_archiveLevel[i] = al;
+			m_archiveLevel[i] = (int)ht["archive" + i];
 		}
 		
 		if (ht.Contains ("loginTime")) {
 			m_loginTime = ht ["loginTime"].ToString ();
 			
-			long ddddd = long.Parse (m_loginTime);
-			System.DateTime ddd = timeStampToDate (ddddd);
-			if (ddd.Year != ServerTime.Year || ddd.DayOfYear != ServerTime.DayOfYear) {
+			long loginStamp = long.Parse (m_loginTime);
+			System.DateTime loginDate = timeStampToDate (loginStamp);
+			if (loginDate.Year != ServerTime.Year || loginDate.DayOfYear != ServerTime.DayOfYear) {
 				m_archiveLevel [3] = 0;
 			} else {
 				m_archiveLevel [3] = 1;
@@ -1048,7 +1044,6 @@ public class LoginManager : SynState
             SaveDataInJson.Instance.SetInt("cheatN", (int)ht["cheatN"]);
 		}
 
-        string item = ht["items"].ToString();
         //解锁武器解析
         string[] strArray = ht["items"].ToString().Split('|');
         for (int i = 0; i < strArray.Length; i++)
@@ -1385,14 +1380,14 @@ public class LoginManager : SynState
                 fld.m_score = (int)ht2["score"];
                 fld.m_star = (int)ht2["star"];
                 fld.m_id = ht2["user"].ToString();
-                int l = (int)ht2["level"];
-                if (l == m_curretnFriendLevel)
+                int level = (int)ht2["level"];
+                if (level == m_curretnFriendLevel)
                 {
                     m_friendsLevel.Add(fld);
                 }
                 if (su != null)
                 {
-                    su.addLevelData(l, fld);
+                    su.addLevelData(level, fld);
                 }
             }
             m_savedFriendLevel.Add(m_curretnFriendLevel);

@@ -331,27 +331,27 @@ public class SaveDataInJson
     /// </summary>
     public  void SaveFile(string prefskey)
     {
-        string taker;
+        string encoded;
         if ("ArkEncodingData" == prefskey)
         {
-            taker = JSON.JsonEncode(m_ht);
+            encoded = JSON.JsonEncode(m_ht);
         }
         else
         {
-            taker = JSON.JsonEncode(m_htArray);
+            encoded = JSON.JsonEncode(m_htArray);
         }
-        taker = encryptByte(taker);
+        encoded = encryptByte(encoded);
 
         if ("ArkEncodingData" == prefskey)
         {
-            CreateXML(Application.persistentDataPath + "/BloomBlastDataBakInt.dat", taker);
+            CreateXML(Application.persistentDataPath + "/BloomBlastDataBakInt.dat", encoded);
         }
         else
         {
-            CreateXML(Application.persistentDataPath + "/BloomBlastDataBakArray.dat", taker);
+            CreateXML(Application.persistentDataPath + "/BloomBlastDataBakArray.dat", encoded);
         }
             
-        PlayerPrefs.SetString(prefskey, taker);
+        PlayerPrefs.SetString(prefskey, encoded);
         PlayerPrefs.Save();
         
     }
@@ -408,8 +408,8 @@ public class SaveDataInJson
         if (m_htArray.ContainsKey(str))
         {
             
-            string an = "update user: " +m_htArray["err"];
-            Debug.Log("=AddToHashTable Error:========== " + an);
+            string message = "update user: " +m_htArray["err"];
+            Debug.Log("=AddToHashTable Error:========== " + message);
 
             return;
         }
@@ -421,16 +421,16 @@ public class SaveDataInJson
     //save to prefs with encode
     private void SaveToPrefsWithEncode(string prefskey)
     {
-        string taker;
+        string encoded;
         if ("ArkEncodingData" == prefskey)
         {
-            taker = JSON.JsonEncode(m_ht);
+            encoded = JSON.JsonEncode(m_ht);
         }
         else
         {
-            taker = JSON.JsonEncode(m_htArray);
+            encoded = JSON.JsonEncode(m_htArray);
         }
-        taker = encryptByte(taker);
+        encoded = encryptByte(encoded);
 
         // The encoded text above is not used; SaveFile encodes again. No write happens while
         // isClearAccount is set.
@@ -569,9 +569,7 @@ public class SaveDataInJson
 
     public string GetString(string key)
     {
-        string returnValue = LoadFromHashTable(key);
-
-        return returnValue;
+        return LoadFromHashTable(key);
     }
 
     public void SetIntArray(string key, int[] data)
@@ -630,8 +628,8 @@ public class SaveDataInJson
             if (i + 1 < bytes.Length)
             {
                 bytes[i + 1] = (byte)~bytes[i + 1];
-                byte t = (byte)bytes[i];
-                bytes[i] = (byte)bytes[i + 1];
+                byte t = bytes[i];
+                bytes[i] = bytes[i + 1];
                 bytes[i + 1] = t;
             }
         }
@@ -656,8 +654,7 @@ public class SaveDataInJson
             }
         }
 
-        string str = System.Text.Encoding.UTF8.GetString(bytes);
-        return str;
+        return System.Text.Encoding.UTF8.GetString(bytes);
     }
 }
 [System.Serializable]
