@@ -14,14 +14,14 @@ public class LevelTypeData
     /// </summary>
     public string getFailTip(string[] flowerTips)
     {
-        int num = this.m_failTips.Length + ((flowerTips == null) ? 0 : flowerTips.Length);
-        int num2 = UnityEngine.Random.Range(0, num);
-        if (num2 >= this.m_failTips.Length)
+        int tipCount = this.m_failTips.Length + ((flowerTips == null) ? 0 : flowerTips.Length);
+        int tipIndex = UnityEngine.Random.Range(0, tipCount);
+        if (tipIndex >= this.m_failTips.Length)
         {
             // Indices past m_failTips map into flowerTips.
-            num2 -= this.m_failTips.Length;
-            return flowerTips[num2];
+            tipIndex -= this.m_failTips.Length;
+            return flowerTips[tipIndex];
         }
-        return this.m_failTips[num2];
+        return this.m_failTips[tipIndex];
     }
 }
