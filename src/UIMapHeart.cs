@@ -48,11 +48,11 @@ public class UIMapHeart : UIWindow
         m_mailNum.gameObject.SetActive(false);        
         m_bagEffect = UIToolkits.FindChild(mUIObject.transform, "UIhualan").gameObject;
         m_bagEffect.SetActive(false);        
-        UIButton btn = GetChildComponent<UIButton>("HeartBtn");
+        UIButton heartBtn = GetChildComponent<UIButton>("HeartBtn");
 		m_flyHeartAnchor = UIToolkits.FindChild(this.mUIObject.transform, "hearfly");
         m_uiPanel = mUIObject.GetComponent<UIPanel>();
         m_fillHeartFly = GetChildComponent<FlyIcon>("flyHeart");
-        EventDelegate.Set(btn.onClick, delegate()
+        EventDelegate.Set(heartBtn.onClick, delegate()
         {
             HideStoreAndMailBtn();
 			// A full heart count only hides the buttons. The no-more-hearts window opens only when
@@ -73,22 +73,22 @@ public class UIMapHeart : UIWindow
             win.ShowWindow();
             });
         
-        UIButton btn2 = GetChildComponent<UIButton>("bagBtn");
-        EventDelegate.Set(btn2.onClick, delegate()
+        UIButton bagBtn = GetChildComponent<UIButton>("bagBtn");
+        EventDelegate.Set(bagBtn.onClick, delegate()
         {
             onClickBag();
         }
         );
         m_coinNumber = GetChildComponent<UILabel>("MoneyNumber");
-        UIButton btn4 = GetChildComponent<UIButton>("mailBtn");
-        EventDelegate.Set(btn4.onClick, delegate ()
+        UIButton mailBtn = GetChildComponent<UIButton>("mailBtn");
+        EventDelegate.Set(mailBtn.onClick, delegate ()
         {
             onClickMail();
         }
         );
         
-        UIButton btn3 = GetChildComponent<UIButton>("StoreBtn");
-        EventDelegate.Set(btn3.onClick, delegate ()
+        UIButton storeBtn = GetChildComponent<UIButton>("StoreBtn");
+        EventDelegate.Set(storeBtn.onClick, delegate ()
         {
             HideStoreAndMailBtn();
             UIStorePanel.Instance.m_isCloseWhenPurchase = false;
@@ -106,8 +106,8 @@ public class UIMapHeart : UIWindow
             }
         }
         );
-        UIButton btn5 = GetChildComponent<UIButton>("MainSkillBtn");
-        EventDelegate.Set(btn5.onClick, delegate ()
+        UIButton skillBtn = GetChildComponent<UIButton>("MainSkillBtn");
+        EventDelegate.Set(skillBtn.onClick, delegate ()
         {
             UISkill.Instance.show();
             GlobalVars.OnCancelFunc = null;
@@ -115,8 +115,8 @@ public class UIMapHeart : UIWindow
         }
         );
 
-        UIButton btn6 = GetChildComponent<UIButton>("ArchivementBtn");
-        EventDelegate.Set(btn6.onClick, delegate()
+        UIButton archivementBtn = GetChildComponent<UIButton>("ArchivementBtn");
+        EventDelegate.Set(archivementBtn.onClick, delegate()
         {
             HideStoreAndMailBtn();
             UIArchivement win = UIWindowManager.Singleton.GetUIWindow<UIArchivement>();
