@@ -585,9 +585,9 @@ public class MapController : MonoBehaviour
         // The stage number is read from the sixth character onward, so a name ending in "12" after
         // five leading characters gives 12. A name that is not numeric there makes int.Parse
         // throw.
-        int num = int.Parse(stage_name.Substring(5));
+        int stageNumber = int.Parse(stage_name.Substring(5));
 
-        m_map.SetStageHighLight(enable, num);
+        m_map.SetStageHighLight(enable, stageNumber);
     }
 
     public void SetStageHelp(bool vis)
