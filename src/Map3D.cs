@@ -167,22 +167,22 @@ public class Map3D : MapImplement
 		// scene.
 		if (index != 0)
 		{
-			GameObject o;
+			GameObject stageObj;
 			if (CapsConfig.StageTypeArray[index] == 5)
 			{
-				o = (GameObject) GameObject.Instantiate(m_baseStoryStageObject);
+				stageObj = (GameObject) GameObject.Instantiate(m_baseStoryStageObject);
 			}
 			else
 			{
-				o = (GameObject) GameObject.Instantiate(m_baseStageObject);
+				stageObj = (GameObject) GameObject.Instantiate(m_baseStageObject);
 			}
-			o.transform.parent = trans;
+			stageObj.transform.parent = trans;
 
-			o.transform.localPosition = new Vector3(0, 1.2f, 0);
-			o.transform.localRotation = new Quaternion();
-			o.transform.localScale = Vector3.one;
+			stageObj.transform.localPosition = new Vector3(0, 1.2f, 0);
+			stageObj.transform.localRotation = new Quaternion();
+			stageObj.transform.localScale = Vector3.one;
 
-			o.name = "StageObj";
+			stageObj.name = "StageObj";
 		}
 	}
 
