@@ -6,8 +6,8 @@ public class CameraFov : MonoBehaviour {
 	void Awake () {
 		// Screens wider than 0.59 width to height get 25 degrees, others 28; the main camera
 		// copies the value.
-		float o = (float)Screen.width / (float)Screen.height;
-        if (o > 0.59)
+		float aspect = (float)Screen.width / (float)Screen.height;
+        if (aspect > 0.59)
         {
             m_highLight.fieldOfView = 25f;
         }
