@@ -85,26 +85,26 @@ public class CustomMesh : MonoBehaviour {
             Color[] cs = m_mesh.colors;
             for (int i = 0; i < m_cells; ++i)
             {
-                float f2 = f - i * 0.1f;
-                f2 = Mathf.Clamp(f2, 0, 1);
-                float f3 = 0.5f * f2;
-                float f5 = 0.5f * (1 - f2);
+                float cellFactor = f - i * 0.1f;
+                cellFactor = Mathf.Clamp(cellFactor, 0, 1);
+                float halfWidth = 0.5f * cellFactor;
+                float depth = 0.5f * (1 - cellFactor);
                 int index = i * 8;
-                ps[index] = new Vector3(-f3, ps[index].y, f5);
-                ps[index + 3] = new Vector3(f3, ps[index + 3].y, f5);
-                ps[index + 4] = new Vector3(-f3, ps[index + 4].y, f5);
-                ps[index + 7] = new Vector3(f3, ps[index + 7].y, f5);
+                ps[index] = new Vector3(-halfWidth, ps[index].y, depth);
+                ps[index + 3] = new Vector3(halfWidth, ps[index + 3].y, depth);
+                ps[index + 4] = new Vector3(-halfWidth, ps[index + 4].y, depth);
+                ps[index + 7] = new Vector3(halfWidth, ps[index + 7].y, depth);
 
-                float colorFactor = f2 / 2 + 0.5f;
+                float colorFactor = cellFactor / 2 + 0.5f;
                 cs[index] = m_colors[index] * colorFactor;
                 cs[index + 1] = m_colors[index+1] * colorFactor;
                 cs[index + 4] = m_colors[index + 4] * colorFactor;
                 cs[index + 5] = m_colors[index + 5] * colorFactor;
 
-                cs[index + 2] = m_colors[index + 2] * f2;
-                cs[index + 3] = m_colors[index + 3] * f2;
-                cs[index + 6] = m_colors[index + 6] * f2;
-                cs[index + 7] = m_colors[index + 7] * f2;
+                cs[index + 2] = m_colors[index + 2] * cellFactor;
+                cs[index + 3] = m_colors[index + 3] * cellFactor;
+                cs[index + 6] = m_colors[index + 6] * cellFactor;
+                cs[index + 7] = m_colors[index + 7] * cellFactor;
             }
             m_mesh.vertices = ps;
             m_mesh.colors = cs;
