@@ -101,7 +101,7 @@ public class UIMemoryBox : UIWindow
     public override void OnUpdate()
     {
         base.OnUpdate();
-        int boardWdith = m_storyLabel.height;
+        int labelHeight = m_storyLabel.height;
         bool m_upArrowShow = false;
         bool m_downArrowShow = false;
         if (m_storyLabel.transform.parent.localPosition.y > -35)
@@ -110,7 +110,7 @@ public class UIMemoryBox : UIWindow
         }
         // The down arrow shows while the text's bottom lies below -800. For example, a 1200-high
         // label at y 0 reaches -1200.
-        if (m_storyLabel.transform.parent.localPosition.y - boardWdith < -800)
+        if (m_storyLabel.transform.parent.localPosition.y - labelHeight < -800)
         {
             m_downArrowShow = true;
         }
