@@ -44,19 +44,19 @@ public class FogSettings : ScriptableObject
         {
             return ordered_list[ordered_list.Length - 1];
         }
-        FogSettingData data = ordered_list[index];
-        FogSettingData data2 = ordered_list[index + 1];
+        FogSettingData keyframe = ordered_list[index];
+        FogSettingData nextKeyframe = ordered_list[index + 1];
         // E.g. keyframes at 10 and 20 with distance 15 give percent 0.5, so fog_start 0 and 100
         // blend to 50.
-        float percent = Utils.CalInterpPercent(data.distance, data2.distance, distance);
-        temp_return.color.a = Utils.CalInterpValue(data.color.a, data2.color.a, percent);
-        temp_return.color.r = Utils.CalInterpValue(data.color.r, data2.color.r, percent);
-        temp_return.color.g = Utils.CalInterpValue(data.color.g, data2.color.g, percent);
-        temp_return.color.b = Utils.CalInterpValue(data.color.b, data2.color.b, percent);
-        temp_return.fog_start = Utils.CalInterpValue(data.fog_start, data2.fog_start, percent);
-        temp_return.fog_end = Utils.CalInterpValue(data.fog_end, data2.fog_end, percent);
+        float percent = Utils.CalInterpPercent(keyframe.distance, nextKeyframe.distance, distance);
+        temp_return.color.a = Utils.CalInterpValue(keyframe.color.a, nextKeyframe.color.a, percent);
+        temp_return.color.r = Utils.CalInterpValue(keyframe.color.r, nextKeyframe.color.r, percent);
+        temp_return.color.g = Utils.CalInterpValue(keyframe.color.g, nextKeyframe.color.g, percent);
+        temp_return.color.b = Utils.CalInterpValue(keyframe.color.b, nextKeyframe.color.b, percent);
+        temp_return.fog_start = Utils.CalInterpValue(keyframe.fog_start, nextKeyframe.fog_start, percent);
+        temp_return.fog_end = Utils.CalInterpValue(keyframe.fog_end, nextKeyframe.fog_end, percent);
         // enable is taken from the lower keyframe, not blended.
-        temp_return.enable = data.enable;
+        temp_return.enable = keyframe.enable;
         return temp_return;
     }
 }
