@@ -129,10 +129,10 @@ public class UIFriendStageInfo : UIWindow {
 		List<KeyValuePair<string, int>> friendsInfoList = new List<KeyValuePair<string, int>>();
 
 		// 添加好友信息
-		foreach (var kp in LoginManager.Instance.SocialFriends.Keys) {
+		foreach (var friendId in LoginManager.Instance.SocialFriends.Keys) {
 			// Level data is indexed from zero, so stage n is looked up at n - 1.
-			if (LoginManager.Instance.SocialFriends[kp].m_levelDict.ContainsKey(mCurrentStage - 1)) {
-				friendsInfoList.Add(new KeyValuePair<string, int>(kp, LoginManager.Instance.SocialFriends[kp].m_levelDict[mCurrentStage - 1].m_score));
+			if (LoginManager.Instance.SocialFriends[friendId].m_levelDict.ContainsKey(mCurrentStage - 1)) {
+				friendsInfoList.Add(new KeyValuePair<string, int>(friendId, LoginManager.Instance.SocialFriends[friendId].m_levelDict[mCurrentStage - 1].m_score));
 			}
 		}
 		// 添加自己信息
