@@ -97,13 +97,13 @@ public class UIUnlockSearch : MonoBehaviour
             m_dots[i].color = i < m_num ? m_unlockColor : m_lockColor;
         }
 
-        DateTime now = DateTime.Now;
+        DateTime lastSearchTime = DateTime.Now;
         // Remaining time is the cooldown minus the seconds since the saved time; once a full day
         // has passed it goes negative and the timer stays hidden.
         if (SaveDataInJson.Instance.HasKeyInt("lastSearchTime"))
         {
-            now = DateTime.Parse(SaveDataInJson.Instance.GetString("lastSearchTime"));
-            m_countDownTime = (int)(DateTime.Now - now).TotalSeconds;
+            lastSearchTime = DateTime.Parse(SaveDataInJson.Instance.GetString("lastSearchTime"));
+            m_countDownTime = (int)(DateTime.Now - lastSearchTime).TotalSeconds;
             m_countDownTime = m_searchCd - m_countDownTime;
         }
         else
