@@ -331,7 +331,7 @@ public class UIMapHeart : UIWindow
             {
                 // Remaining time to the next heart. With an interval of 1800 and 125 seconds
                 // elapsed this gives 1675, shown as "27:55".
-                int sum = (int)CapsConfig.Instance.GetHeartInterval - (int)subTime.TotalSeconds;
+                int sum = CapsConfig.Instance.GetHeartInterval - (int)subTime.TotalSeconds;
                 int minutes = sum / 60;
                 int sec = sum % 60;
                 m_timerText.text = string.Format("{0:D2}:{1:D2}", minutes, sec);
