@@ -377,14 +377,14 @@ public class Map3D : MapImplement
 			return;
 		}
 		
-		Vector3 o = Input.mousePosition - old_position;
+		Vector3 delta = Input.mousePosition - old_position;
 		// A drag across the full screen height moves the map 320 units. For example, 100 px on an
 		// 800 px screen gives 100/800*320 = 40 units.
-		float FlipSpeed = o.y / Screen.height * 160 * 2;
+		float FlipSpeed = delta.y / Screen.height * 160 * 2;
 
 		// Once the pointer moves more than 2 px vertically, this flag stays set until the next
 		// OnDragStart, and OnTap ignores taps while it is set.
-		m_isDragHold = m_isDragHold || Mathf.Abs (o.y) > 2;
+		m_isDragHold = m_isDragHold || Mathf.Abs (delta.y) > 2;
 
 		old_position = Input.mousePosition;
 		// Dragging up lowers the target z; the result is clamped to the same 59..2635 range as
