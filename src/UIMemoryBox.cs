@@ -102,19 +102,19 @@ public class UIMemoryBox : UIWindow
     {
         base.OnUpdate();
         int labelHeight = m_storyLabel.height;
-        bool m_upArrowShow = false;
-        bool m_downArrowShow = false;
+        bool upArrowShow = false;
+        bool downArrowShow = false;
         if (m_storyLabel.transform.parent.localPosition.y > -35)
         {
-            m_upArrowShow = true;
+            upArrowShow = true;
         }
         // The down arrow shows while the text's bottom lies below -800. For example, a 1200-high
         // label at y 0 reaches -1200.
         if (m_storyLabel.transform.parent.localPosition.y - labelHeight < -800)
         {
-            m_downArrowShow = true;
+            downArrowShow = true;
         }
-        if (m_upArrowShow)
+        if (upArrowShow)
         {
             m_upArrowTweener.gameObject.SetActive(true);
         }
@@ -122,7 +122,7 @@ public class UIMemoryBox : UIWindow
         {
             m_upArrowTweener.gameObject.SetActive(false);
         }
-        if (m_downArrowShow)
+        if (downArrowShow)
         {
             m_downArrowTweener.gameObject.SetActive(true);
         }
