@@ -648,12 +648,12 @@ public class MapController : MonoBehaviour
 
     public void AddStagePartile(int stageNumber)
     {
-        Object obj = Resources.Load("LevelOpenedEffect");
-        GameObject headObj = Instantiate(obj) as GameObject;
-        headObj.transform.parent = m_stageBtns[stageNumber - 1];
-        headObj.transform.localPosition = Vector3.zero;
-        headObj.transform.localScale = new Vector3(580f * CapsApplication.Singleton.Factor3D, 580f * CapsApplication.Singleton.Factor3D, 200f);
-        headObj.GetComponent<ParticleSystem>().Play(true);
+        Object effectPrefab = Resources.Load("LevelOpenedEffect");
+        GameObject effectObj = Instantiate(effectPrefab) as GameObject;
+        effectObj.transform.parent = m_stageBtns[stageNumber - 1];
+        effectObj.transform.localPosition = Vector3.zero;
+        effectObj.transform.localScale = new Vector3(580f * CapsApplication.Singleton.Factor3D, 580f * CapsApplication.Singleton.Factor3D, 200f);
+        effectObj.GetComponent<ParticleSystem>().Play(true);
     }
 
     public void OnFriendIconClicked()
