@@ -201,8 +201,8 @@ public class MapController : MonoBehaviour
 
         m_map.FindHead(out m_headTrans);
 
-        Object obj = Resources.Load("UIFriendIconMe3D");
-        GameObject headObj = Instantiate(obj) as GameObject;
+        Object headPrefab = Resources.Load("UIFriendIconMe3D");
+        GameObject headObj = Instantiate(headPrefab) as GameObject;
 
         m_SelfHead = headObj.AddComponent<UIFriendIcon3D>();
         m_SelfHead.onFinishLoadIcon(Resources.Load("MapPoint_UserIcon") as Texture2D);
