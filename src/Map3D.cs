@@ -108,12 +108,12 @@ public class Map3D : MapImplement
 		Collider collider = trans.GetComponent<Collider>();
 		MeshAtlas number_bg = btn.FindChild ("labelBg").GetComponent<MeshAtlas> ();
 
-		Vector3 scale2 = number_bg.scale;
+		Vector3 boardScale = number_bg.scale;
 		// Widens the number board with the digit count: 1 digit gives 1.2, 2 digits 1.7, 3 digits
 		// 2.2.
-		scale2.x = 0.7f + 0.5f*scale;
+		boardScale.x = 0.7f + 0.5f*scale;
 
-		number_bg.scale = scale2;
+		number_bg.scale = boardScale;
 		if (bAvailable)
 		{
 
