@@ -465,23 +465,23 @@ public class MapController : MonoBehaviour
     /// </summary>
     public void RefreshButton(int i)
     {
-        bool refresh = false;
+        bool available = false;
 
         if (!GlobalVars.DeveloperMode && i >= GlobalVars.AvailabeStageCount)
         {
-            refresh = false;
+            available = false;
         }
         else
         {
-            refresh = true;
+            available = true;
         }
 
-        m_map.RefreshButton(m_stageBtns[i], i, refresh);
+        m_map.RefreshButton(m_stageBtns[i], i, available);
 
-        // Because refresh is set to true here, the button object is always active and its stars
+        // Because available is set to true here, the button object is always active and its stars
         // are always set.
-        refresh = true;
-        if (refresh)
+        available = true;
+        if (available)
         {
             m_stageBtns[i].gameObject.SetActive(true);
 
