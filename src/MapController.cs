@@ -353,7 +353,7 @@ public class MapController : MonoBehaviour
                 {
                     // The stage number is copied here because m_newStageNumber is reset to -1
                     // before the delayed call runs.
-                    int tempNum = m_newStageNumber;
+                    int stageToOpen = m_newStageNumber;
 
                     bool isRated = false;
 
@@ -367,7 +367,7 @@ public class MapController : MonoBehaviour
                             }
                             else
                             {
-                                m_map.SetClickedStage(tempNum);
+                                m_map.SetClickedStage(stageToOpen);
                                 OnStageClicked();
                             }
                         }
