@@ -108,12 +108,12 @@ public class Map3D : MapImplement
 		Collider collider = trans.GetComponent<Collider>();
 		MeshAtlas number_bg = btn.FindChild ("labelBg").GetComponent<MeshAtlas> ();
 
-		Vector3 scale2 = number_bg.scale;
+		Vector3 boardScale = number_bg.scale;
 		// Widens the number board with the digit count: 1 digit gives 1.2, 2 digits 1.7, 3 digits
 		// 2.2.
-		scale2.x = 0.7f + 0.5f*scale;
+		boardScale.x = 0.7f + 0.5f*scale;
 
-		number_bg.scale = scale2;
+		number_bg.scale = boardScale;
 		if (bAvailable)
 		{
 
@@ -167,22 +167,22 @@ public class Map3D : MapImplement
 		// scene.
 		if (index != 0)
 		{
-			GameObject o;
+			GameObject stageObj;
 			if (CapsConfig.StageTypeArray[index] == 5)
 			{
-				o = (GameObject) GameObject.Instantiate(m_baseStoryStageObject);
+				stageObj = (GameObject) GameObject.Instantiate(m_baseStoryStageObject);
 			}
 			else
 			{
-				o = (GameObject) GameObject.Instantiate(m_baseStageObject);
+				stageObj = (GameObject) GameObject.Instantiate(m_baseStageObject);
 			}
-			o.transform.parent = trans;
+			stageObj.transform.parent = trans;
 
-			o.transform.localPosition = new Vector3(0, 1.2f, 0);
-			o.transform.localRotation = new Quaternion();
-			o.transform.localScale = Vector3.one;
+			stageObj.transform.localPosition = new Vector3(0, 1.2f, 0);
+			stageObj.transform.localRotation = new Quaternion();
+			stageObj.transform.localScale = Vector3.one;
 
-			o.name = "StageObj";
+			stageObj.name = "StageObj";
 		}
 	}
 
@@ -377,14 +377,14 @@ public class Map3D : MapImplement
 			return;
 		}
 		
-		Vector3 o = Input.mousePosition - old_position;
+		Vector3 delta = Input.mousePosition - old_position;
 		// A drag across the full screen height moves the map 320 units. For example, 100 px on an
 		// 800 px screen gives 100/800*320 = 40 units.
-		float FlipSpeed = o.y / Screen.height * 160 * 2;
+		float FlipSpeed = delta.y / Screen.height * 160 * 2;
 
 		// Once the pointer moves more than 2 px vertically, this flag stays set until the next
 		// OnDragStart, and OnTap ignores taps while it is set.
-		m_isDragHold = m_isDragHold || Mathf.Abs (o.y) > 2;
+		m_isDragHold = m_isDragHold || Mathf.Abs (delta.y) > 2;
 
 		old_position = Input.mousePosition;
 		// Dragging up lowers the target z; the result is clamped to the same 59..2635 range as

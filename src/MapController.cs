@@ -201,8 +201,8 @@ public class MapController : MonoBehaviour
 
         m_map.FindHead(out m_headTrans);
 
-        Object obj = Resources.Load("UIFriendIconMe3D");
-        GameObject headObj = Instantiate(obj) as GameObject;
+        Object headPrefab = Resources.Load("UIFriendIconMe3D");
+        GameObject headObj = Instantiate(headPrefab) as GameObject;
 
         m_SelfHead = headObj.AddComponent<UIFriendIcon3D>();
         m_SelfHead.onFinishLoadIcon(Resources.Load("MapPoint_UserIcon") as Texture2D);
@@ -353,7 +353,7 @@ public class MapController : MonoBehaviour
                 {
                     // The stage number is copied here because m_newStageNumber is reset to -1
                     // before the delayed call runs.
-                    int tempNum = m_newStageNumber;
+                    int stageToOpen = m_newStageNumber;
 
                     bool isRated = false;
 
@@ -367,7 +367,7 @@ public class MapController : MonoBehaviour
                             }
                             else
                             {
-                                m_map.SetClickedStage(tempNum);
+                                m_map.SetClickedStage(stageToOpen);
                                 OnStageClicked();
                             }
                         }
@@ -465,23 +465,23 @@ public class MapController : MonoBehaviour
     /// </summary>
     public void RefreshButton(int i)
     {
-        bool refresh = false;
+        bool available = false;
 
         if (!GlobalVars.DeveloperMode && i >= GlobalVars.AvailabeStageCount)
         {
-            refresh = false;
+            available = false;
         }
         else
         {
-            refresh = true;
+            available = true;
         }
 
-        m_map.RefreshButton(m_stageBtns[i], i, refresh);
+        m_map.RefreshButton(m_stageBtns[i], i, available);
 
-        // Because refresh is set to true here, the button object is always active and its stars
+        // Because available is set to true here, the button object is always active and its stars
         // are always set.
-        refresh = true;
-        if (refresh)
+        available = true;
+        if (available)
         {
             m_stageBtns[i].gameObject.SetActive(true);
 
@@ -585,9 +585,9 @@ public class MapController : MonoBehaviour
         // The stage number is read from the sixth character onward, so a name ending in "12" after
         // five leading characters gives 12. A name that is not numeric there makes int.Parse
         // throw.
-        int num = int.Parse(stage_name.Substring(5));
+        int stageNumber = int.Parse(stage_name.Substring(5));
 
-        m_map.SetStageHighLight(enable, num);
+        m_map.SetStageHighLight(enable, stageNumber);
     }
 
     public void SetStageHelp(bool vis)
@@ -648,12 +648,12 @@ public class MapController : MonoBehaviour
 
     public void AddStagePartile(int stageNumber)
     {
-        Object obj = Resources.Load("LevelOpenedEffect");
-        GameObject headObj = Instantiate(obj) as GameObject;
-        headObj.transform.parent = m_stageBtns[stageNumber - 1];
-        headObj.transform.localPosition = Vector3.zero;
-        headObj.transform.localScale = new Vector3(580f * CapsApplication.Singleton.Factor3D, 580f * CapsApplication.Singleton.Factor3D, 200f);
-        headObj.GetComponent<ParticleSystem>().Play(true);
+        Object effectPrefab = Resources.Load("LevelOpenedEffect");
+        GameObject effectObj = Instantiate(effectPrefab) as GameObject;
+        effectObj.transform.parent = m_stageBtns[stageNumber - 1];
+        effectObj.transform.localPosition = Vector3.zero;
+        effectObj.transform.localScale = new Vector3(580f * CapsApplication.Singleton.Factor3D, 580f * CapsApplication.Singleton.Factor3D, 200f);
+        effectObj.GetComponent<ParticleSystem>().Play(true);
     }
 
     public void OnFriendIconClicked()
