@@ -53,7 +53,7 @@ public class FlyIcon : MonoBehaviour
             m_finishCallback();
         }
         // Cleared so the callback never fires again on a later fly unless reassigned.
-        m_finishCallback = (Action)null;
+        m_finishCallback = null;
     }
 
     /// <summary>
@@ -63,8 +63,8 @@ public class FlyIcon : MonoBehaviour
     /// </summary>
     public Vector3 changeCamera()
     {
-        Camera camera = (Camera)null;
-        Camera camera2 = (Camera)null;
+        Camera camera = null;
+        Camera camera2 = null;
         for (int index = 0; index < Camera.allCameras.Length; ++index)
         {
             Camera c = Camera.allCameras[index];
@@ -89,14 +89,14 @@ public class FlyIcon : MonoBehaviour
         StopAllCoroutines();
         base.gameObject.SetActive(true);
         this.gameObject.SetActive(true);
-        if (m_target != (UnityEngine.Transform)null)
+        if (m_target != null)
         {
             Vector3 vector = m_target.position;
             if (m_differentCamera)
             {
                 vector = changeCamera();
             }
-            if (m_tran.parent != (UnityEngine.Transform)null)
+            if (m_tran.parent != null)
             {
                 // Tween positions are local, so the world point is converted into the parent's
                 // space first.

@@ -32,7 +32,7 @@ public class GameBgController : MonoBehaviour
             if (!(m_lastPrefab == data.m_perfab))
             {
                 m_lastPrefab = data.m_perfab;
-                if (m_bg != (UnityEngine.Object)null)
+                if (m_bg != null)
                 {
                     UnityEngine.Object.Destroy(m_bg);
                 }

@@ -17,7 +17,7 @@ public class GameRay : MonoBehaviour
 
     private void Update()
     {
-        if ((UnityEngine.Object)GameLogic.Singleton != (UnityEngine.Object)null)
+        if (GameLogic.Singleton != null)
         {
             if (UnityEngine.Input.GetKeyDown(KeyCode.Mouse0))
             {
@@ -28,7 +28,7 @@ public class GameRay : MonoBehaviour
                     Ray ray = m_rayTestCamera[i].ScreenPointToRay(UnityEngine.Input.mousePosition);
                     RaycastHit hit;
                     Physics.Raycast(ray, out hit);
-                    if ((UnityEngine.Object)hit.collider != (UnityEngine.Object)null)
+                    if (hit.collider != null)
                     {
                         return;
                     }
