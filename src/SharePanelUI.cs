@@ -56,13 +56,13 @@ public class SharePanelUI : MonoBehaviour
     {
         List<SocialUser> l = LoginManager.Instance.getFriendsInLevel(GlobalVars.CurStageNum - 1);
 
-        if (check1(l))
+        if (canShowBottom(l))
         {
             showBottom(l);
         }
 
         bool hasWait = false;
-        if (check2())
+        if (canShowStory())
         {
             m_mask.gameObject.SetActive(true);
             hasWait = true;
@@ -75,7 +75,7 @@ public class SharePanelUI : MonoBehaviour
             }
         }
 
-        if (check3())
+        if (canShowFriend())
         {
             m_mask.gameObject.SetActive(true);
             if (!hasWait)
@@ -101,7 +101,7 @@ public class SharePanelUI : MonoBehaviour
     /// True when the rank index went down after setCheckRank, that is, the player passed a friend.
     /// setCheckRank runs on every call.
     /// </summary>
-    bool check3()
+    bool canShowFriend()
     {
         if(LoginManager.Instance.getFriendCount() <= 0)
         {
@@ -119,7 +119,7 @@ public class SharePanelUI : MonoBehaviour
 
         return false;
     }
-    bool check2()
+    bool canShowStory()
     {
         if(GlobalVars.AvailabeStageCount > GlobalVars.CurStageNum)
         {
@@ -134,7 +134,7 @@ public class SharePanelUI : MonoBehaviour
     /// Needs more than three friends on this level and at most two scoring above the player. Every
     /// friend's m_levelDict must hold curLevel.
     /// </summary>
-    bool check1(List<SocialUser> l)
+    bool canShowBottom(List<SocialUser> l)
     {
         if(l.Count <= 3)
         {
@@ -209,7 +209,7 @@ public class SharePanelUI : MonoBehaviour
         int selfIndex = 0;
         int score = GameLogic.Singleton.GetProgress(); 
 
-        // Terminates because check1 guaranteed at most two friends above the player.
+        // Terminates because canShowBottom guaranteed at most two friends above the player.
         while (l[selfIndex].m_sortValue > score)
         {
             ++selfIndex;
