@@ -63,23 +63,23 @@ public class FlyIcon : MonoBehaviour
     /// </summary>
     public Vector3 changeCamera()
     {
-        Camera camera = null;
-        Camera camera2 = null;
+        Camera selfCamera = null;
+        Camera targetCamera = null;
         for (int index = 0; index < Camera.allCameras.Length; ++index)
         {
             Camera c = Camera.allCameras[index];
             if (c.name == m_selfCamera)
             {
-                camera = c;
+                selfCamera = c;
             }
             else if (c.name == m_targetCamera)
             {
-                camera2 = c;
+                targetCamera = c;
             }
         }
         Vector3 pos = m_target.transform.position;
-        pos = camera2.WorldToViewportPoint(pos);
-        pos = camera.ViewportToWorldPoint(pos);
+        pos = targetCamera.WorldToViewportPoint(pos);
+        pos = selfCamera.ViewportToWorldPoint(pos);
         return pos;
     }
 
