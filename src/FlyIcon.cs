@@ -91,21 +91,21 @@ public class FlyIcon : MonoBehaviour
         this.gameObject.SetActive(true);
         if (m_target != null)
         {
-            Vector3 vector = m_target.position;
+            Vector3 targetPos = m_target.position;
             if (m_differentCamera)
             {
-                vector = changeCamera();
+                targetPos = changeCamera();
             }
             if (m_tran.parent != null)
             {
                 // Tween positions are local, so the world point is converted into the parent's
                 // space first.
-                vector = m_tran.parent.InverseTransformPoint(vector);
+                targetPos = m_tran.parent.InverseTransformPoint(targetPos);
             }
             if (m_differentCamera)
             {
                 // Viewport depth from the other camera is meaningless here, so z is flattened.
-                vector.z = 0f;
+                targetPos.z = 0f;
             }
             for (int index = 0; index < m_tweens.Length; ++index)
             {
@@ -114,11 +114,11 @@ public class FlyIcon : MonoBehaviour
                     TweenPosition tweenPosition = (TweenPosition)m_tweens[index];
                     if (m_fromTarget)
                     {
-                        tweenPosition.from = vector;
+                        tweenPosition.from = targetPos;
                     }
                     else
                     {
-                        tweenPosition.to = vector;
+                        tweenPosition.to = targetPos;
                     }
                 }
                 else if (m_tweens[index] is TweenCurve)
@@ -126,11 +126,11 @@ public class FlyIcon : MonoBehaviour
                     TweenCurve tweenCurve = (TweenCurve)m_tweens[index];
                     if (m_fromTarget)
                     {
-                        tweenCurve.m_from = vector;
+                        tweenCurve.m_from = targetPos;
                     }
                     else
                     {
-                        tweenCurve.m_to = vector;
+                        tweenCurve.m_to = targetPos;
                     }
                 }
                 m_tweens[index].ResetToBeginning();
