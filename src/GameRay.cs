@@ -41,9 +41,9 @@ public class GameRay : MonoBehaviour
             }
             else if (UnityEngine.Input.GetKey(KeyCode.Mouse0) && m_isPress)
             {
-                Vector3 vector = UnityEngine.Input.mousePosition - m_oldPosition;
+                Vector3 delta = UnityEngine.Input.mousePosition - m_oldPosition;
                 // Movements of 2 pixels or less per frame count as still, to filter jitter.
-                if (Mathf.Abs(vector.x) > 2f || Mathf.Abs(vector.y) > 2f)
+                if (Mathf.Abs(delta.x) > 2f || Mathf.Abs(delta.y) > 2f)
                 {
                     GameLogic.Singleton.OnTouchMove();
                 }
