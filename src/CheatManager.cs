@@ -145,10 +145,10 @@ public class CheatManager : MonoBehaviour {
 						"   CV: " + TacticManager.mInstance.CurrentTactic.Resource.GetValue() +
 						"  Range:" + TacticManager.mInstance.CurrentTactic.GetDebugRange() + "\n";
 	
-					float[] arr1 = TacticManager.mInstance.CurrentTactic.GetColorWeights();
-					if (arr1 != null)
+					float[] colorWeights = TacticManager.mInstance.CurrentTactic.GetColorWeights();
+					if (colorWeights != null)
 					{
-						for (int i = 0; i < arr1.Length; i++)
+						for (int i = 0; i < colorWeights.Length; i++)
 						{
 							int oriCount = 0;
 							if (GameLogic.Singleton.mColorsPool.ContainsKey(i))
@@ -156,7 +156,7 @@ public class CheatManager : MonoBehaviour {
 								oriCount = GameLogic.Singleton.mColorsPool[i];
 							}
 							// Shows the part of the color name after its first '_'.
-							strDebugColor = strDebugColor + arr1[i].ToString("0.0") + "_" +
+							strDebugColor = strDebugColor + colorWeights[i].ToString("0.0") + "_" +
 								GameLogic.Singleton.PlayingStageData.GetColor(i).ToString().Split('_')[1] + "_" +
 								GameLogic.Singleton.mColorsCountForDebug[GameLogic.Singleton.PlayingStageData.GetColor(i)] +
 								 "/" + oriCount + "   ";
