@@ -13,15 +13,15 @@ public class ScaleScreen : MonoBehaviour
 	// Use this for initialization
 	void Start ()
     {
-        float scale = Screen.width/(float)Screen.height * m_layout.height;
+        float width = Screen.width/(float)Screen.height * m_layout.height;
         if(m_maxWidth > 0)
         {
-            scale = Mathf.Min(scale, m_maxWidth);
+            width = Mathf.Min(width, m_maxWidth);
         }
 
         Transform trans = transform;
         Vector3 t = trans.localScale;
-        t.x = t.y = scale/m_width;
+        t.x = t.y = width/m_width;
         trans.localScale = t;
         
         if(m_setToData)
