@@ -71,8 +71,8 @@ public class ISlotView
             // Stone layers weigh half, cages one and a half; base and current use the same weights
             // so the ratio stays comparable.
             float cur = d.JellyWeight + d.JellyStoneLayerWeight * 0.5f + d.JellyCageWeight * 1.5f + d.JellyChocolateWeight;
-            float b1 = baseData.JellyWeight + baseData.JellyStoneLayerWeight * 0.5f + baseData.JellyCageWeight * 1.5f + baseData.JellyChocolateWeight;
-            float p = cur / b1;
+            float baseWeight = baseData.JellyWeight + baseData.JellyStoneLayerWeight * 0.5f + baseData.JellyCageWeight * 1.5f + baseData.JellyChocolateWeight;
+            float p = cur / baseWeight;
             return p;
         }
         else if (baseData.Target == GameTarget.Collect)//消除元素
