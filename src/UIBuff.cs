@@ -111,7 +111,7 @@ public class UIBuff : MonoBehaviour {
 		{
 			int x=-1;
 			int y=-1;
-			Vector3 v =	GameLogic.Singleton.initItem(this, out x, out y);
+			GameLogic.Singleton.initItem(this, out x, out y);
 			
 			if(m_hasBuff)
 			{
