@@ -29,7 +29,7 @@ public class GameBgController : MonoBehaviour
             // Throws if no range covers the level, since getLevelBGData then returns null.
             LevelBGData data = DataManager.Instance.m_levelBg.getLevelBGData(level);
             // Levels sharing a prefab keep the existing instance instead of recreating it.
-            if (!(m_lastPrefab == data.m_perfab))
+            if (m_lastPrefab != data.m_perfab)
             {
                 m_lastPrefab = data.m_perfab;
                 if (m_bg != null)
