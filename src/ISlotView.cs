@@ -20,13 +20,13 @@ public class ISlotView
         }
         else
         {
-            float m = getOldVal(false);
+            float remaining = getOldVal(false);
             // Clamped to a small positive value so an exhausted move or time budget still yields a
             // finite result.
-            if (m <= 0) m = 0.01f;
+            if (remaining <= 0) remaining = 0.01f;
             // Remaining goal minus remaining moves/time, shifted by 1; a value below 1 means the
             // player is ahead of the pace.
-            mLastValue = CalProgress() - m + 1.0f;
+            mLastValue = CalProgress() - remaining + 1.0f;
         }
         mLastTime = Time.time + 0.5f;
         return mLastValue;
