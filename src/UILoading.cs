@@ -63,11 +63,11 @@ public class UILoading : MonoBehaviour {
 	}
     public static string m_loadingString;
     public static string m_loadingIconString;
-    public static void setIcon(string pre, Transform father)
+    public static void setIcon(string prefabName, Transform father)
     {
         // The tip image is a prefab loaded from Resources by name; an unknown name makes the load
         // return null.
-        GameObject prefab = Resources.Load<GameObject>(pre);
+        GameObject prefab = Resources.Load<GameObject>(prefabName);
         prefab = Instantiate(prefab) as GameObject;
         prefab.transform.parent = father;
         prefab.transform.localPosition = Vector3.zero;
