@@ -53,7 +53,7 @@ public class FlyIcon : MonoBehaviour
             m_finishCallback();
         }
         // Cleared so the callback never fires again on a later fly unless reassigned.
-        m_finishCallback = (Action)null;
+        m_finishCallback = null;
     }
 
     /// <summary>
@@ -63,23 +63,23 @@ public class FlyIcon : MonoBehaviour
     /// </summary>
     public Vector3 changeCamera()
     {
-        Camera camera = (Camera)null;
-        Camera camera2 = (Camera)null;
+        Camera selfCamera = null;
+        Camera targetCamera = null;
         for (int index = 0; index < Camera.allCameras.Length; ++index)
         {
             Camera c = Camera.allCameras[index];
             if (c.name == m_selfCamera)
             {
-                camera = c;
+                selfCamera = c;
             }
             else if (c.name == m_targetCamera)
             {
-                camera2 = c;
+                targetCamera = c;
             }
         }
         Vector3 pos = m_target.transform.position;
-        pos = camera2.WorldToViewportPoint(pos);
-        pos = camera.ViewportToWorldPoint(pos);
+        pos = targetCamera.WorldToViewportPoint(pos);
+        pos = selfCamera.ViewportToWorldPoint(pos);
         return pos;
     }
 
@@ -89,23 +89,23 @@ public class FlyIcon : MonoBehaviour
         StopAllCoroutines();
         base.gameObject.SetActive(true);
         this.gameObject.SetActive(true);
-        if (m_target != (UnityEngine.Transform)null)
+        if (m_target != null)
         {
-            Vector3 vector = m_target.position;
+            Vector3 targetPos = m_target.position;
             if (m_differentCamera)
             {
-                vector = changeCamera();
+                targetPos = changeCamera();
             }
-            if (m_tran.parent != (UnityEngine.Transform)null)
+            if (m_tran.parent != null)
             {
                 // Tween positions are local, so the world point is converted into the parent's
                 // space first.
-                vector = m_tran.parent.InverseTransformPoint(vector);
+                targetPos = m_tran.parent.InverseTransformPoint(targetPos);
             }
             if (m_differentCamera)
             {
                 // Viewport depth from the other camera is meaningless here, so z is flattened.
-                vector.z = 0f;
+                targetPos.z = 0f;
             }
             for (int index = 0; index < m_tweens.Length; ++index)
             {
@@ -114,11 +114,11 @@ public class FlyIcon : MonoBehaviour
                     TweenPosition tweenPosition = (TweenPosition)m_tweens[index];
                     if (m_fromTarget)
                     {
-                        tweenPosition.from = vector;
+                        tweenPosition.from = targetPos;
                     }
                     else
                     {
-                        tweenPosition.to = vector;
+                        tweenPosition.to = targetPos;
                     }
                 }
                 else if (m_tweens[index] is TweenCurve)
@@ -126,11 +126,11 @@ public class FlyIcon : MonoBehaviour
                     TweenCurve tweenCurve = (TweenCurve)m_tweens[index];
                     if (m_fromTarget)
                     {
-                        tweenCurve.m_from = vector;
+                        tweenCurve.m_from = targetPos;
                     }
                     else
                     {
-                        tweenCurve.m_to = vector;
+                        tweenCurve.m_to = targetPos;
                     }
                 }
                 m_tweens[index].ResetToBeginning();

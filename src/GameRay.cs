@@ -17,7 +17,7 @@ public class GameRay : MonoBehaviour
 
     private void Update()
     {
-        if ((UnityEngine.Object)GameLogic.Singleton != (UnityEngine.Object)null)
+        if (GameLogic.Singleton != null)
         {
             if (UnityEngine.Input.GetKeyDown(KeyCode.Mouse0))
             {
@@ -28,7 +28,7 @@ public class GameRay : MonoBehaviour
                     Ray ray = m_rayTestCamera[i].ScreenPointToRay(UnityEngine.Input.mousePosition);
                     RaycastHit hit;
                     Physics.Raycast(ray, out hit);
-                    if ((UnityEngine.Object)hit.collider != (UnityEngine.Object)null)
+                    if (hit.collider != null)
                     {
                         return;
                     }
@@ -41,9 +41,9 @@ public class GameRay : MonoBehaviour
             }
             else if (UnityEngine.Input.GetKey(KeyCode.Mouse0) && m_isPress)
             {
-                Vector3 vector = UnityEngine.Input.mousePosition - m_oldPosition;
+                Vector3 delta = UnityEngine.Input.mousePosition - m_oldPosition;
                 // Movements of 2 pixels or less per frame count as still, to filter jitter.
-                if (Mathf.Abs(vector.x) > 2f || Mathf.Abs(vector.y) > 2f)
+                if (Mathf.Abs(delta.x) > 2f || Mathf.Abs(delta.y) > 2f)
                 {
                     GameLogic.Singleton.OnTouchMove();
                 }

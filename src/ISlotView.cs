@@ -20,13 +20,13 @@ public class ISlotView
         }
         else
         {
-            float m = getOldVal(false);
+            float remaining = getOldVal(false);
             // Clamped to a small positive value so an exhausted move or time budget still yields a
             // finite result.
-            if (m <= 0) m = 0.01f;
+            if (remaining <= 0) remaining = 0.01f;
             // Remaining goal minus remaining moves/time, shifted by 1; a value below 1 means the
             // player is ahead of the pace.
-            mLastValue = CalProgress() - m + 1.0f;
+            mLastValue = CalProgress() - remaining + 1.0f;
         }
         mLastTime = Time.time + 0.5f;
         return mLastValue;
@@ -71,8 +71,8 @@ public class ISlotView
             // Stone layers weigh half, cages one and a half; base and current use the same weights
             // so the ratio stays comparable.
             float cur = d.JellyWeight + d.JellyStoneLayerWeight * 0.5f + d.JellyCageWeight * 1.5f + d.JellyChocolateWeight;
-            float b1 = baseData.JellyWeight + baseData.JellyStoneLayerWeight * 0.5f + baseData.JellyCageWeight * 1.5f + baseData.JellyChocolateWeight;
-            float p = cur / b1;
+            float baseWeight = baseData.JellyWeight + baseData.JellyStoneLayerWeight * 0.5f + baseData.JellyCageWeight * 1.5f + baseData.JellyChocolateWeight;
+            float p = cur / baseWeight;
             return p;
         }
         else if (baseData.Target == GameTarget.Collect)//消除元素
