@@ -2119,32 +2119,22 @@ public class LoginManager : SynState
                 box.setBtnNumber(1);
                 box.ShowWindow();
                 m_userName = m_oldName;
-                if (m_currentLoginAction == LoginAction.bind)
-                {
-                    m_anonymous = true;
-                    PlayerPrefs.SetInt("anonymous", 1);
-                    SaveDataInJson.Instance.SetString("user_name", m_userName);
-                    SaveDataInJson.Instance.SaveFile("ArkEncodingData");
-                    PlayerPrefs.Save();
-                }
             }
-            else
+            else if (m_currentLoginAction == LoginAction.force)
             {
-                if (m_currentLoginAction == LoginAction.force)
-                {
-                    // 强制切换玩家，不显示错误提示。
-                    UIChangeDevice.Instance.show();
-                    return;
-                }
-                else if(m_currentLoginAction == LoginAction.bind && m_oldName != m_userName)
-                {
-                    m_anonymous = true;
-                    m_userName = m_oldName;
-                    PlayerPrefs.SetInt("anonymous", 1);
-                    SaveDataInJson.Instance.SetString("user_name", m_userName);
-                    SaveDataInJson.Instance.SaveFile("ArkEncodingData");
-                    PlayerPrefs.Save();
-                }
+                // 强制切换玩家，不显示错误提示。
+                UIChangeDevice.Instance.show();
+                return;
+            }
+            // A failed bind, refused as bound to another player or otherwise, leaves the guest anonymous.
+            if (m_currentLoginAction == LoginAction.bind && (Error == "_bind_error" || m_oldName != m_userName))
+            {
+                m_anonymous = true;
+                m_userName = m_oldName;
+                PlayerPrefs.SetInt("anonymous", 1);
+                SaveDataInJson.Instance.SetString("user_name", m_userName);
+                SaveDataInJson.Instance.SaveFile("ArkEncodingData");
+                PlayerPrefs.Save();
             }
         }
 
